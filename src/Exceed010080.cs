@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Started through ExceedControl.startExceed, which calls action by message after setup.
+/// </summary>
+public class Exceed010080:ExceedControl{
+	public void action(){
+	}
+}

@@ -1,0 +1,5 @@
+public class StoreToken
+{
+    public string name;
+    public int token;
+}
