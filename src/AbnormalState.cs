@@ -27,6 +27,7 @@ public class AbnormalState {
 		/// Float is pinned to 40, so Float through FocusedDefense run 40 to 45.
 		/// </summary>
 		Float = 40, Heavy, AtkUp, DefUp, RageMode, FocusedDefense,
+		Puppeted,
 		UnHurt = 99,
 		
 		AssaultCommand = 101,

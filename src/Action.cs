@@ -107,6 +107,8 @@ public class Action {
 	public enum comboType{
 		Normal			= 0, 
 		Reaction		= 1, 
+		Start			= 0, 
+		End				= 1, 
 	};
 
 	public enum chargeType{
@@ -129,9 +131,11 @@ public class Action {
 		None			= 0, 
 		Animation		= 1, 
 		Combo			= 2, 
+		nothing			= None, 
 	};
 
 	public enum reactionSide{
+		None			= -1, 
 		All				= 0, 
 		Forward			= 1, 
 		Backward		= 2, 
@@ -155,6 +159,19 @@ public class Action {
 		Jump_Dash_Hold_Up	= 13, 
 		Jump_Dash_Hold_Down	= 14, 
 		Special_Move		= 15, 
+		Normal_A			= Stand, 
+		Normal_Fall			= Stand_Hold_Down, 
+		Move_Fall			= Move_Hold_Down, 
+		Move_Diagonal		= Dash, 
+		Move_Fall_Diagonal	= Dash_Hold_Down, 
+		Jump_Normal			= Jump, 
+		Jump_Use_Rise		= Jump_Hold_Up, 
+		Jump_Use_Fall		= Jump_Hold_Down, 
+		Jump_Move_Rise		= Jump_Move_Hold_Up, 
+		Jump_Move_Fall		= Jump_Move_Hold_Down, 
+		Jump_Move_Diagonal	= Jump_Dash, 
+		Jump_Move_Rise_Diagonal	= Jump_Dash_Hold_Up, 
+		Jump_Move_Fall_Diagonal	= Jump_Dash_Hold_Down, 
 	};//If change data, please notice other compatible data
 
 	/// <summary>

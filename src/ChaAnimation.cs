@@ -591,7 +591,7 @@ public class ChaAnimation : MonoBehaviour
             this.myAnimation.AddClip(this.currentEmotionData.loopAnimation, this.currentEmotionData.loopAnimation.name);
         }
 
-        if (this.currentEmotionData.animationMode == Emotion.AnimationMode.PlayOnce)
+        if (this.currentEmotionData.animationMode == Emotion.Modes.Once)
         {
             // PlayOnce requires preAnimation. A null preAnimation here would throw.
             this.currentClip = this.currentEmotionData.preAnimation.name;
@@ -1660,6 +1660,7 @@ public class ChaAnimation : MonoBehaviour
         Relax = 0,
         Emotion = 1,
         Idle = 5,
+        IdleDamaged = 6,
         RunMin = 10,
         RunMax = 11,
         MoveBreak = 12,

@@ -1557,7 +1557,7 @@ public class ChaCustom : MonoBehaviour
     /// </summary>
     public void customBullet(ChaWeaponBullet bullet)
     {
-        if (bullet.bulletGrabType == ChaWeaponBullet.bulletGrabTypes.RightHand)
+        if (bullet.bulletGrabType == Weapon.grabTypes.RightHand)
         {
             if (wprBulletCustom)
             {

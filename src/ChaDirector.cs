@@ -2080,7 +2080,7 @@ public class ChaDirector : UnitDirector
 
 	void actLoadEfx_GetAura(SkillAura auraNode)
 	{
-		if (auraNode.Type == SkillAura.AuraTypes.activeSkill)
+		if (auraNode.Type == SkillAura.AuraTypes.skillActive)
 		{
 			if (isActing)
 			{
@@ -3119,7 +3119,7 @@ public class ChaDirector : UnitDirector
 
 		// The bounce animation depends on whether the knock is along or against the way the unit
 		// faces.
-		chaAnimation.actBounce((Vector3.Dot(thisTransform.forward, bounceScrollDirection * moveWorldDirection) >= 0f) ? ChaAnimation.bounceDirections.leftToRight : ChaAnimation.bounceDirections.rightToLeft);
+		chaAnimation.actBounce((Vector3.Dot(thisTransform.forward, bounceScrollDirection * moveWorldDirection) >= 0f) ? ChaAnimation.bounceDirections.Forward : ChaAnimation.bounceDirections.Backward);
 		AudioSFXLaunch.launchVoice(thisTransform.position, bounceSFX_Voice, 1f, true);
 	}
 
@@ -3611,6 +3611,7 @@ public class ChaDirector : UnitDirector
 		CostumeStage = 5,
 		Play = 10,
 		Guest = 11,
+		Lobby = 12,
 	}
 	
 }

@@ -492,7 +492,7 @@ public class Client
 
     public static void updateCharacter_LocalizeClassName(DataBaseCharacter.types newChaType)
     {
-        if (newChaType == DataBaseCharacter.types.NON)
+        if (newChaType == DataBaseCharacter.types.None)
             return;
 
         // The name is cached per class type. A language change needs the reload methods, or old

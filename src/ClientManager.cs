@@ -404,7 +404,7 @@ public class ClientManager : MonoBehaviour
             if (actData.efxScreenSplashHard) { UIPlay.main.dmgEfxHardTrigger(); }
             if (actData.efxScreenSplashSoft) { UIPlay.main.dmgEfxSoftTrigger(); }
             if (actData.efxCameraShake) { CameraControl.main.shakeEfxStart(0.048f, 0.18f); }
-            if (actData.onDamageCameraView != DataBaseSkill.SkillCameraView.None && (!actData.applyCameraViewByTime))
+            if (actData.onDamageCameraView != CameraControl.OnDamageCameraViews.None && (!actData.applyCameraViewByTime))
             {
                 CameraControl.main.StartCoroutine(CameraControl.main.startOnDamageCameraView(actData.onDamageCameraView, actData.onDamageCameraViewDuration));
             }
@@ -613,7 +613,7 @@ public class ClientManager : MonoBehaviour
 
         UILoading.main.loadText_Status.text = "Waiting...";
         //Data Upload Process
-        if (DataManager.dataAccount.accountType == DataStateAccount.accountTypes.Guest)
+        if (DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.Guest)
         {
             DataManager.SaveGuestData();
         }

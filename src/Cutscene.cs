@@ -468,7 +468,7 @@ public class Cutscene : MonoBehaviour
         // Preload Timeline Actors
         for (int i = 0; i < data.timelineActors.Count; i++)
         {
-            if (data.timelineActors[i].actorSource == dbCutsceneData.TimelineActorSource.GameObject)
+            if (data.timelineActors[i].actorSource == dbCutsceneData.TimelineSources.Tag)
             {
                 // Uses an actor already registered in Unit.timelineActors. A missing tag throws.
                 data.timelineActors[i].target = Unit.timelineActors[data.timelineActors[i].sourceTag];

@@ -102,7 +102,7 @@ public class DataBase : ScriptableObject
     /// Loads on a cache miss, then returns the cached object cast to T, or default(T) when the load
     /// failed.
     /// </summary>
-    public static T AccessData<T>(int accessId)
+    public static T AccessData<T>(int accessId = 0)
     {
         if (!database.ContainsKey(typeof(T)))
         {

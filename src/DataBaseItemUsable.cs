@@ -5,7 +5,7 @@ using System.Text;
 
 
 	[Serializable]
-	[DataBase.SettingAttribute ("DataBase/ItemUse/", "dbItemUse{0:000000}", false, 1)]
+	[DataBase.Setting ("DataBase/ItemUse/", "dbItemUse{0:000000}", false, 1)]
 public class DataBaseItemUsable: DataBaseItem{
 
 	public float cooldown;
@@ -21,8 +21,10 @@ public class DataBaseItemUsable: DataBaseItem{
 		public enum Times{Once, PerSecond}
 		[System.Serializable]
 		public enum Values{Point, Percentage}
+		public static class ValueDefine{ public const Values Absolute = Values.Point, Direct = Values.Point; }
+		public static class TimeDefine{ public const Times Direct = Times.Once; }
 		[System.Serializable]
-		public enum Types{HPRecovery, ImmuneToDamage, BoostStatus, StaminaRecovery}
+		public enum Types{HPRecovery, ImmuneToDamage, BoostStatus, StaminaRecovery, Heal = HPRecovery, ChangeHitPoint = HPRecovery}
 		[System.Serializable]
 		public enum Boosts{Exp, HP, Attack, Defence, CriticalRate, OverdriveGauge, ChargeDamage}
 

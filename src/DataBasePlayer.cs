@@ -1,5 +1,5 @@
 using UnityEngine;
-using DataBase.Setting;
+using static DataBase.Setting;
 
 [System.Serializable]
 [Setting("DataBase/Player/", "dbPlayer{0:0}", false, 1)]

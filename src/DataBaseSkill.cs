@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using DataBase.Setting;
+using static DataBase.Setting;
 
 [System.Serializable]
 [Setting("DataBase/Skill/", "dbSkill{0:0000000000}", true, 100000000)]

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DataBase.Setting;
+using static DataBase.Setting;
 
 [System.Serializable]
 [Setting("DataBase/Story/", "dbStory{0:0000}", false, 1)]

@@ -59,7 +59,8 @@ public class DataStateAccount : DataStateUnit
 	public enum AccountTypes
 	{
 		Guest,
-		Verified
+		Verified,
+		Unregistered = Guest
 	}
 
 	public enum VerifiedTypes

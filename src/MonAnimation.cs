@@ -267,7 +267,7 @@ public class MonAnimation : MonoBehaviour
         myAnimation.Play("Ambush", PlayMode.StopAll);
         currentClip = "Ambush";
 
-        monDirector.setAIWaitTime(0.2f, MonAI.States.Status.CustomActivated);
+        monDirector.setAIWaitTime(0.2f, 10);
     }
 
     public void moveRun()

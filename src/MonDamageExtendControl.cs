@@ -23,7 +23,8 @@ public class MonDamageExtendControl : MonoBehaviour
         /// <summary>
         /// Hit more than once ,So can't Strip.
         /// </summary>
-        MultiHit
+        MultiHit,
+        Lasser
     }
 
     /// <summary>
@@ -320,7 +321,7 @@ public class MonDamageExtendControl : MonoBehaviour
             // Multi-hit parts forward a hit only when the weapon is not already recorded as
             // staying on this hp group, so one swing that touches several nodes of the same group
             // counts once.
-            if (monDirector.monDamageControl.IndexHpType[HpIndex] == MonDamageControl.damageType.MutiHit)
+            if (monDirector.monDamageControl.IndexHpType[HpIndex] == MonDamageExtendControl.ExtendType.MultiHit)
             {
                 // Character and monster weapons clear only their entry for this node through
                 // TrExit; other attackers, such as bullets, have every entry whose id before '#'

@@ -1483,7 +1483,7 @@ public class MonDirector : UnitDirector
     /// </summary>
     protected void actLoadEfx_GetAura(SkillAura auraNode)
     {
-        if (auraNode.Type == SkillAura.AuraTypes.skillAction)
+        if (auraNode.Type == SkillAura.AuraTypes.skillActive)
         {
             if (isActing)
             {

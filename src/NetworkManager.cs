@@ -288,7 +288,7 @@ public class NetworkManager : MonoBehaviour {
 	}
 
 	//-------------------------------------------------------------------
-	public static void Request(string requestTitle, string path, int connectionId, Action<string> responseAction, Action errorAction, bool sendDeviceId, params string[] parameter){
+	public static void Request(string requestTitle, string path, int connectionId, Action<string> responseAction, System.Action errorAction, bool sendDeviceId, params string[] parameter){
 		// The lobby takes priority over the play screen. The same check is repeated in the
 		// callback so that connectEnd goes to whichever screen is present when the reply arrives.
 		if (UILobby.main != null) {

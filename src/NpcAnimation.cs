@@ -8,6 +8,7 @@ using System.Collections.Generic;
 public class NpcAnimation : MonoBehaviour {
 	public NpcDirector npcDirector;
 	public enum states{Idle=0,Relax=5,Talk=10,Event=100}
+	public static class State{ public const states Idel = states.Idle; }
 	public states state;
 	public int currentCallbackId;
 	public int RelaxAmount=0;public int TalkAmount=0;

@@ -89,7 +89,7 @@ public class ProcessManager
 			_damagePoint *= testDmgMultiplier_Mon;
 		}
 
-		ClientManager.main.characterDamage(monsterUniqueId,actionID,damageScrollDirection,Element.types.Physical,_damagePoint,(_damageCalculator.isCriticalDamage)? ClientManager.damagePointTypes.critical : ClientManager.damagePointTypes.additive,true,0);
+		ClientManager.main.characterDamage(monsterUniqueId,actionID,damageScrollDirection,Element.types.Physical,_damagePoint,(_damageCalculator.isCriticalDamage)? ClientManager.damagePointTypes.playerCriticalDamage : ClientManager.damagePointTypes.playerDamage,true,0);
 		//subtract hp
 		if(DataManager.characterBattleParameter.HP - _damagePoint <= 0)
 		{
@@ -726,7 +726,7 @@ public class ProcessManager
 		}
 
 		//recDamage
-		ClientManager.main.monsterDamage(monsterUniqueId,actionID,characterUniqueId,Element.types.Physical,_damagePoint,(_damageCalculator.isCriticalDamage)? ClientManager.damagePointTypes.criticalWithElement : ClientManager.damagePointTypes.additiveWithElement,damageScrollDirection,1,damageOnPartIndex,_isHurt,_raiseStyle);
+		ClientManager.main.monsterDamage(monsterUniqueId,actionID,characterUniqueId,Element.types.Physical,_damagePoint,(_damageCalculator.isCriticalDamage)? ClientManager.damagePointTypes.monsterCriticalDamage : ClientManager.damagePointTypes.monsterDamage,damageScrollDirection,1,damageOnPartIndex,_isHurt,_raiseStyle);
 
 		// The running damage total per monster feeds the defeat effects below. It has to be added
 		// before HP is checked.

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using UIX;
+using static UIX;
 
 public partial class UICharacterManager : MonoBehaviour
 {

@@ -911,12 +911,12 @@ public partial class UICustomize : MonoBehaviour
         };
 
         //Param: HP
-        playerParamValue_Base[0] = ProcessManager.characterGetParameter_HPMax(false, dbCha, chaData, dsiEquip);
+        playerParamValue_Base[0] = ProcessManager.characterGetParameter_HPMax(false, dbCha, chaData, dsiEquip, new int[0]);
         playerParamText[0].text = playerParamValue_Base[0].ToString();
         //Param: Damage
-        playerParamValue_Base[1] = ProcessManager.characterGetParameter_Attack(false, dbCha, chaData, dsiEquip);
-        playerParamValue_Base[2] = ProcessManager.characterGetParameter_Defend(false, dbCha, chaData, dsiEquip);
-        playerParamValue_Base[3] = ProcessManager.characterGetParameter_CriticalRate(false, dbCha, chaData, dsiEquip);
+        playerParamValue_Base[1] = ProcessManager.characterGetParameter_Attack(false, dbCha, chaData, dsiEquip, new int[0]);
+        playerParamValue_Base[2] = ProcessManager.characterGetParameter_Defend(false, dbCha, chaData, dsiEquip, new int[0]);
+        playerParamValue_Base[3] = ProcessManager.characterGetParameter_CriticalRate(false, dbCha, chaData, dsiEquip, new int[0]);
         // Attack, defence and crit share one text field with one value per line; index 1 and 3
         // texts are not set here.
         playerParamText[2].text = playerParamValue_Base[1] + "\n" + playerParamValue_Base[2] + "\n" + playerParamValue_Base[3];

@@ -27,6 +27,7 @@ public partial class UICustomize : MonoBehaviour
             Quantity    = 1,
             Equipment   = 2,
             Skill       = 3,
+            Upgradable  = 4,
         }
         
         public UIInventoryData ()
@@ -735,7 +736,7 @@ public partial class UICustomize : MonoBehaviour
         {
             Application.Quit();
             // Kill follows Quit so the process ends even if Quit returns without exiting.
-            Process.GetCurrentProcess().Kill();
+            System.Diagnostics.Process.GetCurrentProcess().Kill();
         }
     }
     

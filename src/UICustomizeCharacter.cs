@@ -73,10 +73,10 @@ public partial class UICustomize : MonoBehaviour
 		};
 		
 		// Calculate Character Parameter (Consider Upgrade Effect)
-		playerParamValue_Compare[0] = ProcessManager.characterGetParameter_HPMax(false, dataBaseChar, dataChar, equipSetStateCustom, equipSetUniqueId, equipSetBaseId, passiveSetBaseId, new DataBaseSkill.PassiveMastering[0]);
-		playerParamValue_Compare[1] = ProcessManager.characterGetParameter_Attack(false, dataBaseChar, dataChar, equipSetStateCustom, equipSetUniqueId, equipSetBaseId, passiveSetBaseId, new DataBaseSkill.PassiveMastering[0]);
-		playerParamValue_Compare[2] = ProcessManager.characterGetParameter_Defend(false, dataBaseChar, dataChar, equipSetStateCustom, equipSetUniqueId, equipSetBaseId, passiveSetBaseId, new DataBaseSkill.PassiveMastering[0]);
-		playerParamValue_Compare[3] = ProcessManager.characterGetParameter_CriticalRate(false, dataBaseChar, dataChar, equipSetStateCustom, equipSetUniqueId, equipSetBaseId, passiveSetBaseId, new DataBaseSkill.PassiveMastering[0]);
+		playerParamValue_Compare[0] = ProcessManager.characterGetParameter_HPMax(false, dataBaseChar, dataChar, equipSetStateCustom, equipSetUniqueId, equipSetBaseId, passiveSetBaseId, new int[0]);
+		playerParamValue_Compare[1] = ProcessManager.characterGetParameter_Attack(false, dataBaseChar, dataChar, equipSetStateCustom, equipSetUniqueId, equipSetBaseId, passiveSetBaseId, new int[0]);
+		playerParamValue_Compare[2] = ProcessManager.characterGetParameter_Defend(false, dataBaseChar, dataChar, equipSetStateCustom, equipSetUniqueId, equipSetBaseId, passiveSetBaseId, new int[0]);
+		playerParamValue_Compare[3] = ProcessManager.characterGetParameter_CriticalRate(false, dataBaseChar, dataChar, equipSetStateCustom, equipSetUniqueId, equipSetBaseId, passiveSetBaseId, new int[0]);
 		
 		// Update UI Obj
 		if (playerParamValue_Base[0] != playerParamValue_Compare[0])
@@ -499,7 +499,7 @@ public partial class UICustomize : MonoBehaviour
 			uiInventorySlotData = UIX.BuildInventorySlotUpgrade(ConfigUpgrade.CategoryGroup.Accessory);
 		}
 		
-		uiInventorySlotInitialize(upgradeScrollArea, upgradeInvenSlotSelect, 5, 140f, 5f, UIInventoryData.DisplayLabelModes.None, true);
+		uiInventorySlotInitialize(upgradeScrollArea, upgradeInvenSlotSelect, 5, 140f, 5f, UIInventoryData.DisplayLabelModes.Upgradable, true);
 	}
 	public void upgradeExit()
 	{

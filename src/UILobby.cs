@@ -1634,7 +1634,7 @@ public class UILobby : MonoBehaviour
     {
         // The notice goes to whichever UI canvas exists. The method returns false for guests even
         // when neither exists.
-        if (DataManager.dataAccount.accountType == DataStateAccount.Types.Guest)
+        if (DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.Guest)
         {
             if (UICustomize.main != null)
             {

@@ -29,6 +29,10 @@ public class UINotice : MonoBehaviour {
     private float TimeLastFrame = 0.0f;
 
     // methods
+    public static void Open(Canvas canvas, string title, string content, Component nCallbackComponent) {
+        Open(canvas, title, content, nCallbackComponent, new bool[] {true, false, false}, new string[] {"OK", string.Empty, string.Empty}, new string[] {string.Empty, string.Empty, string.Empty}, new object[] {null, null, null});
+    }
+
     public static void Open(Canvas canvas, string title, string content, Component nCallbackComponent, bool[] nButtonFlags, string[] nButtonLabels, string[] nCallbackMethods, object[] nCallbackObjects) {
         // The prefab is created once under the first canvas given; later canvases are ignored.
         if(main == null) {

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using UICustomize;
+using static UICustomize;
 using UnityEngine.UI;
 
 public class UIPlay : MonoBehaviour

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
-using UIX;
+using static UIX;
 
 public class UIShop : MonoBehaviour
 {
@@ -1531,6 +1531,7 @@ public class UIShop : MonoBehaviour
     /// Checkout UI method, 0 for platform specific, 1 for currency, 2 for coins.
     /// </summary>
     public int shopCheckoutMethod = 0;
+    public static class ModeCheckout { public const int UsingSapphires = 1; }
 
     /// <summary>
     /// Group to handle checkout fading.

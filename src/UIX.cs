@@ -33,7 +33,7 @@ public class UIX {
 		/// Sets fade, alpha and active state to match newEnabled at once, with no fade-in or
 		/// fade-out.
 		/// </summary>
-		public void initial(CanvasGroup newCanvasGroup, bool newEnabled){
+		public void initial(CanvasGroup newCanvasGroup, bool newEnabled = false){
 			this.canvasGroup = newCanvasGroup;
 			this.enabled = newEnabled;
 			this.tab = 0;

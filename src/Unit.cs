@@ -390,7 +390,7 @@ public class Unit : MonoBehaviour {
 			else{
 				// Element sounds only override the hit sound when the element is not none and the
 				// override flag is set.
-				if (element != Element.types.none && overrideDamageSFXOnElement) {
+				if (element != Element.types.None && overrideDamageSFXOnElement) {
 					attackerEfxDmgMessageName = attackerEfxDmgMessageName + "SFX";
 				}
 				else{
@@ -428,7 +428,7 @@ public class Unit : MonoBehaviour {
 				attackerNoSFX = true;
 			}
 			else{
-				if (element != Element.types.none && overrideDamageSFXOnElement) {
+				if (element != Element.types.None && overrideDamageSFXOnElement) {
 					attackerNoSFX = true;
 				}
 				else{

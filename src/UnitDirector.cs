@@ -12,7 +12,7 @@ public class UnitDirector : MonoBehaviour
 	/// <summary>
 	/// Prop is 5, so values 3 and 4 are not used by any member.
 	/// </summary>
-	public enum types		{ Character, Monster, NPC, Prop=5 }
+	public enum types		{ Character, Monster, NPC, Prop=5, Player=Character }
 	
 	public CharacterController unitControl;
 	public Transform thisTransform;
