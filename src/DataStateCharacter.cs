@@ -99,7 +99,7 @@ public class DataStateCharacter
 	}
 
 	/// <summary>
-	/// Refresh is needed when there are no quests or questTime falls in a different month than now.
+	/// Refresh is needed when there are no quests or questTime falls on a different day than now.
 	/// </summary>
 	public bool ChkRefreshQuest()
 	{

@@ -1,0 +1,7 @@
+/// <summary>
+/// How a unit jumps (UnitDirector.jumpMode).
+/// </summary>
+public enum JumpModes
+{
+	Normal
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An edge of the AI path graph.
+/// </summary>
+public class aiPathEdge
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// A node of the AI path graph.
+/// </summary>
+public class aiPathNode
+{
+}
