@@ -14,7 +14,14 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UIBehaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public Material material { get; set; }
+		// Unset, a graphic draws with the one default UI material, shared by every graphic.
+		static Material defaultMaterial;
+		Material m_Material;
+		public Material material
+		{
+			get { return this.m_Material != null ? this.m_Material : (defaultMaterial != null ? defaultMaterial : (defaultMaterial = new Material(new Shader()))); }
+			set { this.m_Material = value; }
+		}
 		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform { get { return this.transform as RectTransform; } }
 	}

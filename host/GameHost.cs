@@ -1,0 +1,303 @@
+// The start program that stands in for the engine's player: it sets up the engine stand-in (paths,
+// scenes, prefabs, assets), loads the first scene and runs the typed commands that stand in for
+// the screen and its buttons. The tests drive the same start in-process.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Host
+{
+	public static class GameHost
+	{
+		// Set by the quit command.
+		public static bool QuitRequested { get; private set; }
+
+		// A device build reading the repository's Resources folder; the saves go to the given folder.
+		public static void Setup(string persistentDataPath)
+		{
+			EngineHost.Reset();
+			Directory.CreateDirectory(persistentDataPath);
+			EngineHost.PersistentDataPath = persistentDataPath;
+			EngineHost.ResourcesPath = FindResources();
+			EngineHost.IsEditor = false;
+			QuitRequested = false;
+			Scenes.Register();
+			Content.Register();
+		}
+
+		// The folder holding Resources/Config/SystemConfig, up from the current folder, then from the program's.
+		static string FindResources()
+		{
+			foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+			{
+				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+				{
+					string candidate = Path.Combine(d.FullName, "Resources");
+					if (File.Exists(Path.Combine(candidate, "Config", "SystemConfig.json")))
+					{
+						return candidate;
+					}
+				}
+			}
+			return null;
+		}
+
+		// The engine loads the first scene of the build.
+		public static void Start()
+		{
+			EngineHost.LoadScene("scn000_Initialize");
+		}
+
+		// One command line; returns what it printed. "<Component>.<method> [args]" calls that public
+		// method on the live component (a button's click); "type <text>" types on the open touch
+		// keyboard; "wait <seconds>" runs frames; "texts" prints the screen; "quit" ends.
+		public static string Execute(string commandLine)
+		{
+			List<string> words = Split(commandLine);
+			if (words.Count == 0)
+			{
+				return string.Empty;
+			}
+			string command = words[0];
+			words.RemoveAt(0);
+			if (command == "quit")
+			{
+				QuitRequested = true;
+				return string.Empty;
+			}
+			if (command == "wait")
+			{
+				EngineHost.Run(words.Count > 0 ? float.Parse(words[0], CultureInfo.InvariantCulture) : 0f);
+				return string.Empty;
+			}
+			if (command == "texts")
+			{
+				return Texts();
+			}
+			if (command == "type")
+			{
+				return TypeOnKeyboard(string.Join(" ", words));
+			}
+			int dot = command.IndexOf('.');
+			if (dot > 0)
+			{
+				return Call(command.Substring(0, dot), command.Substring(dot + 1), words);
+			}
+			return "Unknown command: " + command + Environment.NewLine;
+		}
+
+		// Types the text on the open touch keyboard and closes it (done), as the player would.
+		static string TypeOnKeyboard(string text)
+		{
+			foreach (GameObject go in EngineHost.Objects())
+			{
+				foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+				{
+					for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+					{
+						foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+						{
+							TouchScreenKeyboard keyboard = f.FieldType == typeof(TouchScreenKeyboard) ? (TouchScreenKeyboard)f.GetValue(mb) : null;
+							if (keyboard != null && !keyboard.done)
+							{
+								keyboard.text = text;
+								keyboard.done = true;
+								return string.Empty;
+							}
+						}
+					}
+				}
+			}
+			return "No touch keyboard is open" + Environment.NewLine;
+		}
+
+		// Words split at spaces; double quotes keep a string with spaces together.
+		static List<string> Split(string line)
+		{
+			List<string> words = new List<string>();
+			StringBuilder word = null;
+			bool quoted = false;
+			foreach (char ch in line.Trim())
+			{
+				if (ch == '"')
+				{
+					quoted = !quoted;
+					word = word ?? new StringBuilder();
+				}
+				else if (char.IsWhiteSpace(ch) && !quoted)
+				{
+					if (word != null)
+					{
+						words.Add(word.ToString());
+						word = null;
+					}
+				}
+				else
+				{
+					word = (word ?? new StringBuilder()).Append(ch);
+				}
+			}
+			if (word != null)
+			{
+				words.Add(word.ToString());
+			}
+			return words;
+		}
+
+		// Calls a public method of the live component of that type, as a button wired in the scene would.
+		static string Call(string typeName, string methodName, List<string> args)
+		{
+			MonoBehaviour target = null;
+			foreach (GameObject go in EngineHost.Objects())
+			{
+				foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>())
+				{
+					if (mb.GetType().Name == typeName && (target == null || (Live(mb) && !Live(target))))
+					{
+						target = mb;
+					}
+				}
+			}
+			if (target == null)
+			{
+				return "No live component " + typeName + Environment.NewLine;
+			}
+			foreach (MethodInfo m in target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public))
+			{
+				ParameterInfo[] parameters = m.GetParameters();
+				if (m.Name != methodName || parameters.Length != args.Count)
+				{
+					continue;
+				}
+				object[] values = new object[args.Count];
+				bool converted = true;
+				for (int i = 0; i < args.Count && converted; i++)
+				{
+					converted = Convert(args[i], parameters[i].ParameterType, out values[i]);
+				}
+				if (!converted)
+				{
+					continue;
+				}
+				object result;
+				try
+				{
+					result = m.Invoke(target, values);
+				}
+				catch (TargetInvocationException e)
+				{
+					Debug.LogException(e.InnerException ?? e);
+					return string.Empty;
+				}
+				if (result is IEnumerator)
+				{
+					target.StartCoroutine((IEnumerator)result);
+					return string.Empty;
+				}
+				return m.ReturnType == typeof(void) ? string.Empty : result + Environment.NewLine;
+			}
+			return "No public method " + typeName + "." + methodName + " taking " + args.Count + " argument(s) of these values" + Environment.NewLine;
+		}
+
+		static bool Live(MonoBehaviour mb)
+		{
+			return mb.enabled && mb.gameObject.activeInHierarchy;
+		}
+
+		// int, float, bool and string; a parameter of type object (a button's boxed value) takes
+		// the first of these the word reads as.
+		static bool Convert(string word, Type type, out object value)
+		{
+			int i;
+			float f;
+			bool b;
+			value = null;
+			if (type == typeof(string))
+			{
+				value = word;
+			}
+			else if (type == typeof(int) && int.TryParse(word, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+			{
+				value = i;
+			}
+			else if (type == typeof(float) && float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+			{
+				value = f;
+			}
+			else if (type == typeof(bool) && bool.TryParse(word, out b))
+			{
+				value = b;
+			}
+			else if (type == typeof(object))
+			{
+				if (int.TryParse(word, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+				{
+					value = i;
+				}
+				else if (float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
+				{
+					value = f;
+				}
+				else if (bool.TryParse(word, out b))
+				{
+					value = b;
+				}
+				else
+				{
+					value = word;
+				}
+			}
+			else if (type.IsEnum && int.TryParse(word, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+			{
+				value = Enum.ToObject(type, i);
+			}
+			else
+			{
+				return false;
+			}
+			return true;
+		}
+
+		// The screen: each shown panel (an active CanvasGroup, not counting those inside another)
+		// in brackets and the text of each active UI Text, by its place in the hierarchy.
+		static string Texts()
+		{
+			StringBuilder screen = new StringBuilder();
+			foreach (GameObject go in EngineHost.Objects())
+			{
+				if (go.transform.parent == null && go.activeSelf)
+				{
+					Walk(go.transform, go.name, false, screen);
+				}
+			}
+			return screen.ToString();
+		}
+
+		static void Walk(Transform t, string path, bool inPanel, StringBuilder screen)
+		{
+			if (t.GetComponent<CanvasGroup>() != null && !inPanel)
+			{
+				screen.Append('[').Append(path).Append(']').AppendLine();
+				inPanel = true;
+			}
+			Text text = t.GetComponent<Text>();
+			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+			{
+				screen.Append(path).Append(": ").Append(text.text.Replace("\n", "\\n")).AppendLine();
+			}
+			foreach (Transform child in t)
+			{
+				if (child.gameObject.activeSelf)
+				{
+					Walk(child, path + "/" + child.name, inPanel, screen);
+				}
+			}
+		}
+	}
+}
