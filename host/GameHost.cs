@@ -48,10 +48,15 @@ namespace Host
 			return null;
 		}
 
-		// The engine loads the first scene of the build.
-		public static void Start()
+		// The engine loads the first scene of the build; a server address given here replaces the
+		// one the settings name (the first scene has loaded them, and asks the server after its splash).
+		public static void Start(string server = null)
 		{
 			EngineHost.LoadScene("scn000_Initialize");
+			if (server != null)
+			{
+				Config.systemConfig.server = server;
+			}
 		}
 
 		// One command line; returns what it printed. "<Component>.<method> [args]" calls that public

@@ -11,13 +11,14 @@ namespace Host
 {
 	public static class Program
 	{
-		// Argument: the folder for the device's saves (default: under the user's local data).
+		// Arguments: the folder for the device's saves (default: under the user's local data), and
+		// a server address in place of the one in Resources/Config/SystemConfig.
 		public static void Main(string[] args)
 		{
 			string persistentDataPath = args.Length > 0 ? args[0]
 				: Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game-host");
 			GameHost.Setup(persistentDataPath);
-			GameHost.Start();
+			GameHost.Start(args.Length > 1 ? args[1] : null);
 
 			// Lines are read on a thread of their own, so frames go on while nobody types; the end
 			// of the input quits.
