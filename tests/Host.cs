@@ -74,14 +74,14 @@ namespace Tests
 		{
 			get
 			{
-				for (DirectoryInfo d = new DirectoryInfo(AppContext.BaseDirectory); d != null; d = d.Parent)
+				foreach (System.Reflection.AssemblyMetadataAttribute a in typeof(Device).Assembly.GetCustomAttributes(typeof(System.Reflection.AssemblyMetadataAttribute), false))
 				{
-					if (File.Exists(Path.Combine(d.FullName, "Game.slnx")))
+					if (a.Key == "Repository")
 					{
-						return d.FullName;
+						return a.Value;
 					}
 				}
-				throw new DirectoryNotFoundException("Game.slnx");
+				throw new DirectoryNotFoundException("Repository");
 			}
 		}
 	}
