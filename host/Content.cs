@@ -13,6 +13,22 @@ namespace Host
 		// The bones a character template names for the code (weapon, carry and head nodes).
 		static readonly string[] characterBones = new string[] { "B_Spine2", "B_Head", "B_R_Weapon", "B_L_Weapon" };
 
+		// The clips the code plays in a battle, which a model lists with their motion curves.
+		static readonly string[] characterClips = new string[]
+		{
+			"ActIdle", "ActRelax0", "ActRelax1", "ActRelax2", "ActRelax3", "MoveRunMax", "MoveSprint", "MoveBreak", "MoveFloat",
+			"JumpDownMax", "JumpLand", "ActDodge", "ActBlockGround", "ActBlockAir", "ActHurtGround", "ActHurtAir",
+			"ActBounceForward", "ActBounceBackward", "ActBounceForwardEnd", "ActBounceBackwardEnd", "ActFallForward",
+			"ActFallBackward", "ActAwakeForward", "ActAwakeBackward", "ActMercDashForward", "ActMercDashBackward",
+			"MissionComplete1", "MissionComplete2"
+		};
+		static readonly string[] monsterClips = new string[]
+		{
+			"ActIdle", "Ambush", "MoveRunMin", "MoveRunMax", "Turn_L", "Turn_R", "JumpStart", "JumpUp", "JumpMid", "JumpDown",
+			"JumpLand", "ActHurtGround", "ActHurtGround_L", "ActHurtGround_R", "ActHurtAir", "ActBounceForward",
+			"ActBounceBack", "ActFallForward", "ActFallBack", "ActFallLoop", "ActAwakeForward", "ActAwakeBack", "ActDead"
+		};
+
 		// Effect prefabs of the Resources folder whose components or children the code reads:
 		// path (or the start of one) -> the components of the root, or a child named by "/name".
 		static readonly KeyValuePair<string, object[]>[] effects = new KeyValuePair<string, object[]>[]
@@ -141,6 +157,8 @@ namespace Host
 				PreSetupMonster monster = root.AddComponent<PreSetupMonster>();
 				Wiring.Wire(root);
 				monster.objCore = null;
+				monster.AnimationName = monsterClips;
+				monster.AnimationMontionCurve = Curves(monsterClips.Length);
 				SkinnedMesh(monster.Renderer.gameObject);
 			}
 			else if (bundleName.StartsWith("asb_cha", StringComparison.Ordinal))
@@ -161,11 +179,25 @@ namespace Host
 					SkinnedMesh(part.gameObject);
 				}
 				SkinnedMesh(character.combineRenderer.gameObject);
+				character.animationName = characterClips;
+				character.animationMontionCurve = Curves(characterClips.Length);
 			}
 			else
 			{
 				Wiring.Wire(root);
 			}
+		}
+
+		// Blank motion curves: no turn, move or damage switch at any time.
+		static UnitMotionCurve[] Curves(int count)
+		{
+			UnitMotionCurve[] curves = new UnitMotionCurve[count];
+			for (int i = 0; i < count; i++)
+			{
+				curves[i] = new UnitMotionCurve();
+				Wiring.FillValues(curves[i]);
+			}
+			return curves;
 		}
 
 		static GameObject Child(GameObject parent, string name)

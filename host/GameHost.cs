@@ -61,7 +61,8 @@ namespace Host
 
 		// One command line; returns what it printed. "<Component>.<method> [args]" calls that public
 		// method on the live component (a button's click); "type <text>" types on the open touch
-		// keyboard; "wait <seconds>" runs frames; "texts" prints the screen; "quit" ends.
+		// keyboard; "tap <text>" taps the row or label showing that text; "wait <seconds>" runs
+		// frames; "texts" prints the screen; "quit" ends.
 		public static string Execute(string commandLine)
 		{
 			List<string> words = Split(commandLine);
@@ -88,6 +89,10 @@ namespace Host
 			if (command == "type")
 			{
 				return TypeOnKeyboard(string.Join(" ", words));
+			}
+			if (command == "tap")
+			{
+				return Tap(string.Join(" ", words));
 			}
 			int dot = command.IndexOf('.');
 			if (dot > 0)
@@ -120,6 +125,59 @@ namespace Host
 				}
 			}
 			return "No touch keyboard is open" + Environment.NewLine;
+		}
+
+		// Taps what shows the text, as a finger on it would: the press and release go to the touch
+		// area (a pointer handler) of the row or label holding the first shown UI Text whose line
+		// of "texts" ("path: text") contains it.
+		static string Tap(string shown)
+		{
+			List<KeyValuePair<string, Text>> texts = new List<KeyValuePair<string, Text>>();
+			foreach (GameObject go in EngineHost.Objects())
+			{
+				if (go.transform.parent == null && go.activeSelf)
+				{
+					ShownTexts(go.transform, go.name, texts);
+				}
+			}
+			foreach (KeyValuePair<string, Text> line in texts)
+			{
+				Transform row = line.Value.transform.parent;
+				if (row == null || row.parent == null || !(line.Key + ": " + line.Value.text.Replace("\n", "\\n")).Contains(shown))
+				{
+					continue;
+				}
+				foreach (MonoBehaviour area in row.GetComponentsInChildren<MonoBehaviour>())
+				{
+					if (area is UnityEngine.EventSystems.IPointerUpHandler)
+					{
+						UnityEngine.EventSystems.PointerEventData data = new UnityEngine.EventSystems.PointerEventData(null);
+						if (area is UnityEngine.EventSystems.IPointerDownHandler)
+						{
+							((UnityEngine.EventSystems.IPointerDownHandler)area).OnPointerDown(data);
+						}
+						((UnityEngine.EventSystems.IPointerUpHandler)area).OnPointerUp(data);
+						return string.Empty;
+					}
+				}
+			}
+			return "Nothing to tap shows " + shown + Environment.NewLine;
+		}
+
+		static void ShownTexts(Transform t, string path, List<KeyValuePair<string, Text>> texts)
+		{
+			Text text = t.GetComponent<Text>();
+			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
+			{
+				texts.Add(new KeyValuePair<string, Text>(path, text));
+			}
+			foreach (Transform child in t)
+			{
+				if (child.gameObject.activeSelf)
+				{
+					ShownTexts(child, path + "/" + child.name, texts);
+				}
+			}
 		}
 
 		// Words split at spaces; double quotes keep a string with spaces together.

@@ -54,6 +54,18 @@ namespace Host
 			{ "Pathfinder.lobbyPlayer_ChaObject", Scenes.CharacterPrefab }
 		};
 
+		// Parts declared after a row of groups that sit in one panel of that row, shown and hidden
+		// with it: Type.field -> the group field (with an index for an array of groups).
+		static readonly Dictionary<string, string> panelFields = new Dictionary<string, string>
+		{
+			{ "UICustomize.questUI", "profileTabContentGroup[0]" },
+			{ "UICustomize.rankScrollArea", "rankShareContentGroup" },
+			{ "UICustomize.leaderLeagueObject", "rankShareContentGroup" },
+			{ "UICustomize.leaderLeagueText", "rankShareContentGroup" },
+			// The upgrade's detail texts, declared after the group of its success effect.
+			{ "UICustomize.upgradeUP_Text", "upgradeShareContentGroup" }
+		};
+
 		// Wires every game component under the roots (one scene, or one prefab).
 		public static void Wire(params GameObject[] roots)
 		{
@@ -129,6 +141,11 @@ namespace Host
 						string key = c.GetType().Name + "." + f.Name;
 						string declaredKey = t.Name + "." + f.Name;
 						Transform holder = group != null && !isGroup ? group : c.transform;
+						string panel;
+						if (panelFields.TryGetValue(key, out panel))
+						{
+							holder = Panel(c, panel);
+						}
 						object value = f.GetValue(c);
 						object filled = this.Fill(value, f.FieldType, f.Name, holder, c.transform, lengths.ContainsKey(declaredKey) ? declaredKey : key, true);
 						if (!ReferenceEquals(filled, value))
@@ -142,6 +159,18 @@ namespace Host
 						afterGroup = isGroup;
 					}
 				}
+			}
+
+			// The object of a group field already wired: "name" or "name[index]".
+			static Transform Panel(Component c, string panel)
+			{
+				int bracket = panel.IndexOf('[');
+				object value = c.GetType().GetField(bracket < 0 ? panel : panel.Substring(0, bracket)).GetValue(c);
+				if (bracket >= 0)
+				{
+					value = ((Array)value).GetValue(int.Parse(panel.Substring(bracket + 1, panel.Length - bracket - 2)));
+				}
+				return ((Component)value).transform;
 			}
 
 			// Returns the value the scene would hold for a field whose current value is value.
@@ -292,7 +321,8 @@ namespace Host
 						return same;
 					}
 				}
-				if (IsGameType(type))
+				// A part is the panel's own; another game type is found in the scene or prefab.
+				if (IsGameType(type) && !partTypes.ContainsKey(type))
 				{
 					foreach (Component c in this.components)
 					{
@@ -301,10 +331,7 @@ namespace Host
 							return c;
 						}
 					}
-					if (!partTypes.ContainsKey(type))
-					{
-						return null;
-					}
+					return null;
 				}
 				bool ui = holder is RectTransform || typeof(UnityEngine.EventSystems.UIBehaviour).IsAssignableFrom(type) || type == typeof(RectTransform)
 					|| type == typeof(CanvasGroup) || type == typeof(Canvas) || type == typeof(CanvasRenderer);

@@ -133,11 +133,11 @@ public static class MathX
 	}
 
 	/// <summary>
-	/// The smallest id from 0 up that is not in usedIds.
+	/// The smallest id from 1 up that is not in usedIds (UIX reads 0 as an empty entry).
 	/// </summary>
 	public static int GetUniqueId(List<int> usedIds)
 	{
-		int id = 0;
+		int id = 1;
 		while (usedIds.Contains(id))
 		{
 			id++;

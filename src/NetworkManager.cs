@@ -45,7 +45,6 @@ public class NetworkManager : MonoBehaviour {
 					UIInitialize.main.loginAuthenticationFail();
 				}
 				Debug.Log("transferData succeed");
-				UIInitialize.main.loginAuthenticationComplete();
 			}else{
 				Debug.Log("transferData failed" + res.DataAsText);
 				UIInitialize.main.loginAuthenticationFail();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -35,6 +36,12 @@ namespace Tests
 	{
 		public readonly string SavesFolder = Path.Combine(Path.GetTempPath(), "device-" + Guid.NewGuid().ToString("N"));
 
+		// Variables set for the program's process (e.g. FB_ACCESS_TOKEN, the Facebook sign-in).
+		public readonly Dictionary<string, string> Environment = new Dictionary<string, string>();
+
+		// The server the program talks to; null = the shared stand-in.
+		public string ServerUrl;
+
 		public string Run(params string[] commands)
 		{
 			string host = Path.Combine(AppContext.BaseDirectory, "Host.dll");
@@ -48,7 +55,11 @@ namespace Tests
 			};
 			start.ArgumentList.Add(host);
 			start.ArgumentList.Add(this.SavesFolder);
-			start.ArgumentList.Add(Server.Url);
+			start.ArgumentList.Add(this.ServerUrl ?? Server.Url);
+			foreach (KeyValuePair<string, string> variable in this.Environment)
+			{
+				start.Environment[variable.Key] = variable.Value;
+			}
 			using (System.Diagnostics.Process process = System.Diagnostics.Process.Start(start))
 			{
 				System.Threading.Tasks.Task<string> error = process.StandardError.ReadToEndAsync();
