@@ -34,15 +34,15 @@ public class DataBaseItemEquipment : DataBaseItem
         Staff = 0x02,
         Knuckle = 0x03,
 
-        Chest = 0x30,
-        Gauntlet = 0x31,
         Armor = 0x32,
         Suit = 0x33,
         Robe = 0x34,
         Vestment = 0x35,
+        Chest = Armor,
+        Gauntlet = Armor,
 
         Headgear = 0x46,
-        Hat = 0x47,
+        Hat = Headgear,
         Talisman = 0x50,
         Amulet = 0x51,
         Ring = 0x52,

@@ -9,9 +9,9 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The rules the game's state rests on, through the game's own code in-process: the guest save,
-	/// mail attachments, battle rewards at the level cap, equipment upgrades and the battle stats
-	/// they feed, the settings files, the data records' paths and the action keys.
+	/// The rules the game's state rests on, through the game's own code in-process: mail attachments
+	/// and the guest save, battle rewards at the level cap, upgraded gear in the battle stats, the
+	/// battle's groups, the settings files, the data records' paths and the action keys.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class DataRuleTests : IDisposable
@@ -22,40 +22,9 @@ namespace Tests
 		}
 
 		[Fact]
-		public void GuestAccountSurvivesARestart()
+		public void MailAttachmentIsTakenOnlyWhenItFitsAndTheGuestSaveKeepsIt()
 		{
 			string saves = InProcessGame.Start();
-			NetworkManager.main.Guest_Initialize();
-			DataStateAccount fresh = DataManager.dataAccount;
-			Assert.Equal(DataStateAccount.AccountTypes.Guest, fresh.accountType);
-			Assert.Equal(fresh.chaSlotTotal, fresh.dataCharacters.Count);
-			Assert.All(fresh.dataCharacters, c => Assert.Equal(DataStateCharacter.States.Empty, c.State));
-			NetworkManager.main.reqCreateCharacter(0, 200, "Archer_01");
-			string device = DataManager.main.getDeviceID();
-
-			InProcessGame.Start(saves);
-			NetworkManager.main.Guest_Initialize();
-
-			// The device keeps its id, which the transfer of this save sends.
-			Assert.Equal(device, DataManager.main.getDeviceID());
-
-			DataStateAccount account = DataManager.dataAccount;
-			Assert.Equal(DataStateAccount.AccountTypes.Guest, account.accountType);
-			DataStateCharacter archer = account.getCurrentCharacter();
-			Assert.NotNull(archer);
-			Assert.Equal("Archer_01", archer.Name);
-			Assert.Equal(DataBaseCharacter.types.Archer, archer.classType);
-			Assert.Equal(DataBase.AccessData<DataBasePlayer>(0).GetStaminaMax(1), archer.stv);
-			Assert.Equal(ConfigCharacter.GetData().default200.dataSkill.Select(s => s.id), archer.dataSkill.Select(s => s.id));
-			// The starting gear: the bow and the suit, owned and worn.
-			Assert.Equal(new[] { 301000, 351000 }, archer.equipmentSetBase.Take(2));
-			Assert.Equal(new[] { 301000, 351000 }, archer.equipmentSet.Take(2).Select(uid => account.getItemEquipment(uid).id));
-		}
-
-		[Fact]
-		public void MailAttachmentIsTakenOnlyWhenItFitsTheInventory()
-		{
-			InProcessGame.Start();
 			NetworkManager.main.Guest_Initialize();
 			DataStateAccount account = DataManager.dataAccount;
 			account.inventorySlot = 4;
@@ -86,9 +55,18 @@ namespace Tests
 
 			Assert.Equal(new[] { "30x99", "30x6" }, account.dataItemUsable.Select(i => i.id + "x" + i.quan));
 			Assert.Equal(new[] { 2 }, account.dataMails.Select(m => m.id));
-			DataStateAccount saved = JsonUtility.FromJson<DataStateAccount>(DataManager.GetGuestDataJSON());
-			Assert.Equal(2, saved.dataItemEquipment.Count);
-			Assert.Equal(new[] { 2 }, saved.dataMails.Select(m => m.id));
+
+			// The next start on this device loads the guest as the mail left it.
+			string device = DataManager.main.getDeviceID();
+			InProcessGame.Start(saves);
+			NetworkManager.main.Guest_Initialize();
+			DataStateAccount loaded = DataManager.dataAccount;
+			Assert.Equal(DataStateAccount.AccountTypes.Guest, loaded.accountType);
+			Assert.Equal(new[] { "30x99", "30x6" }, loaded.dataItemUsable.Select(i => i.id + "x" + i.quan));
+			Assert.Equal(account.dataItemEquipment.Select(e => e.id + "/" + e.uid), loaded.dataItemEquipment.Select(e => e.id + "/" + e.uid));
+			Assert.Equal(31, Assert.Single(loaded.dataMails).itemUsable[0].id);
+			// The device keeps its id, which a transfer of this save sends.
+			Assert.Equal(device, DataManager.main.getDeviceID());
 		}
 
 		[Fact]

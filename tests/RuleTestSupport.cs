@@ -125,7 +125,6 @@ namespace Tests
 	{
 		public string Method;
 		public string Path;
-		public string Cookie;
 		// Form fields in the order they were sent.
 		public List<KeyValuePair<string, string>> Fields = new List<KeyValuePair<string, string>>();
 
@@ -211,8 +210,7 @@ namespace Tests
 			ReceivedRequest request = new ReceivedRequest
 			{
 				Method = context.Request.HttpMethod,
-				Path = context.Request.Url.AbsolutePath,
-				Cookie = context.Request.Headers["Cookie"]
+				Path = context.Request.Url.AbsolutePath
 			};
 			string body;
 			using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))

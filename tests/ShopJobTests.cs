@@ -37,8 +37,8 @@ namespace Tests
 		static string[] CreateAndEnterLobby()
 		{
 			return new string[] { "UICharacterManager.selectCharacter 0", "UICharacterManager.selectCreateCharacter", "wait 1",
-				"UICharacterManager.createSetName", "type " + NewName("Hero"), "wait 0.2", "UICharacterManager.createCharacter", "wait 3",
-				"UICharacterManager.selectEnterLobby", "wait 12" };
+				"UICharacterManager.createSetName", "type " + NewName("Hero"), "wait 0.2", "UICharacterManager.createCharacter", "wait 2",
+				"UICharacterManager.selectEnterLobby", "wait 4" };
 		}
 
 		static string[] Then(params string[][] parts)
@@ -111,6 +111,167 @@ namespace Tests
 			Assert.Contains("leaderLeagueText[4]: 40", output);
 			Assert.Contains("rankRewardTexts[12]: GUILD RANKING REWARD", output);
 			Assert.Contains("rankRewardTexts[3]: 50000", output);
+		}
+	}
+
+	/// <summary>
+	/// The rules jobs 20, 21 and 25 rest on, through the game's own code in-process: a store
+	/// purchase reaches the server only when the store itself completes it, the Shop Buy reply as
+	/// the handler applies it, and a quest unlock as the quest count reads it.
+	/// </summary>
+	[Collection("In-process engine")]
+	public class ShopJobRuleTests : IDisposable
+	{
+		public void Dispose()
+		{
+			InProcessGame.Stop();
+		}
+
+		// A verified account made at the server stand-in through the login screen: a new Facebook
+		// user picks a nickname and registers without a guest save.
+		static void RegisterAtTheServer()
+		{
+			InProcessGame.StartAtLogin(Server.Url);
+			UIInitialize.main.loginMethod(1);
+			Assert.True(EngineHost.RunUntil(() => UIInitialize.main.nickNameGroup.gameObject.activeInHierarchy, 15f));
+			UIInitialize.main.nickNameText.text = "Payer" + Guid.NewGuid().ToString("N").Substring(0, 10);
+			UIInitialize.main.nickNameSetOK();
+			Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.Verified && PremiumShop.initialized, 15f));
+		}
+
+		[Fact]
+		public void OnlyAPurchaseTheStoreCompletesIsGranted()
+		{
+			string token = FB.AccessTokenSetting;
+			try
+			{
+				FB.AccessTokenSetting = "payer" + Guid.NewGuid().ToString("N");
+				RegisterAtTheServer();
+				const string package = "bbm.i.currency.900001.100";
+				int tokens = DataManager.dataAccount.token;
+
+				// The billing stand-in never opens the store: the shop's purchase goes nowhere.
+				Assert.Empty(StoreManager.storeMetaData);
+				StoreManager.main.BuyProductID(package);
+				EngineHost.Run(2f);
+				Assert.Equal(tokens, DataManager.dataAccount.token);
+
+				// Opened by the test, the store lists the package at its price, and still declines a
+				// purchase the game starts.
+				TestStore.Initialize(0.99m, "USD");
+				ProductMetadata metadata = StoreManager.storeMetaData[package];
+				Assert.Equal(0.99m, metadata.localizedPrice);
+				StoreManager.main.BuyProductID(package);
+				EngineHost.Run(2f);
+				Assert.Equal(tokens, DataManager.dataAccount.token);
+
+				// Paid through the store (its product id is the listed title): StoreManager validates
+				// the receipt and the server grants the package.
+				Assert.Equal(PurchaseProcessingResult.Complete, TestStore.CompletePurchase(metadata.localizedTitle));
+				Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.token == tokens + 100, 10f));
+			}
+			finally
+			{
+				FB.AccessTokenSetting = token;
+			}
+		}
+
+		[Fact]
+		public void ShopBuyReplyAppliesWhatItCarriesAndEventZeroChangesNothing()
+		{
+			string character = "{\"State\":1,\"Name\":\"Rowan_Blade\",\"classType\":100}";
+			string empty = "{\"State\":0,\"Name\":\"\"}";
+			using (Loopback server = new Loopback(delegate(ReceivedRequest r)
+			{
+				switch (r.Field("productKey"))
+				{
+					case "bbm.i.expand.900300.1":
+						return new Answer { Body = "{\"event\":1,\"token\":0,\"beru\":500,\"character\":\"{\\\"data\\\":[" + character.Replace("\"", "\\\"") + "," + empty.Replace("\"", "\\\"") + "]}\"}" };
+					case "bbm.i.item.30.5":
+						return new Answer { Body = "{\"event\":1,\"token\":50,\"beru\":500,\"mail\":\"{\\\"id\\\":7,\\\"title\\\":\\\"Purchase\\\",\\\"itemUsable\\\":[{\\\"id\\\":30,\\\"quan\\\":5}]}\"}" };
+					case "bbm.i.expand.900200.5":
+						return new Answer { Body = "{\"event\":1,\"token\":30,\"beru\":500,\"invenSlot\":65}" };
+					case "bbm.i.avatar.300009.1":
+						return new Answer { Body = "{\"event\":0}" };
+				}
+				return null;
+			}))
+			{
+				InProcessGame.Start();
+				Config.systemConfig.server = server.Url;
+				DataStateAccount account = DataManager.dataAccount;
+				account.accountType = DataStateAccount.AccountTypes.Verified;
+				account.token = 50;
+				account.beru = 1000;
+
+				NetworkManager.main.reqShopBuyItem("item", 1, "bbm.i.item.30.5", 2);
+				Assert.True(EngineHost.RunUntil(() => account.dataMails.Count == 1, 10f));
+				Assert.Equal(500, account.beru);
+				Assert.Equal(new[] { "30x5" }, account.dataMails[0].itemUsable.Select(i => i.id + "x" + i.quan));
+
+				NetworkManager.main.reqShopBuyItem("expand", 1, "bbm.i.expand.900200.5", 1);
+				Assert.True(EngineHost.RunUntil(() => account.inventorySlot == 65, 10f));
+				Assert.Equal(30, account.token);
+
+				// The slot count follows the character list the reply carries.
+				NetworkManager.main.reqShopBuyItem("expand", 1, "bbm.i.expand.900300.1", 1);
+				Assert.True(EngineHost.RunUntil(() => account.token == 0, 10f));
+				Assert.Equal(2, account.chaSlotTotal);
+				Assert.Equal(new[] { "Rowan_Blade", string.Empty }, account.dataCharacters.Select(c => c.Name));
+
+				// Too little currency: nothing of the account changes.
+				NetworkManager.main.reqShopBuyItem("avatar", 1, "bbm.i.avatar.300009.1", 1);
+				Assert.True(EngineHost.RunUntil(() => server.Requests.Count == 4, 10f));
+				EngineHost.Run(0.5f);
+				Assert.Equal(new[] { 0, 500, 65, 2, 1 }, new[] { account.token, account.beru, account.inventorySlot, account.chaSlotTotal, account.dataMails.Count });
+
+				// Each request names the store, the product type, the key and the pay method.
+				ReceivedRequest first = server.Requests.First();
+				Assert.Equal(new[] { "device", "mode", "store", "productType", "productKey", "payMethod" }, first.Fields.Select(f => f.Key).ToArray());
+				Assert.Equal(new[] { "buyItem", "item", "1", "bbm.i.item.30.5", "2" }, first.Fields.Skip(1).Select(f => f.Value).ToArray());
+			}
+		}
+
+		[Fact]
+		public void UnlockingAFollowUpSpendsTheTokensAndCountsItAsActive()
+		{
+			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+			// Quest 0 is done; the follow-up of each quest i is quest i + 3.
+			string quests = "{\"time\":" + now + ",\"unlock\":0,\"data\":[{\"param\":[1,1,1,100,1]},{\"param\":[3,5,2,500,0]},{\"param\":[4,5,0,500,0]},"
+				+ "{\"param\":[2,2,0,600,0]},{\"param\":[5,9,0,900,0]},{\"param\":[6,1,0,300,0]}]}";
+			using (Loopback server = new Loopback(delegate(ReceivedRequest r)
+			{
+				switch (r.Field("mode"))
+				{
+					case "getData":
+						return new Answer { Body = quests };
+					case "unlockQuest":
+						return new Answer { Body = "{\"unlock\":" + (1 << int.Parse(r.Field("questId"))) + ",\"token\":40}" };
+				}
+				return null;
+			}))
+			{
+				InProcessGame.Start();
+				Config.systemConfig.server = server.Url;
+				DataStateAccount account = DataManager.dataAccount;
+				account.accountType = DataStateAccount.AccountTypes.Verified;
+				account.token = 50;
+				account.dataCharacters = new System.Collections.Generic.List<DataStateCharacter> { new DataStateCharacter { State = DataStateCharacter.States.Active, Name = "Rowan_Blade" } };
+				account.chaPlayingSlot = 0;
+				DataStateCharacter cha = account.getCurrentCharacter();
+				Assert.True(cha.ChkRefreshQuest());
+
+				NetworkManager.main.reqQuestData(0);
+				Assert.True(EngineHost.RunUntil(() => cha.dataQuests.Count == 6, 10f));
+				Assert.False(cha.ChkRefreshQuest());
+				Assert.Equal(2, cha.getActiveQuest());
+
+				NetworkManager.main.reqUnlockQuest(0, 0);
+				Assert.True(EngineHost.RunUntil(() => account.token == 40, 10f));
+				Assert.Equal(1, cha.questUnlock);
+				Assert.Equal(3, cha.getActiveQuest());
+				Assert.Equal(new[] { "0", "0" }, new[] { server.Requests.Last().Field("chaSlot"), server.Requests.Last().Field("questId") });
+			}
 		}
 	}
 }

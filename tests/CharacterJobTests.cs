@@ -1,0 +1,357 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Jobs 6, 7, 8, 10, 11, 12 and 13 as a player runs them: the start program against the server
+	/// stand-in, as a guest or, where the requests differ, with a verified account.
+	/// </summary>
+	public class CharacterJobTests
+	{
+		static readonly string[] guestToSelect = { "wait 7", "UIInitialize.loginMethod 0", "wait 3", "UIInitialize.loginStartGame", "wait 2" };
+		static readonly string[] enterLobby = { "UICharacterManager.selectEnterLobby", "wait 8" };
+
+		// A name the server has not seen in this run (its rule: 6 to 32 of a-z, A-Z, 0-9, _).
+		static string NewName(string prefix)
+		{
+			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
+		}
+
+		// A new Facebook account: signs in, registers the nickname, and presses Start.
+		static Device Verified(out string[] register)
+		{
+			register = new string[] { "wait 7", "UIInitialize.loginMethod 1", "wait 2", "UIInitialize.nickNameSet", "type " + NewName("Nick_"), "wait 0.1",
+				"UIInitialize.nickNameSetOK", "wait 4", "UIInitialize.loginStartGame", "wait 2" };
+			return new Device { Environment = { { "FB_ACCESS_TOKEN", NewName("token_") } } };
+		}
+
+		// The select screen's create panel on that slot: class (0 swordsman, 1 archer, 2 magician)
+		// and the name typed on the touch keyboard.
+		static string[] Create(int slot, int classIndex, string name)
+		{
+			return new string[] { "UICharacterManager.selectCharacter " + slot, "UICharacterManager.selectCreateCharacter", "wait 1",
+				"UICharacterManager.createSelectClass " + classIndex, "UICharacterManager.createSetName", "type " + name, "wait 0.2",
+				"UICharacterManager.createCharacter", "wait 2" };
+		}
+
+		static string[] Steps(params object[] parts)
+		{
+			return parts.SelectMany(p => p is string ? new string[] { (string)p } : (string[])p).ToArray();
+		}
+
+		// Job 6: a name the rule refuses gets its notice; the next one makes the character.
+		[Fact]
+		public void GuestCreatesACharacterAfterAnInvalidName()
+		{
+			string output = new Device().Run(Steps(guestToSelect, Create(0, 2, "ab"), "texts", "UINotice.buttonEvent 0",
+				"UICharacterManager.createSetName", "type Mage_Maker", "wait 0.2", "UICharacterManager.createCharacter", "wait 2", "texts"));
+
+			string[] screens = output.Split("textContent: Your character name is invalid please try again.");
+			Assert.Equal(2, screens.Length);
+			Assert.DoesNotContain("List0/uiText[0]:", screens[0]);
+			Assert.Contains("List0/uiText[0]: Mage_Maker", screens[1]);
+			Assert.Contains("List0/uiText[1]: 1", screens[1]);
+			Assert.Contains("[01_UI/groupCharacterSelectPanel]", screens[1]);
+		}
+
+		// Job 7 (and the server's create rules): a name in use is refused in another slot; after
+		// the 30 s countdown the server empties the slot, so the same name makes a new character.
+		[Fact]
+		public void VerifiedDeleteCountsDownThenFreesTheSlotAndTheName()
+		{
+			string[] register;
+			Device device = Verified(out register);
+			string hero = NewName("Hero_");
+			string output = device.Run(Steps(register, Create(0, 0, hero), Create(1, 1, hero), "texts", "UINotice.buttonEvent 0",
+				"UICharacterManager.leaveCreateScreen", "wait 1", "UICharacterManager.selectCharacter 0", "UICharacterManager.deleteCharacter", "wait 3", "texts",
+				"wait 30", Create(0, 1, hero), "texts"));
+
+			Assert.Contains("textContent: Your character name is already exist please try again.", output);
+			Assert.Matches("deleteText: Character will be deleted in 2[6-9] seconds", output);
+			string after = output.Split("Request [Delete Character] Success")[1];
+			Assert.Contains("Request [Create New Character] Success", after);
+			Assert.DoesNotContain("textContent:", after);
+			Assert.Contains("List0/uiText[0]: " + hero, after);
+		}
+
+		// Job 8: the guest's character enters the lobby, where another player's character walks
+		// as a guest.
+		[Fact]
+		public void ChosenCharacterEntersTheLobbyWithOtherPlayersAround()
+		{
+			string[] register;
+			Device other = Verified(out register);
+			other.Run(Steps(register, Create(0, 2, NewName("Other_"))));
+			string hero = NewName("Lobby_");
+			string output = new Device().Run(Steps(guestToSelect, Create(0, 0, hero), "UICharacterManager.selectCharacter 0", "wait 0.5", enterLobby, "texts"));
+
+			Assert.Contains("Lobby  Lobby", output);
+			Assert.Contains("[01_UI/hudMenuLobby_Group]", output);
+			Assert.Contains("textPlayerName: " + hero, output);
+			Assert.Contains("textPlayerStamina: 32/32", output);
+			Assert.Matches(@"Unit Label 0/uiText\[0\]: <color=#FFFFAAFF><size=26>\w+</size></color>\\n\w+", output);
+		}
+
+		// Job 10: the weapon is taken off and put back (the attack follows), and an active skill
+		// is set; the guest's save keeps the loadout.
+		[Fact]
+		public void GuestStripsAndEquipsGearAndSetsASkill()
+		{
+			Device device = new Device();
+			string output = device.Run(Steps(guestToSelect, Create(0, 1, "Loadout_01"), enterLobby, "UILobby.modeSelect 10", "wait 2",
+				"UICustomize.playerSelectSlot 0", "wait 0.5", "UICustomize.playerSetupStrip", "wait 0.5", "UICustomize.playerInvenSlotSelect 0", "wait 0.5", "texts",
+				"UICustomize.playerSetupEquip", "wait 0.5", "texts",
+				"UILobby.tabSelect 1", "wait 1", "UICustomize.playerSelectSlot 10", "wait 0.5", "UICustomize.playerInvenSlotSelect 0", "UICustomize.playerSetupEquip", "wait 0.5"));
+
+			string[] screens = output.Split("[01_UI/playerInfoGroup]");
+			// Without the bow the archer's attack is 70, with it 90 (the compare shows 90).
+			Assert.Contains("playerParamText[2]: 70\\n30\\n10", screens[1]);
+			Assert.Contains("playerParamText[3]: <color=#a7ff00ff>90</color>", screens[1]);
+			Assert.Contains("playerParamText[2]: 90\\n30\\n10", screens[2]);
+			JsonElement archer = JsonDocument.Parse(File.ReadAllText(Path.Combine(device.SavesFolder, "GuestData.json"))).RootElement.GetProperty("dataCharacters")[0];
+			Assert.Equal(301000, archer.GetProperty("equipmentSetBase")[0].GetInt32());
+			Assert.NotEqual(-1, archer.GetProperty("equipmentSet")[0].GetInt32());
+			Assert.Equal(200400000, archer.GetProperty("skillActiveSet")[0].GetInt32());
+		}
+
+		// Job 11 (and job 10's requests for a verified account): a passive skill is set, then
+		// upgraded on the server for 300 beru.
+		[Fact]
+		public void VerifiedSetsAndUpgradesASkill()
+		{
+			string[] register;
+			Device device = Verified(out register);
+			string output = device.Run(Steps(register, Create(0, 2, NewName("Skill_")), enterLobby, "UILobby.modeSelect 10", "wait 2",
+				"UILobby.tabSelect 1", "wait 1", "UICustomize.playerSelectSlot 12", "wait 0.5", "UICustomize.playerInvenSlotSelect 0",
+				"UICustomize.playerSetupEquip", "wait 1", "UICustomize.playerSkillUp", "wait 0.5", "texts", "UINotice.buttonEvent 1", "wait 1.5", "texts"));
+
+			Assert.Contains("set passive skill complete", output);
+			Assert.Contains("textTitle: Upgrade Skill", output);
+			string after = output.Split("upgrade skill complete")[1];
+			Assert.Contains("Passive 1</color>  Level 2", after);
+			Assert.Contains("playerSkillUp_Text[0]: 2/10", after);
+			Assert.Contains("textPlayerBeru: 700", after);
+		}
+
+		// Job 12: a guest who has stamina potions drinks one and throws away the other stack.
+		[Fact]
+		public void GuestDrinksAStaminaPotionAndDiscardsAStack()
+		{
+			Device device = new Device();
+			Directory.CreateDirectory(device.SavesFolder);
+			File.WriteAllText(Path.Combine(device.SavesFolder, "GuestData.json"),
+				"{\"accountType\":0,\"chaSlotTotal\":1,\"beru\":100,\"dataItemUsable\":[{\"id\":31,\"quan\":2},{\"id\":30,\"quan\":3}],"
+				+ "\"dataCharacters\":[{\"State\":1,\"Name\":\"Potion_01\",\"classType\":200,\"lv\":1,\"stv\":32,\"stt\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds()
+				+ ",\"equipmentSet\":[1,2,-1,-1,-1,-1],\"equipmentSetBase\":[301000,351000,-1,-1,-1,-1]}],"
+				+ "\"dataItemEquipment\":[{\"id\":301000,\"uid\":1},{\"id\":351000,\"uid\":2}]}");
+			string output = device.Run(Steps(guestToSelect, "UICharacterManager.selectCharacter 0", "wait 0.5", enterLobby, "UILobby.modeSelect 11", "wait 2",
+				"UICustomize.invenSlotSelect 0", "UICustomize.invenUseItem", "wait 1", "texts", "UINotice.buttonEvent 0",
+				"UICustomize.invenSlotSelect 1", "UICustomize.invenSlotDelete", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts"));
+
+			string[] screens = output.Split("textContent: Increase stamina to 52");
+			Assert.Equal(2, screens.Length);
+			Assert.Contains("textPlayerStamina: 52/32", screens[1]);
+			// Four entries (two stacks, two pieces of gear) after the drink, three after the discard.
+			Assert.Contains("invenTotalText: 4/60", output);
+			Assert.Contains("invenTotalText: 3/60", screens[1]);
+			Assert.Contains("[{\"id\":31,\"quan\":1}]", File.ReadAllText(Path.Combine(device.SavesFolder, "GuestData.json")).Replace(" ", string.Empty));
+		}
+
+		// Job 13: a new guest's starter weapon is offered for upgrade and its first attempt (100 %)
+		// takes the 100 beru the guest has.
+		[Fact]
+		public void GuestUpgradesTheStarterWeapon()
+		{
+			string output = new Device().Run(Steps(guestToSelect, Create(0, 0, "Smith_0001"), enterLobby, "UILobby.modeSelect 12", "wait 2",
+				"UICustomize.upgradeInvenSlotSelect 0", "wait 0.5", "UICustomize.upgradeUP_Start", "wait 0.5", "texts", "UINotice.buttonEvent 1", "wait 4", "texts"));
+
+			string[] screens = output.Split("Start Upgrade Item...");
+			Assert.Contains("upgradeUP_Text[0]: Swordsman Starter Weapon", screens[0]);
+			Assert.Contains("upgradeUP_Text[5]: 100", screens[0]);
+			Assert.Contains("textContent: Are you sure you want to upgrade item\\n\"Swordsman Starter Weapon\" ?", screens[0]);
+			Assert.Contains("textPlayerBeru: 0", screens[1]);
+			Assert.Contains("upgradeUP_Text[6]: 1", screens[1]);
+			Assert.Contains("upgradeUP_Text[5]: 200", screens[1]);
+		}
+	}
+
+	/// <summary>
+	/// The rules those jobs rest on, through the game's own code in-process: a guest's name and
+	/// slot checks and the class template on create and delete, the upgrade screen at the cap, and
+	/// stamina potions.
+	/// </summary>
+	[Collection("In-process engine")]
+	public class CharacterRuleTests : IDisposable
+	{
+		public void Dispose()
+		{
+			InProcessGame.Stop();
+		}
+
+		static string Notice()
+		{
+			string text = UINotice.main.textContent.text;
+			UINotice.main.textContent.text = string.Empty;
+			return text;
+		}
+
+		// The lobby's customize screen, as the scene holds it, with the icon bundle the login
+		// downloads.
+		static UICustomize LobbyScreen()
+		{
+			DataManager.main.StartCoroutine(DataManager.main.assetBundlePreloading(DataManager.assetGetStreamingBundleList_DefaultObject()));
+			Assert.True(EngineHost.RunUntil(() => DataManager.assetBundleLoaded.ContainsKey("asb_icon.unity3d"), 10f));
+			GameObject screen = new GameObject("Canvas");
+			screen.SetActive(false);
+			screen.AddComponent<RectTransform>();
+			screen.AddComponent<Canvas>();
+			UICustomize customize = screen.AddComponent<UICustomize>();
+			Wiring.Wire(screen);
+			screen.SetActive(true);
+			EngineHost.Frame();
+			return customize;
+		}
+
+		[Fact]
+		public void GuestCreateChecksNameAndSlotAndDeleteEmptiesTheSlot()
+		{
+			InProcessGame.StartAtLogin(Server.Url);
+			UIInitialize.main.loginMethod(0);
+			Assert.True(EngineHost.RunUntil(() => GameHost.Execute("texts").Contains("[01_UI/loginStartGroup]"), 15f));
+			GameHost.Execute("UIInitialize.loginStartGame");
+			DataStateAccount account = DataManager.dataAccount;
+			// A second slot, as a slot expansion adds it.
+			account.chaSlotTotal = 2;
+			account.dataCharacters.Add(ConfigCharacter.GetData().defaultEmpty);
+			UICharacterManager.main.selectCreateList();
+			NetworkManager network = NetworkManager.main;
+
+			foreach (string bad in new string[] { "abcde", "Hero 001", "Héroïne_01", new string('a', 33) })
+			{
+				network.reqCreateCharacter(0, 100, bad);
+				Assert.Equal("Your character name is invalid please try again.", Notice());
+			}
+			Assert.All(account.dataCharacters, c => Assert.Equal(DataStateCharacter.States.Empty, c.State));
+
+			// Spaces around the name do not count.
+			network.reqCreateCharacter(0, 100, "  Knight_01 ");
+			DataStateCharacter first = account.dataCharacters[0];
+			Assert.Equal("Knight_01", first.Name);
+			Assert.Equal(DataBaseCharacter.types.Swordsman, first.classType);
+			Assert.Equal(DataBase.AccessData<DataBasePlayer>(0).GetStaminaMax(1), first.stv);
+
+			network.reqCreateCharacter(1, 300, "Knight_01");
+			Assert.Equal("Your character name is already exist please try again.", Notice());
+			network.reqCreateCharacter(0, 300, "Mage_00001");
+			Assert.Equal("Can't create new character please try again.", Notice());
+			Assert.Equal(DataStateCharacter.States.Empty, account.dataCharacters[1].State);
+
+			// A second swordsman is a copy of its own: the first one's changes are not in it.
+			first.dataSkill[0].lv = 5;
+			first.skillActiveSet[0] = first.dataSkill[0].id;
+			network.reqCreateCharacter(1, 100, "Knight_02");
+			DataStateCharacter second = account.dataCharacters[1];
+			Assert.Equal(1, second.dataSkill[0].lv);
+			Assert.Equal(-1, second.skillActiveSet[0]);
+			Assert.Equal(4, account.dataItemEquipment.Select(e => e.uid).Distinct().Count());
+			Assert.Equal(new[] { 300000, 350000, 300000, 350000 }, new[] { first, second }.SelectMany(c => c.equipmentSet.Take(2)).Select(uid => account.getItemEquipment(uid).id));
+			// The upgrade screen offers the playing character's worn gear, not the other's.
+			account.chaPlayingSlot = 0;
+			Assert.Equal(new[] { first.equipmentSet[0] }, UIX.BuildInventorySlotUpgrade(ConfigUpgrade.CategoryGroup.Weapon).Select(s => s.UniqueID));
+
+			// Deleting empties the slot; its gear stays, now free for the others.
+			network.reqDeleteCharacter(1);
+			Assert.Equal(DataStateCharacter.States.Empty, account.dataCharacters[1].State);
+			Assert.Equal(new[] { second.equipmentSet[0] }, UIX.BuildInventorySlot(DataBaseItemEquipment.Types.Sword, DataBaseCharacter.types.Swordsman).Select(s => s.UniqueID));
+			network.reqDeleteCharacter(1);
+			Assert.Equal("Can't delete character please try again.", Notice());
+			DataStateAccount saved = JsonUtility.FromJson<DataStateAccount>(DataManager.GetGuestDataJSON());
+			Assert.Equal(new[] { "Knight_01", string.Empty }, saved.dataCharacters.Select(c => c.Name));
+		}
+
+		[Fact]
+		public void GuestUpgradeStopsAtTheCapAndTheScreenShowsIt()
+		{
+			InProcessGame.Start();
+			DataStateCharacter knight = InProcessGame.GuestWithCharacter(100, "Knight_01");
+			DataStateAccount account = DataManager.dataAccount;
+			DataStateItemEquipment sword = account.getItemEquipment(knight.equipmentSet[0]);
+			UICustomize screen = LobbyScreen();
+			ConfigUpgrade config = JsonUtility.FromJson<ConfigUpgrade>(File.ReadAllText(Path.Combine(Device.Repository, "Resources", "Config", "ConfigUpgrade.json")));
+			Assert.Equal(10, config.maxUpgrade);
+
+			sword.uc = config.maxUpgrade - 1;
+			account.beru = config.costWeapon[config.maxUpgrade - 1] + config.costWeapon[config.maxUpgrade];
+			screen.showTab(UILobby.Modes.Upgrade, 0);
+			screen.upgradeInvenSlotSelect(0);
+			Assert.Equal("Swordsman Starter Weapon", screen.upgradeUP_Text[0].text);
+			Assert.Equal(config.costWeapon[9].ToString(), screen.upgradeUP_Text[5].text);
+			Assert.Equal(new[] { "9", "10" }, new[] { screen.upgradeUP_Text[6].text, screen.upgradeUP_Text[7].text });
+
+			// Rolls until the last step succeeds (10 % a try), paying each try.
+			while (sword.uc < config.maxUpgrade)
+			{
+				account.beru = config.costWeapon[9] + config.costWeapon[10];
+				screen.upgradeUP_Callback(true);
+			}
+			Assert.Equal(config.costWeapon[10], account.beru);
+			screen.recUpgradeUP_UpdateUI();
+			// At the cap the next level shown stays at the cap and the price is the last row's.
+			Assert.Equal(new[] { "10", "10" }, new[] { screen.upgradeUP_Text[6].text, screen.upgradeUP_Text[7].text });
+			Assert.Equal(config.costWeapon[10].ToString(), screen.upgradeUP_Text[5].text);
+
+			// A try at the cap never raises the count; the stats are rolled from the cap's row.
+			screen.upgradeUP_Callback(true);
+			Assert.Equal(config.maxUpgrade, sword.uc);
+			Assert.Equal(0, account.beru);
+			Assert.InRange(sword.up[1], config.prmvWeapon[40], config.prmvWeapon[41]);
+			Assert.InRange(sword.up[3], config.prmvWeapon[42], config.prmvWeapon[43]);
+			Assert.Equal(config.maxUpgrade, JsonUtility.FromJson<DataStateAccount>(DataManager.GetGuestDataJSON()).getItemEquipment(sword.uid).uc);
+		}
+
+		[Fact]
+		public void StaminaPotionAddsItsRecoveryAndTakesOneFromItsStack()
+		{
+			InProcessGame.Start();
+			DataStateCharacter archer = InProcessGame.GuestWithCharacter(200, "Archer_01");
+			DataStateAccount account = DataManager.dataAccount;
+			account.dataItemUsable.Add(new DataStateItemUsable { id = 100, quan = 1 });
+			account.dataItemUsable.Add(new DataStateItemUsable { id = 30, quan = 2 });
+			account.dataItemUsable.Add(new DataStateItemUsable { id = 32, quan = 1 });
+			archer.stv = 10;
+			archer.stt = TimeX.GetUnixTimestamp();
+			UICustomize screen = LobbyScreen();
+			UILobby.modeTabs[1] = 0;
+			screen.showTab(UILobby.Modes.Inventory, 0);
+
+			// Not a stamina potion (the booster): nothing is used.
+			screen.invenSlotSelect(0);
+			screen.invenUseItem();
+			Assert.Equal(10, archer.stv);
+			Assert.Equal(3, account.dataItemUsable.Count);
+
+			// The last one of a stack (potion 32, +30) goes with its stack.
+			screen.invenSlotSelect(2);
+			screen.invenUseItem();
+			Assert.Equal(40, archer.stv);
+			Assert.Equal("Increase stamina to 40", Notice());
+			Assert.Equal(new[] { "100x1", "30x2" }, account.dataItemUsable.Select(u => u.id + "x" + u.quan));
+
+			// Above the level's maximum (32) the stamina is kept; one of two is taken.
+			screen.invenSlotSelect(1);
+			screen.invenUseItem();
+			Assert.Equal(50, archer.stv);
+			Assert.Equal("Increase stamina to 50", Notice());
+			Assert.Equal(new[] { "100x1", "30x1" }, account.dataItemUsable.Select(u => u.id + "x" + u.quan));
+			DataStateAccount saved = JsonUtility.FromJson<DataStateAccount>(DataManager.GetGuestDataJSON());
+			Assert.Equal(50, saved.dataCharacters[0].stv);
+			Assert.Equal(new[] { "100x1", "30x1" }, saved.dataItemUsable.Select(u => u.id + "x" + u.quan));
+		}
+	}
+}
