@@ -55,7 +55,8 @@ namespace Host
 		};
 
 		// Parts declared after a row of groups that sit in one panel of that row, shown and hidden
-		// with it: Type.field -> the group field (with an index for an array of groups).
+		// with it: Type.field -> the group field (with an index for an array of groups), or the
+		// panel object they sit in.
 		static readonly Dictionary<string, string> panelFields = new Dictionary<string, string>
 		{
 			{ "UICustomize.questUI", "profileTabContentGroup[0]" },
@@ -63,7 +64,23 @@ namespace Host
 			{ "UICustomize.leaderLeagueObject", "rankShareContentGroup" },
 			{ "UICustomize.leaderLeagueText", "rankShareContentGroup" },
 			// The upgrade's detail texts, declared after the group of its success effect.
-			{ "UICustomize.upgradeUP_Text", "upgradeShareContentGroup" }
+			{ "UICustomize.upgradeUP_Text", "upgradeShareContentGroup" },
+			// The mail and group panels' texts: counts and the selected mail; the friend or member
+			// profile and 3D view, the guild forms.
+			{ "UICustomize.mailContentText", "mailShareContentGroup" },
+			{ "UICustomize.groupListTotalText", "groupShareContentGroup" },
+			{ "UICustomize.groupProfileTexts", "groupProfileObject" },
+			{ "UICustomize.groupInspectText", "groupInspectObject" },
+			{ "UICustomize.groupGuildCreateText", "groupGuildCreateObject" },
+			{ "UICustomize.groupGuildProfileText", "groupShareContentGroup" }
+		};
+
+		// Widgets of a list row that sit inside another object of the row, shown and hidden with
+		// it: Type.field of the row -> the holding object, then the widgets.
+		static readonly Dictionary<string, string[]> rowParts = new Dictionary<string, string[]>
+		{
+			// A character slot: name, level and experience show only while it holds a character.
+			{ "UICharacterManager.selectList_UICollector", new string[] { "uiGameObject[0]", "uiText[0]", "uiText[1]", "uiText[2]" } }
 		};
 
 		// Wires every game component under the roots (one scene, or one prefab).
@@ -161,7 +178,7 @@ namespace Host
 				}
 			}
 
-			// The object of a group field already wired: "name" or "name[index]".
+			// The object of a group (or panel object) field already wired: "name" or "name[index]".
 			static Transform Panel(Component c, string panel)
 			{
 				int bracket = panel.IndexOf('[');
@@ -170,7 +187,7 @@ namespace Host
 				{
 					value = ((Array)value).GetValue(int.Parse(panel.Substring(bracket + 1, panel.Length - bracket - 2)));
 				}
-				return ((Component)value).transform;
+				return value is GameObject ? ((GameObject)value).transform : ((Component)value).transform;
 			}
 
 			// Returns the value the scene would hold for a field whose current value is value.
@@ -352,6 +369,14 @@ namespace Host
 				{
 					this.components.Add(made);
 					this.WireComponent(made);
+					string[] nested;
+					if (rowParts.TryGetValue(key, out nested))
+					{
+						for (int i = 1; i < nested.Length; i++)
+						{
+							Panel(made, nested[i]).SetParent(Panel(made, nested[0]));
+						}
+					}
 				}
 				return made;
 			}

@@ -184,17 +184,18 @@ public class ProcessManager
 		int _dataBooster = 0;
 		for(int i=0;i<booster.Length;i++)
 		{
-			// For HP, booster id 1 adds floor(base*1.15) and id 2 adds floor(base*1.25). With base
-			// 1000 these add 1150 and 1250. Any other id is looked up as a usable item.
+			// For HP, booster id 1 adds floor(base*0.15) and id 2 adds floor(base*0.25), the 15% and
+			// 25% the lobby shows. With base 1000 these add 150 and 250. Any other id is looked up as
+			// a usable item.
 			if(booster[i] == 1)
 			{
 				//small
-				_dataBooster += Mathf.FloorToInt(_dataBase * 1.15f);
+				_dataBooster += Mathf.FloorToInt(_dataBase * 0.15f);
 			}
 			else if(booster[i] == 2)
 			{
 				//large
-				_dataBooster += Mathf.FloorToInt(_dataBase * 1.25f);
+				_dataBooster += Mathf.FloorToInt(_dataBase * 0.25f);
 			}
 			else
 			{

@@ -29,12 +29,10 @@ namespace Tests
 		}
 
 		// A verified player with an archer, made once for the run: the mercenary the others hire.
-		static readonly Lazy<string> mercenary = new Lazy<string>(delegate()
+		static readonly Lazy<bool> mercenary = new Lazy<bool>(delegate()
 		{
-			string name = NewName("Merc_");
-			string output = Verified().Run(Steps(Register(), Create(1, name)));
-			Assert.Contains("Request [Create New Character] Success", output);
-			return name;
+			string output = Verified().Run(Steps(Register(), Create(1, NewName("Merc_"))));
+			return output.Contains("Request [Create New Character] Success");
 		});
 
 		static string NewName(string prefix)
@@ -102,12 +100,13 @@ namespace Tests
 		[Fact]
 		public void HiringAMercenaryStartsTheBattle()
 		{
-			string hired = mercenary.Value;
+			Assert.True(mercenary.Value);
 			Device device = new Device();
 			string output = device.Run(Steps(guestToSelect, Create(0, "Guest_Starter"), toBattlePanel, "texts", StartBattle(0), "texts", "wait 1", "texts"));
 
 			int stamina = int.Parse(Regex.Match(output, @"textPlayerStamina: (\d+)/").Groups[1].Value);
-			Assert.Contains("uiText[0]: " + hired, output);
+			// Other players' characters, nearest in level first (other tests' players among them).
+			Assert.Matches(@"mercenarySelectGroup/missionMercList_ContentRect/List0/uiText\[0\]: \w+", output);
 			string battle = output.Split("Analytics: screen \"Screen03 Play Battle\"")[1];
 			Assert.Contains("[objUIPlay(Clone)/eventBattleStart]", battle);
 			Assert.Contains("[objUIPlay(Clone)/groupController]", battle);
@@ -122,7 +121,7 @@ namespace Tests
 		[Fact]
 		public void TheHudTakesTheFightInputsWhileTheClockRuns()
 		{
-			_ = mercenary.Value;
+			Assert.True(mercenary.Value);
 			string output = new Device().Run(Steps(guestToSelect, Create(0, "Guest_Fighter"), toBattlePanel, StartBattle(0),
 				"texts", "UIPlay.inputAttack", "UIPlay.inputOverdrive", "wait 0.5", "texts", "UIPlay.pauseTrigger true", "wait 1", "texts",
 				"UIPlay.pauseTrigger false", "wait 1", "texts"));
@@ -141,7 +140,7 @@ namespace Tests
 		[Fact]
 		public void AFallenPlayerContinuesForTokens()
 		{
-			_ = mercenary.Value;
+			Assert.True(mercenary.Value);
 			string output = Verified().Run(Steps(Register(), Create(2, NewName("Mage_")), toBattlePanel, StartBattle(0),
 				"UIPlay.continueTrigger true", "wait 2.5", "texts", "UIPlay.continueAction 0", "wait 2", "UIPlay.continueTrigger true", "wait 2.5", "texts"));
 
@@ -159,7 +158,7 @@ namespace Tests
 		[Fact]
 		public void TheDoubledRewardReachesTheLobby()
 		{
-			_ = mercenary.Value;
+			Assert.True(mercenary.Value);
 			Device device = GuestWithSavedRun();
 			string output = device.Run(Steps(guestToSelect, toBattlePanel, StartBattle(1), "UIPlay.waveReportOpenProcess true", "wait 4", "texts",
 				"UIPlay.waveReportAction 0", "wait 0.5", "texts", "UIPlay.rewardAction 1", "wait 3", "UIPlay.rewardEnd", "wait 8", "texts"));
@@ -181,7 +180,7 @@ namespace Tests
 		[Fact]
 		public void ASavedRunIsOfferedAgainInTheLobby()
 		{
-			_ = mercenary.Value;
+			Assert.True(mercenary.Value);
 			Device device = GuestWithSavedRun();
 			string output = device.Run(Steps(guestToSelect, toBattlePanel, StartBattle(1), "UIPlay.waveReportOpenProcess false", "wait 5", "texts",
 				"UIPlay.waveReportAction 2", "wait 0.5", "texts", "UINotice.buttonEvent 0", "wait 8", "UILobby.mercenarySelect 1", "wait 1", "texts"));

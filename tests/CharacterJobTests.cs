@@ -54,9 +54,9 @@ namespace Tests
 
 			string[] screens = output.Split("textContent: Your character name is invalid please try again.");
 			Assert.Equal(2, screens.Length);
-			Assert.DoesNotContain("List0/uiText[0]:", screens[0]);
-			Assert.Contains("List0/uiText[0]: Mage_Maker", screens[1]);
-			Assert.Contains("List0/uiText[1]: 1", screens[1]);
+			Assert.DoesNotContain("List0/uiGameObject[0]/uiText[0]:", screens[0]);
+			Assert.Contains("List0/uiGameObject[0]/uiText[0]: Mage_Maker", screens[1]);
+			Assert.Contains("List0/uiGameObject[0]/uiText[1]: 1", screens[1]);
 			Assert.Contains("[01_UI/groupCharacterSelectPanel]", screens[1]);
 		}
 
@@ -70,14 +70,16 @@ namespace Tests
 			string hero = NewName("Hero_");
 			string output = device.Run(Steps(register, Create(0, 0, hero), Create(1, 1, hero), "texts", "UINotice.buttonEvent 0",
 				"UICharacterManager.leaveCreateScreen", "wait 1", "UICharacterManager.selectCharacter 0", "UICharacterManager.deleteCharacter", "wait 3", "texts",
-				"wait 30", Create(0, 1, hero), "texts"));
+				"wait 30", "texts", Create(0, 1, hero), "texts"));
 
 			Assert.Contains("textContent: Your character name is already exist please try again.", output);
 			Assert.Matches("deleteText: Character will be deleted in 2[6-9] seconds", output);
-			string after = output.Split("Request [Delete Character] Success")[1];
-			Assert.Contains("Request [Create New Character] Success", after);
-			Assert.DoesNotContain("textContent:", after);
-			Assert.Contains("List0/uiText[0]: " + hero, after);
+			string[] after = output.Split("Request [Delete Character] Success")[1].Split("Request [Create New Character] Success");
+			Assert.Equal(2, after.Length);
+			Assert.DoesNotContain("List0/uiGameObject[0]/uiText[0]:", after[0]);
+			Assert.DoesNotContain("[01_UI/groupDelete]", after[0]);
+			Assert.DoesNotContain("textContent:", after[1]);
+			Assert.Contains("List0/uiGameObject[0]/uiText[0]: " + hero, after[1]);
 		}
 
 		// Job 8: the guest's character enters the lobby, where another player's character walks

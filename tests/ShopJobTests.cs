@@ -46,26 +46,38 @@ namespace Tests
 			return parts.SelectMany(p => p).ToArray();
 		}
 
-		// Job 20: a character slot bought with tokens on the select screen, a potion pack bought
-		// with beru in the lobby shop (to the mailbox), then an inventory expansion the tokens left
-		// can't pay for.
+		// A battle takes another player's character along as the mercenary: one made once for the run.
+		static readonly Lazy<string> otherPlayer = new Lazy<string>(delegate()
+		{
+			return Verified().Run(Then(Register(), CreateAndEnterLobby()));
+		});
+
+		// Job 20: a potion pack bought with beru in the lobby shop (to the mailbox), an inventory
+		// expansion bought with tokens, a second one the tokens left can't pay for, then a booster
+		// from the battle's pause shop, which is refused once owned.
 		[Fact]
 		public void BuyWithInGameCurrencyUpdatesBalancesAndRefusesWhenShort()
 		{
-			string output = Verified().Run(Then(Register(),
-				new string[] { "UICharacterManager.selectExpandSlot", "wait 1", "texts", "UIShop.shopCheckoutConfirm", "wait 3", "texts" },
-				CreateAndEnterLobby(),
+			Assert.Contains("Request [Create New Character] Success", otherPlayer.Value);
+			string output = Verified().Run(Then(Register(), CreateAndEnterLobby(),
 				new string[] { "UILobby.modeSelect 14", "wait 2", "UILobby.tabSelect 2", "wait 1", "tap Stamina Potion x5", "wait 0.5",
 					"UIShop.shopBuy", "wait 1", "texts", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
-					"UILobby.modeSelect 11", "wait 2", "UICustomize.invenExpandSlot 5", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts" }));
+					"UILobby.modeSelect 11", "wait 2", "UICustomize.invenExpandSlot 10", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
+					"UICustomize.invenExpandSlot 10", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
+					"UILobby.modeSelect 1", "wait 1", "UILobby.mercenarySelect 0", "wait 1", "UILobby.missionMercenarySelect 0",
+					"UILobby.mercenarySelectConfirm", "wait 6", "UIPlay.pauseTrigger true", "UIPlay.pauseShopOpen", "wait 1", "UIPlay.shopTab 1",
+					"wait 1", "tap EXP Booster x1", "wait 0.5", "UIShop.shopBuy", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
+					"UIShop.shopBuy", "wait 1", "texts" }));
 
-			Assert.Contains("shopCheckoutText[0]: Character Slot Expansion x1", output);
-			Assert.Contains("selectList_ContentRect/List3/uiText[3]: 4", output);
 			Assert.Contains("shopCheckoutText[2]: 500", output);
 			Assert.Contains("textContent: Item purchase complete, the item has been sent into your mailbox.", output);
 			Assert.Contains("textPlayerBeru: 500", output);
-			Assert.Contains("textPlayerToken: 0", output);
+			Assert.Matches(@"textContent: Item purchase complete\r?\n", output);
+			Assert.Contains("textPlayerToken: 15", output);
 			Assert.Contains("textContent: You don't have enough currency to purchse this item.", output);
+			Assert.Contains("shopMenuText[1]: 10", output);
+			Assert.Contains("textContent: Item purchase complete.", output);
+			Assert.Contains("textContent: You already have this Booster.", output);
 		}
 
 		// Job 21: the billing stand-in answers unpaid, so the store never opens: a token package

@@ -1142,25 +1142,30 @@ namespace ServerStandIn
 					{
 						return Fail("no such mail");
 					}
-					// New stacks for usable ids not held yet, one slot per equipment.
-					int required = mail.itemEquipment.Count + mail.itemUsable.Select(u => u.id).Distinct().Count(id => !acc.dataItemUsable.Any(u => u.id == id));
+					// As the guest rule merges: usable items fill the stacks of their id up to the
+					// stack size and open new stacks for the rest; each equipment takes a slot.
+					List<UsableState> stacks = acc.dataItemUsable.Select(u => new UsableState { id = u.id, quan = u.quan }).ToList();
+					int required = mail.itemEquipment.Count;
+					foreach (UsableState u in mail.itemUsable)
+					{
+						int remain = u.quan;
+						foreach (UsableState stack in stacks.Where(x => x.id == u.id && x.quan < Rules.UsableStack))
+						{
+							int add = Math.Min(Rules.UsableStack - stack.quan, remain);
+							stack.quan += add;
+							remain -= add;
+						}
+						for (; remain > 0; remain -= Rules.UsableStack, required++)
+						{
+							stacks.Add(new UsableState { id = u.id, quan = Math.Min(Rules.UsableStack, remain) });
+						}
+					}
 					int empty = acc.inventorySlot - (acc.dataItemUsable.Count + acc.dataItemEquipment.Count);
 					if (required > empty)
 					{
 						return Json("event", 2, "slot", required);
 					}
-					foreach (UsableState u in mail.itemUsable)
-					{
-						UsableState stack = acc.dataItemUsable.Find(x => x.id == u.id);
-						if (stack != null)
-						{
-							stack.quan += u.quan;
-						}
-						else
-						{
-							acc.dataItemUsable.Add(new UsableState { id = u.id, quan = u.quan });
-						}
-					}
+					acc.dataItemUsable = stacks;
 					foreach (EquipmentState e in mail.itemEquipment)
 					{
 						acc.dataItemEquipment.Add(new EquipmentState { id = e.id, uid = NewUid(acc), uc = e.uc, up = (int[])e.up.Clone() });

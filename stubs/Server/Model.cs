@@ -249,6 +249,8 @@ namespace ServerStandIn
 		public const int NewAccountToken = 50;
 		public const int NewAccountBeru = 1000;
 		public const int LobbyUnits = 15;
+		// A usable item's stack size (DataBaseItemUsable.stack of every usable item in Resources).
+		public const int UsableStack = 99;
 
 		public static int StaminaMax(int lv)
 		{
