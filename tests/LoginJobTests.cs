@@ -82,7 +82,7 @@ namespace Tests
 			Assert.Contains("Request [Check Client Version] Success", first);
 			Assert.Contains("Choose Login As Guest", output);
 			Assert.Contains("[01_UI/groupCharacterSelectPanel]", output);
-			Assert.Contains("List0/uiText[0]: Guest_Keeper", output);
+			Assert.Contains("List0/uiGameObject[0]/uiText[0]: Guest_Keeper", output);
 		}
 
 		// Job 4: a new Facebook token gets status 0 and registers; the next start on that device
@@ -135,7 +135,7 @@ namespace Tests
 			Assert.Contains("\\\"accountType\\\":1", output);
 			Assert.Contains("\\\"NickName\\\":\\\"" + name + "\\\"", output);
 			// The verified account's select screen holds the guest's character.
-			Assert.Contains("List0/uiText[0]: Guest_Mover", output.Split("Transfer Data True")[1]);
+			Assert.Contains("List0/uiGameObject[0]/uiText[0]: Guest_Mover", output.Split("Transfer Data True")[1]);
 		}
 
 		// Job 27: the Option tab shows the verified account, the sound settings are saved 3 s

@@ -41,6 +41,9 @@ namespace ServerStandIn
 		private readonly Dictionary<string, string> cookieUser = new Dictionary<string, string>();
 		private readonly Dictionary<string, string> pending = new Dictionary<string, string>();
 		private readonly Dictionary<int, GuildState> guilds = new Dictionary<int, GuildState>();
+		// When each account last made a request (a count of requests), for the lobby's choice.
+		private readonly Dictionary<AccountState, long> lastSeen = new Dictionary<AccountState, long>();
+		private long requestCount;
 		private long nextAccountId = 100001;
 		private int nextMailId = 1;
 		private int nextGuildId = 1;
@@ -232,6 +235,10 @@ namespace ServerStandIn
 		{
 			string mode = Str(form, "mode");
 			string device = Str(form, "device");
+			if (this.byDevice.TryGetValue(device, out AccountState seen))
+			{
+				this.lastSeen[seen] = ++this.requestCount;
+			}
 			switch (path)
 			{
 				case "/Check":
@@ -404,13 +411,15 @@ namespace ServerStandIn
 
 		//------------------------------------------------------------------- /Lobby, /Rank
 
-		// Other verified accounts with an active character, nearest in level first.
+		// Other verified accounts with an active character, nearest in level first, then the ones
+		// seen last (the players on line).
 		private Reply LobbyUnits(string device, int level)
 		{
 			this.byDevice.TryGetValue(device, out AccountState self);
 			List<UnitState> units = this.accounts
 				.Where(a => a != self && a.dataCharacters.Any(c => c.State == 1))
 				.OrderBy(a => Math.Abs(a.dataCharacters.Max(c => c.lv) - level))
+				.ThenByDescending(a => this.lastSeen.TryGetValue(a, out long seenAt) ? seenAt : 0)
 				.Take(Rules.LobbyUnits)
 				.Select(a => (UnitState)a)
 				.ToList();
