@@ -37,6 +37,11 @@ namespace Host
 			EngineHost.RegisterPrefab(ShopPrefab, delegate(GameObject root)
 			{
 				Prefab(Panel(root), typeof(UIShop));
+				// Each product list shows five rows (125 high, 5 apart) at a time.
+				foreach (UIScrollArea list in root.GetComponent<UIShop>().shopScrollArea)
+				{
+					list.viewRect.sizeDelta = new Vector2(list.viewRect.sizeDelta.x, 650f);
+				}
 			});
 			EngineHost.RegisterPrefab("GUI/Efx/Prefabs/objGUIEfx_Damage", delegate(GameObject root)
 			{

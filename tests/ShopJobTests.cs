@@ -1,6 +1,9 @@
 using System;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using Facebook.Unity;
+using ServerStandIn;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
@@ -27,19 +30,28 @@ namespace Tests
 			return device;
 		}
 
-		static string[] Register()
+		static string[] Register(string nickname)
 		{
-			return new string[] { "wait 7", "UIInitialize.loginMethod 1", "wait 3", "UIInitialize.nickNameSet", "type " + NewName("Buyer"), "wait 0.2",
+			return new string[] { "wait 7", "UIInitialize.loginMethod 1", "wait 3", "UIInitialize.nickNameSet", "type " + nickname, "wait 0.2",
 				"UIInitialize.nickNameSetOK", "wait 3", "UIInitialize.loginStartGame", "wait 2" };
 		}
 
-		// From the select screen: a character in slot 0, then the lobby.
-		static string[] CreateAndEnterLobby()
+		// From the select screen: a character in slot 0.
+		static string[] Create()
 		{
 			return new string[] { "UICharacterManager.selectCharacter 0", "UICharacterManager.selectCreateCharacter", "wait 1",
-				"UICharacterManager.createSetName", "type " + NewName("Hero"), "wait 0.2", "UICharacterManager.createCharacter", "wait 2",
-				"UICharacterManager.selectEnterLobby", "wait 4" };
+				"UICharacterManager.createSetName", "type " + NewName("Hero"), "wait 0.2", "UICharacterManager.createCharacter", "wait 2" };
 		}
+
+		// A new player in the lobby with the character just made.
+		static string[] ToLobby()
+		{
+			return Then(Register(NewName("Buyer")), Create(), new string[] { "UICharacterManager.selectEnterLobby", "wait 4" });
+		}
+
+		// From the lobby into a battle, with the other player's character as the mercenary.
+		static readonly string[] battle = { "UILobby.modeSelect 1", "wait 1", "UILobby.mercenarySelect 0", "wait 1",
+			"UILobby.missionMercenarySelect 0", "UILobby.mercenarySelectConfirm", "wait 6" };
 
 		static string[] Then(params string[][] parts)
 		{
@@ -49,7 +61,7 @@ namespace Tests
 		// A battle takes another player's character along as the mercenary: one made once for the run.
 		static readonly Lazy<string> otherPlayer = new Lazy<string>(delegate()
 		{
-			return Verified().Run(Then(Register(), CreateAndEnterLobby()));
+			return Verified().Run(Then(Register(NewName("Other")), Create()));
 		});
 
 		// Job 20: a potion pack bought with beru in the lobby shop (to the mailbox), an inventory
@@ -59,15 +71,14 @@ namespace Tests
 		public void BuyWithInGameCurrencyUpdatesBalancesAndRefusesWhenShort()
 		{
 			Assert.Contains("Request [Create New Character] Success", otherPlayer.Value);
-			string output = Verified().Run(Then(Register(), CreateAndEnterLobby(),
+			string output = Verified().Run(Then(ToLobby(),
 				new string[] { "UILobby.modeSelect 14", "wait 2", "UILobby.tabSelect 2", "wait 1", "tap Stamina Potion x5", "wait 0.5",
 					"UIShop.shopBuy", "wait 1", "texts", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
 					"UILobby.modeSelect 11", "wait 2", "UICustomize.invenExpandSlot 10", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
-					"UICustomize.invenExpandSlot 10", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
-					"UILobby.modeSelect 1", "wait 1", "UILobby.mercenarySelect 0", "wait 1", "UILobby.missionMercenarySelect 0",
-					"UILobby.mercenarySelectConfirm", "wait 6", "UIPlay.pauseTrigger true", "UIPlay.pauseShopOpen", "wait 1", "UIPlay.shopTab 1",
-					"wait 1", "tap EXP Booster x1", "wait 0.5", "UIShop.shopBuy", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
-					"UIShop.shopBuy", "wait 1", "texts" }));
+					"UICustomize.invenExpandSlot 10", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts" },
+				battle,
+				new string[] { "UIPlay.pauseTrigger true", "UIPlay.pauseShopOpen", "wait 1", "UIPlay.shopTab 1", "wait 1", "tap EXP Booster x1", "wait 0.5",
+					"UIShop.shopBuy", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts", "UIShop.shopBuy", "wait 1", "texts" }));
 
 			Assert.Contains("shopCheckoutText[2]: 500", output);
 			Assert.Contains("textContent: Item purchase complete, the item has been sent into your mailbox.", output);
@@ -85,7 +96,7 @@ namespace Tests
 		[Fact]
 		public void BuyWithRealMoneyIsDeclinedByTheStore()
 		{
-			string output = Verified().Run(Then(Register(), CreateAndEnterLobby(),
+			string output = Verified().Run(Then(ToLobby(),
 				new string[] { "UILobby.modeSelect 14", "wait 2", "tap Token Package (100)", "wait 0.5", "UIShop.shopBuy", "wait 2", "texts" }));
 
 			Assert.Contains("Billing failed to initialize!", output);
@@ -99,7 +110,7 @@ namespace Tests
 		[Fact]
 		public void DailyQuestsShowAndUnlockingSpendsTokens()
 		{
-			string output = Verified().Run(Then(Register(), CreateAndEnterLobby(),
+			string output = Verified().Run(Then(ToLobby(),
 				new string[] { "UILobby.modeSelect 30", "wait 2", "texts", "UICustomize.questUnlock 1", "wait 1", "texts",
 					"UICustomize.questUnlockConfirm true", "wait 2", "texts" }));
 
@@ -109,27 +120,43 @@ namespace Tests
 			Assert.Contains("textPlayerToken: 40", output);
 		}
 
-		// Job 26: the leaderboard with its season countdown, the guild board and its reward table.
+		// Job 26: on a server of its own (so that no other run outranks it), a player's battle puts
+		// it on the solo board, under the season countdown; then the guild board's reward table.
 		[Fact]
 		public void RankingsShowTheBoardsCountdownAndRewards()
 		{
-			string output = Verified().Run(Then(Register(), CreateAndEnterLobby(),
-				new string[] { "UILobby.modeSelect 40", "wait 2", "texts", "UICustomize.rankModeToggle 1", "UICustomize.rankModeJump 4", "wait 1",
-					"UICustomize.rankRewardOpen", "wait 1", "texts" }));
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using (GameServer server = new GameServer(port))
+			{
+				server.Start();
+				Device other = Verified();
+				other.ServerUrl = server.Url.TrimEnd('/');
+				Assert.Contains("Request [Create New Character] Success", other.Run(Then(Register(NewName("Other")), Create())));
+				string nickname = NewName("Ranked");
+				Device device = Verified();
+				device.ServerUrl = other.ServerUrl;
+				string output = device.Run(Then(Register(nickname), Create(), new string[] { "UICharacterManager.selectEnterLobby", "wait 4" }, battle,
+					new string[] { "UIPlay.waveReportOpenProcess true", "wait 4", "UIPlay.waveReportAction 0", "wait 0.5", "UIPlay.rewardAction 0",
+						"wait 3", "UIPlay.rewardEnd", "wait 6", "UILobby.modeSelect 40", "wait 2", "texts", "UICustomize.rankModeToggle 1",
+						"UICustomize.rankModeJump 4", "wait 1", "UICustomize.rankRewardOpen", "wait 1", "texts" }));
 
-			Assert.Contains("Request [Ranking Data] Success", output);
-			Assert.Contains("rankScrollArea/contentRect/RankPool/uiText[3]: GOLD", output);
-			Assert.Matches(@"leaderLeagueText\[6\]: \d\d:\d\d:\d\d", output);
-			Assert.Contains("leaderLeagueText[4]: 40", output);
-			Assert.Contains("rankRewardTexts[12]: GUILD RANKING REWARD", output);
-			Assert.Contains("rankRewardTexts[3]: 50000", output);
+				Assert.Contains("Request [Battle Reward] Success", output);
+				Assert.Contains("rankScrollArea/contentRect/RankPool/uiText[0]: " + nickname, output);
+				Assert.Matches(@"leaderLeagueText\[6\]: \d\d:\d\d:\d\d", output);
+				Assert.Contains("leaderLeagueText[4]: 40", output);
+				Assert.Contains("rankRewardTexts[12]: GUILD RANKING REWARD", output);
+				Assert.Contains("rankRewardTexts[3]: 50000", output);
+			}
 		}
 	}
 
 	/// <summary>
 	/// The rules jobs 20, 21 and 25 rest on, through the game's own code in-process: a store
 	/// purchase reaches the server only when the store itself completes it, the Shop Buy reply as
-	/// the handler applies it, and a quest unlock as the quest count reads it.
+	/// the handler applies it, and a quest unlock and a battle's progress as the quests read them.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class ShopJobRuleTests : IDisposable
@@ -245,11 +272,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void UnlockingAFollowUpSpendsTheTokensAndCountsItAsActive()
+		public void UnlockedFollowUpCountsAsActiveAndBattleProgressCompletesQuests()
 		{
 			long now = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 			// Quest 0 is done; the follow-up of each quest i is quest i + 3.
 			string quests = "{\"time\":" + now + ",\"unlock\":0,\"data\":[{\"param\":[1,1,1,100,1]},{\"param\":[3,5,2,500,0]},{\"param\":[4,5,0,500,0]},"
+				+ "{\"param\":[2,2,0,600,0]},{\"param\":[5,9,0,900,0]},{\"param\":[6,1,0,300,0]}]}";
+			string done = "{\"data\":[{\"param\":[1,1,1,100,1]},{\"param\":[3,5,5,500,1]},{\"param\":[4,5,0,500,0]},"
 				+ "{\"param\":[2,2,0,600,0]},{\"param\":[5,9,0,900,0]},{\"param\":[6,1,0,300,0]}]}";
 			using (Loopback server = new Loopback(delegate(ReceivedRequest r)
 			{
@@ -259,6 +288,9 @@ namespace Tests
 						return new Answer { Body = quests };
 					case "unlockQuest":
 						return new Answer { Body = "{\"unlock\":" + (1 << int.Parse(r.Field("questId"))) + ",\"token\":40}" };
+					case "battleQuest":
+						// The skills used complete quest 1; the list and the notices come as JSON strings.
+						return new Answer { Body = "{\"state\":1,\"beru\":1500,\"quest\":\"" + done.Replace("\"", "\\\"") + "\",\"complete\":\"{\\\"data\\\":[{\\\"id\\\":1}]}\"}" };
 				}
 				return null;
 			}))
@@ -283,6 +315,14 @@ namespace Tests
 				Assert.Equal(1, cha.questUnlock);
 				Assert.Equal(3, cha.getActiveQuest());
 				Assert.Equal(new[] { "0", "0" }, new[] { server.Requests.Last().Field("chaSlot"), server.Requests.Last().Field("questId") });
+
+				// After a battle: the progress reply replaces the list, pays its beru and queues the
+				// lobby banner for the quest it completed.
+				NetworkManager.main.reqQuestBattleUpdate(0, 3, 0, 0, 0);
+				Assert.True(EngineHost.RunUntil(() => account.beru == 1500, 10f));
+				Assert.Equal(new[] { 5, 1 }, new[] { cha.dataQuests[1].param[2], cha.dataQuests[1].param[4] });
+				Assert.Equal(new[] { 1 }, DataManager.questCompleteNotices.Select(n => n.id));
+				Assert.Equal(2, cha.getActiveQuest());
 			}
 		}
 	}

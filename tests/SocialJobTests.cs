@@ -52,8 +52,13 @@ namespace Tests
 			return Steps(CreateInSlot0, "type " + name, "wait 0.2", "UICharacterManager.createCharacter", "wait 2");
 		}
 
-		// Slot 0 into the lobby; the other players' units spawn one by one over 6 s.
-		public static readonly string[] EnterLobby = { "UICharacterManager.selectCharacter 0", "UICharacterManager.selectEnterLobby", "wait 10" };
+		public static readonly string[] EnterLobby = { "UICharacterManager.selectCharacter 0", "UICharacterManager.selectEnterLobby", "wait 3" };
+
+		// Taps the other player's unit label in the lobby (the units spawn one by one over 6 s).
+		public static string[] TapUnit(string nickName)
+		{
+			return new string[] { "wait 3", "tap " + nickName, "wait 1" };
+		}
 
 		// The same device signs in again with its cookie.
 		public static readonly string[] SignIn = { "wait 7", "UIInitialize.loginMethod 1", "wait 4", "UIInitialize.loginStartGame", "wait 2" };
@@ -69,8 +74,8 @@ namespace Tests
 	/// </summary>
 	public class SocialJobTests
 	{
-		// Job 9: a player walks in the lobby, taps another player's unit, sees it in the inspect
-		// panel and sends a friend request.
+		// Job 9: a player opens the tutorial, walks in the lobby, taps another player's unit, sees it
+		// in the inspect panel and sends a friend request.
 		[Fact]
 		public void LobbyGuestIsInspectedAndGetsAFriendRequest()
 		{
@@ -79,9 +84,10 @@ namespace Tests
 			Social.Verified().Run(Social.Steps(Social.Register(other, false), Social.Create(otherHero)));
 
 			string output = Social.Verified().Run(Social.Steps(Social.Register(Social.NewName("Host_"), false), Social.Create(Social.NewName("Hero_")),
-				Social.EnterLobby, "UILobby.characterInputMove 1", "wait 0.5", "UILobby.characterInputStop", "UILobby.characterInputMove -1", "wait 0.5",
-				"UILobby.characterInputStop", "tap " + other, "wait 1", "texts", "UILobby.guestUnitInspectInvite 1", "wait 1", "texts"));
+				Social.EnterLobby, "UILobby.openTutorial", "UILobby.characterInputMove 1", "wait 0.5", "UILobby.characterInputStop", "UILobby.characterInputMove -1", "wait 0.5",
+				"UILobby.characterInputStop", Social.TapUnit(other), "texts", "UILobby.guestUnitInspectInvite 1", "wait 1", "texts"));
 
+			Assert.Contains("Application.OpenURL: https://www.youtube.com/watch?v=", output);
 			Assert.Contains("</size></color>\\n" + otherHero, output);
 			Assert.Contains("guestUnitInspectTexts[0]: " + other, output);
 			Assert.Contains("guestUnitInspectTexts[1]: " + otherHero, output);
@@ -142,7 +148,7 @@ namespace Tests
 			string asker = Social.NewName("Asker_");
 			string askerHero = Social.NewName("Hero_");
 			Social.Verified().Run(Social.Steps(Social.Register(asker, false), Social.Create(askerHero), Social.EnterLobby,
-				"tap " + nick, "wait 1", "UILobby.guestUnitInspectInvite 1", "wait 1"));
+				Social.TapUnit(nick), "UILobby.guestUnitInspectInvite 1", "wait 1"));
 
 			string output = device.Run(Social.Steps(Social.SignIn, Social.EnterLobby, "UILobby.modeSelect 20", "wait 1", "UILobby.tabSelect 1", "wait 1",
 				"tap \"MailListPool/uiText[0]: Friend Request\"", "wait 1", "texts", "UICustomize.mailAccept", "wait 1", "UILobby.modeSelect 13", "wait 1",
@@ -177,11 +183,11 @@ namespace Tests
 			string founded = leaderDevice.Run(Social.Steps(Social.Register(leader, true), Social.EnterLobby, "UILobby.modeSelect 13", "wait 1", "UILobby.tabSelect 1", "wait 1",
 				"UICustomize.groupGuildCreateSetName", "type " + new string('G', 33), "wait 0.1", "UICustomize.groupGuildCreate", "wait 0.5", "UINotice.buttonEvent 1", "wait 1",
 				"texts", "UINotice.buttonEvent 0", "UICustomize.groupGuildCreateSetName", "type " + guild, "wait 0.1", "UICustomize.groupGuildCreate", "wait 0.5",
-				"UINotice.buttonEvent 1", "wait 1", "texts", "UILobby.modeSelect 0", "wait 1", "tap " + member, "wait 1", "UILobby.guestUnitInspectInvite 0", "wait 1", "texts"));
+				"UINotice.buttonEvent 1", "wait 1", "texts", "UILobby.modeSelect 0", "wait 1", Social.TapUnit(member), "UILobby.guestUnitInspectInvite 0", "wait 1", "texts"));
 			string joined = memberDevice.Run(Social.Steps(Social.SignIn, Social.EnterLobby, "UILobby.modeSelect 20", "wait 1", "UILobby.tabSelect 1", "wait 1",
 				"tap \"MailListPool/uiText[0]: Guild Invitation\"", "wait 1", "UICustomize.mailAccept", "wait 1", "UILobby.modeSelect 13", "wait 1", "UILobby.tabSelect 1", "wait 1", "texts"));
 			string left = leaderDevice.Run(Social.Steps(Social.SignIn, Social.EnterLobby, "UILobby.modeSelect 13", "wait 1", "UILobby.tabSelect 1", "wait 1",
-				"tap \"AccountListPool/uiText[0]: " + member + "\"", "wait 1", "UICustomize.groupGuildMemberKick", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts",
+				"tap \"AccountListPool/uiText[0]: " + member + "\"", "wait 1", "texts", "UICustomize.groupGuildMemberKick", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts",
 				"UICustomize.groupGuildProfileDisband", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts"));
 
 			Assert.Contains("textContent: Your guild name is invalid please try again.", founded);
@@ -197,6 +203,7 @@ namespace Tests
 			Assert.Contains("groupGuildProfileText[0]: " + guild, joined);
 			string[] kicked = left.Split("Request [Guild Kick] Success");
 			Assert.Contains("groupListTotalText[1]: 2/30", kicked[0]);
+			Assert.Contains("groupProfileTexts[0]: " + member, kicked[0]);
 			Assert.Contains("groupListTotalText[1]: 1/30", kicked[1]);
 			string[] disbanded = kicked[1].Split("Request [Guild Leave] Success");
 			Assert.Contains("groupListTotalText[1]: 0/30", disbanded[1]);
