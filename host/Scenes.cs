@@ -70,9 +70,18 @@ namespace Host
 			});
 			EngineHost.RegisterScene("scn003_Lobby", delegate
 			{
-				Scene(Root("Canvas", true, typeof(Canvas), typeof(UILobby), typeof(UICustomize)),
-					Root("Pathfinder", false, typeof(Pathfinder)),
-					MainCamera(true));
+				GameObject canvas = Root("Canvas", true, typeof(Canvas), typeof(UILobby), typeof(UICustomize));
+				Scene(canvas, Root("Pathfinder", false, typeof(Pathfinder)), MainCamera(true));
+				// The mail lists and the friend and guild member lists show six rows (80 high, 5
+				// apart) at a time.
+				UICustomize customize = canvas.GetComponent<UICustomize>();
+				foreach (UIScrollArea[] lists in new UIScrollArea[][] { customize.mailScrollArea, customize.groupScrollArea })
+				{
+					foreach (UIScrollArea list in lists)
+					{
+						list.viewRect.sizeDelta = new Vector2(list.viewRect.sizeDelta.x, 510f);
+					}
+				}
 			});
 			foreach (string name in battleScenes)
 			{
