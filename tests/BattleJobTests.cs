@@ -5,6 +5,7 @@ using System.Text.Json.Nodes;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Tests.Players;
 
 namespace Tests
 {
@@ -18,9 +19,8 @@ namespace Tests
 	/// </summary>
 	public class BattleJobTests
 	{
-		static readonly string[] guestToSelect = { "wait 7", "UIInitialize.loginMethod 0", "wait 3", "UIInitialize.loginStartGame", "wait 2" };
 		// To the lobby's Battle panel with the character of slot 0.
-		static readonly string[] toBattlePanel = { "UICharacterManager.selectCharacter 0", "UICharacterManager.selectEnterLobby", "wait 8", "UILobby.modeSelect 1", "wait 1" };
+		static readonly string[] toBattlePanel = Steps(EnterLobby(8, 0), "UILobby.modeSelect 1", "wait 1");
 		// The Battle panel's start (0 new, 1 the saved run), the first mercenary, confirm; the HUD
 		// shows about 4 s later.
 		static string[] StartBattle(int mode)
@@ -31,38 +31,9 @@ namespace Tests
 		// A verified player with an archer, made once for the run: the mercenary the others hire.
 		static readonly Lazy<bool> mercenary = new Lazy<bool>(delegate()
 		{
-			string output = Verified().Run(Steps(Register(), Create(1, NewName("Merc_"))));
+			string output = Verified().Run(Steps(Register(), Create(0, 1, NewName("Merc_"))));
 			return output.Contains("Request [Create New Character] Success");
 		});
-
-		static string NewName(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		static Device Verified()
-		{
-			return new Device { Environment = { { "FB_ACCESS_TOKEN", NewName("token_") } } };
-		}
-
-		static string[] Register()
-		{
-			return new string[] { "wait 7", "UIInitialize.loginMethod 1", "wait 2", "UIInitialize.nickNameSet", "type " + NewName("Nick_"), "wait 0.1",
-				"UIInitialize.nickNameSetOK", "wait 4", "UIInitialize.loginStartGame", "wait 2" };
-		}
-
-		// The create panel on slot 0: class (0 swordsman, 1 archer, 2 magician) and name.
-		static string[] Create(int classIndex, string name)
-		{
-			return new string[] { "UICharacterManager.selectCharacter 0", "UICharacterManager.selectCreateCharacter", "wait 1",
-				"UICharacterManager.createSelectClass " + classIndex, "UICharacterManager.createSetName", "type " + name, "wait 0.2",
-				"UICharacterManager.createCharacter", "wait 2" };
-		}
-
-		static string[] Steps(params object[] parts)
-		{
-			return parts.SelectMany(p => p is string ? new string[] { (string)p } : (string[])p).ToArray();
-		}
 
 		static JsonNode GuestSave(Device device)
 		{
@@ -74,18 +45,17 @@ namespace Tests
 		static Device GuestWithSavedRun()
 		{
 			Device device = new Device();
-			device.Run(Steps(guestToSelect, Create(0, "Guest_Saver")));
+			device.Run(Steps(GuestToSelect, Create(0, 0, "Guest_Saver")));
 			JsonNode account = GuestSave(device);
 			account["dataCharacters"][0]["saveBattle"] = JsonNode.Parse("{\"wave\":3,\"group\":3,\"score\":600,\"time\":180000,\"reward\":60}");
-			File.WriteAllText(Path.Combine(device.SavesFolder, "GuestData.json"), account.ToJsonString());
-			return device;
+			return WithGuestSave(device, account.ToJsonString());
 		}
 
 		// Job 14: the Battle panel offers the ad; once watched the boost is on.
 		[Fact]
 		public void WatchingTheAdTurnsTheBattleBoostOn()
 		{
-			string output = new Device().Run(Steps(guestToSelect, Create(0, "Guest_Booster"), toBattlePanel, "texts", "UILobby.battleDataViewADS", "wait 1", "texts"));
+			string output = new Device().Run(Steps(GuestToSelect, Create(0, 0, "Guest_Booster"), toBattlePanel, "texts", "UILobby.battleDataViewADS", "wait 1", "texts"));
 
 			string[] screens = output.Split("Ads: placement rewardedVideo shown, result Finished");
 			Assert.Equal(2, screens.Length);
@@ -102,7 +72,7 @@ namespace Tests
 		{
 			Assert.True(mercenary.Value);
 			Device device = new Device();
-			string output = device.Run(Steps(guestToSelect, Create(0, "Guest_Starter"), toBattlePanel, "texts", StartBattle(0), "texts", "wait 1", "texts"));
+			string output = device.Run(Steps(GuestToSelect, Create(0, 0, "Guest_Starter"), toBattlePanel, "texts", StartBattle(0), "texts", "wait 1", "texts"));
 
 			int stamina = int.Parse(Regex.Match(output, @"textPlayerStamina: (\d+)/").Groups[1].Value);
 			// Other players' characters, nearest in level first (other tests' players among them).
@@ -122,7 +92,7 @@ namespace Tests
 		public void TheHudTakesTheFightInputsWhileTheClockRuns()
 		{
 			Assert.True(mercenary.Value);
-			string output = new Device().Run(Steps(guestToSelect, Create(0, "Guest_Fighter"), toBattlePanel, StartBattle(0),
+			string output = new Device().Run(Steps(GuestToSelect, Create(0, 0, "Guest_Fighter"), toBattlePanel, StartBattle(0),
 				"texts", "UIPlay.inputAttack", "UIPlay.inputOverdrive", "wait 0.5", "texts", "UIPlay.pauseTrigger true", "wait 1", "texts",
 				"UIPlay.pauseTrigger false", "wait 1", "texts"));
 
@@ -141,7 +111,7 @@ namespace Tests
 		public void AFallenPlayerContinuesForTokens()
 		{
 			Assert.True(mercenary.Value);
-			string output = Verified().Run(Steps(Register(), Create(2, NewName("Mage_")), toBattlePanel, StartBattle(0),
+			string output = Verified().Run(Steps(Register(), Create(0, 2, NewName("Mage_")), toBattlePanel, StartBattle(0),
 				"UIPlay.continueTrigger true", "wait 2.5", "texts", "UIPlay.continueAction 0", "wait 2", "UIPlay.continueTrigger true", "wait 2.5", "texts"));
 
 			string[] screens = output.Split("Request [Battle Continue] Success");
@@ -160,7 +130,7 @@ namespace Tests
 		{
 			Assert.True(mercenary.Value);
 			Device device = GuestWithSavedRun();
-			string output = device.Run(Steps(guestToSelect, toBattlePanel, StartBattle(1), "UIPlay.waveReportOpenProcess true", "wait 4", "texts",
+			string output = device.Run(Steps(GuestToSelect, toBattlePanel, StartBattle(1), "UIPlay.waveReportOpenProcess true", "wait 4", "texts",
 				"UIPlay.waveReportAction 0", "wait 0.5", "texts", "UIPlay.rewardAction 1", "wait 3", "UIPlay.rewardEnd", "wait 8", "texts"));
 
 			Assert.Contains("waveReportTexts[0]: 3", output);
@@ -182,7 +152,7 @@ namespace Tests
 		{
 			Assert.True(mercenary.Value);
 			Device device = GuestWithSavedRun();
-			string output = device.Run(Steps(guestToSelect, toBattlePanel, StartBattle(1), "UIPlay.waveReportOpenProcess false", "wait 5", "texts",
+			string output = device.Run(Steps(GuestToSelect, toBattlePanel, StartBattle(1), "UIPlay.waveReportOpenProcess false", "wait 5", "texts",
 				"UIPlay.waveReportAction 2", "wait 0.5", "texts", "UINotice.buttonEvent 0", "wait 8", "UILobby.mercenarySelect 1", "wait 1", "texts"));
 
 			Assert.Contains("waveReportTexts[0]: 3", output);

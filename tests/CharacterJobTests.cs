@@ -5,6 +5,7 @@ using System.Text.Json;
 using Host;
 using UnityEngine;
 using Xunit;
+using static Tests.Players;
 
 namespace Tests
 {
@@ -14,42 +15,11 @@ namespace Tests
 	/// </summary>
 	public class CharacterJobTests
 	{
-		static readonly string[] guestToSelect = { "wait 7", "UIInitialize.loginMethod 0", "wait 3", "UIInitialize.loginStartGame", "wait 2" };
-		static readonly string[] enterLobby = { "UICharacterManager.selectEnterLobby", "wait 8" };
-
-		// A name the server has not seen in this run (its rule: 6 to 32 of a-z, A-Z, 0-9, _).
-		static string NewName(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		// A new Facebook account: signs in, registers the nickname, and presses Start.
-		static Device Verified(out string[] register)
-		{
-			register = new string[] { "wait 7", "UIInitialize.loginMethod 1", "wait 2", "UIInitialize.nickNameSet", "type " + NewName("Nick_"), "wait 0.1",
-				"UIInitialize.nickNameSetOK", "wait 4", "UIInitialize.loginStartGame", "wait 2" };
-			return new Device { Environment = { { "FB_ACCESS_TOKEN", NewName("token_") } } };
-		}
-
-		// The select screen's create panel on that slot: class (0 swordsman, 1 archer, 2 magician)
-		// and the name typed on the touch keyboard.
-		static string[] Create(int slot, int classIndex, string name)
-		{
-			return new string[] { "UICharacterManager.selectCharacter " + slot, "UICharacterManager.selectCreateCharacter", "wait 1",
-				"UICharacterManager.createSelectClass " + classIndex, "UICharacterManager.createSetName", "type " + name, "wait 0.2",
-				"UICharacterManager.createCharacter", "wait 2" };
-		}
-
-		static string[] Steps(params object[] parts)
-		{
-			return parts.SelectMany(p => p is string ? new string[] { (string)p } : (string[])p).ToArray();
-		}
-
 		// Job 6: a name the rule refuses gets its notice; the next one makes the character.
 		[Fact]
 		public void GuestCreatesACharacterAfterAnInvalidName()
 		{
-			string output = new Device().Run(Steps(guestToSelect, Create(0, 2, "ab"), "texts", "UINotice.buttonEvent 0",
+			string output = new Device().Run(Steps(GuestToSelect, Create(0, 2, "ab"), "texts", "UINotice.buttonEvent 0",
 				"UICharacterManager.createSetName", "type Mage_Maker", "wait 0.2", "UICharacterManager.createCharacter", "wait 2", "texts"));
 
 			string[] screens = output.Split("textContent: Your character name is invalid please try again.");
@@ -65,10 +35,9 @@ namespace Tests
 		[Fact]
 		public void VerifiedDeleteCountsDownThenFreesTheSlotAndTheName()
 		{
-			string[] register;
-			Device device = Verified(out register);
+			Device device = Verified();
 			string hero = NewName("Hero_");
-			string output = device.Run(Steps(register, Create(0, 0, hero), Create(1, 1, hero), "texts", "UINotice.buttonEvent 0",
+			string output = device.Run(Steps(Register(), Create(0, 0, hero), Create(1, 1, hero), "texts", "UINotice.buttonEvent 0",
 				"UICharacterManager.leaveCreateScreen", "wait 1", "UICharacterManager.selectCharacter 0", "UICharacterManager.deleteCharacter", "wait 3", "texts",
 				"wait 30", "texts", Create(0, 1, hero), "texts"));
 
@@ -87,11 +56,10 @@ namespace Tests
 		[Fact]
 		public void ChosenCharacterEntersTheLobbyWithOtherPlayersAround()
 		{
-			string[] register;
-			Device other = Verified(out register);
-			other.Run(Steps(register, Create(0, 2, NewName("Other_"))));
+			Device other = Verified();
+			other.Run(Steps(Register(), Create(0, 2, NewName("Other_"))));
 			string hero = NewName("Lobby_");
-			string output = new Device().Run(Steps(guestToSelect, Create(0, 0, hero), "UICharacterManager.selectCharacter 0", "wait 0.5", enterLobby, "texts"));
+			string output = new Device().Run(Steps(GuestToSelect, Create(0, 0, hero), "UICharacterManager.selectCharacter 0", "wait 0.5", EnterLobby(), "texts"));
 
 			Assert.Contains("Lobby  Lobby", output);
 			Assert.Contains("[01_UI/hudMenuLobby_Group]", output);
@@ -106,7 +74,7 @@ namespace Tests
 		public void GuestStripsAndEquipsGearAndSetsASkill()
 		{
 			Device device = new Device();
-			string output = device.Run(Steps(guestToSelect, Create(0, 1, "Loadout_01"), enterLobby, "UILobby.modeSelect 10", "wait 2",
+			string output = device.Run(Steps(GuestToSelect, Create(0, 1, "Loadout_01"), EnterLobby(), "UILobby.modeSelect 10", "wait 2",
 				"UICustomize.playerSelectSlot 0", "wait 0.5", "UICustomize.playerSetupStrip", "wait 0.5", "UICustomize.playerInvenSlotSelect 0", "wait 0.5", "texts",
 				"UICustomize.playerSetupEquip", "wait 0.5", "texts",
 				"UILobby.tabSelect 1", "wait 1", "UICustomize.playerSelectSlot 10", "wait 0.5", "UICustomize.playerInvenSlotSelect 0", "UICustomize.playerSetupEquip", "wait 0.5"));
@@ -127,9 +95,8 @@ namespace Tests
 		[Fact]
 		public void VerifiedSetsAndUpgradesASkill()
 		{
-			string[] register;
-			Device device = Verified(out register);
-			string output = device.Run(Steps(register, Create(0, 2, NewName("Skill_")), enterLobby, "UILobby.modeSelect 10", "wait 2",
+			Device device = Verified();
+			string output = device.Run(Steps(Register(), Create(0, 2, NewName("Skill_")), EnterLobby(), "UILobby.modeSelect 10", "wait 2",
 				"UILobby.tabSelect 1", "wait 1", "UICustomize.playerSelectSlot 12", "wait 0.5", "UICustomize.playerInvenSlotSelect 0",
 				"UICustomize.playerSetupEquip", "wait 1", "UICustomize.playerSkillUp", "wait 0.5", "texts", "UINotice.buttonEvent 1", "wait 1.5", "texts"));
 
@@ -145,14 +112,12 @@ namespace Tests
 		[Fact]
 		public void GuestDrinksAStaminaPotionAndDiscardsAStack()
 		{
-			Device device = new Device();
-			Directory.CreateDirectory(device.SavesFolder);
-			File.WriteAllText(Path.Combine(device.SavesFolder, "GuestData.json"),
+			Device device = WithGuestSave(new Device(),
 				"{\"accountType\":0,\"chaSlotTotal\":1,\"beru\":100,\"dataItemUsable\":[{\"id\":31,\"quan\":2},{\"id\":30,\"quan\":3}],"
 				+ "\"dataCharacters\":[{\"State\":1,\"Name\":\"Potion_01\",\"classType\":200,\"lv\":1,\"stv\":32,\"stt\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds()
 				+ ",\"equipmentSet\":[1,2,-1,-1,-1,-1],\"equipmentSetBase\":[301000,351000,-1,-1,-1,-1]}],"
 				+ "\"dataItemEquipment\":[{\"id\":301000,\"uid\":1},{\"id\":351000,\"uid\":2}]}");
-			string output = device.Run(Steps(guestToSelect, "UICharacterManager.selectCharacter 0", "wait 0.5", enterLobby, "UILobby.modeSelect 11", "wait 2",
+			string output = device.Run(Steps(GuestToSelect, "UICharacterManager.selectCharacter 0", "wait 0.5", EnterLobby(), "UILobby.modeSelect 11", "wait 2",
 				"UICustomize.invenSlotSelect 0", "UICustomize.invenUseItem", "wait 1", "texts", "UINotice.buttonEvent 0",
 				"UICustomize.invenSlotSelect 1", "UICustomize.invenSlotDelete", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts"));
 
@@ -170,7 +135,7 @@ namespace Tests
 		[Fact]
 		public void GuestUpgradesTheStarterWeapon()
 		{
-			string output = new Device().Run(Steps(guestToSelect, Create(0, 0, "Smith_0001"), enterLobby, "UILobby.modeSelect 12", "wait 2",
+			string output = new Device().Run(Steps(GuestToSelect, Create(0, 0, "Smith_0001"), EnterLobby(), "UILobby.modeSelect 12", "wait 2",
 				"UICustomize.upgradeInvenSlotSelect 0", "wait 0.5", "UICustomize.upgradeUP_Start", "wait 0.5", "texts", "UINotice.buttonEvent 1", "wait 4", "texts"));
 
 			string[] screens = output.Split("Start Upgrade Item...");

@@ -15,17 +15,23 @@ namespace Tests
 	{
 		static readonly Lazy<GameServer> server = new Lazy<GameServer>(delegate()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			GameServer s = new GameServer(port);
+			GameServer s = new GameServer(FreePort());
 			s.Start();
 			AppDomain.CurrentDomain.ProcessExit += delegate { s.Dispose(); };
 			return s;
 		});
 
 		public static string Url { get { return server.Value.Url.TrimEnd('/'); } }
+
+		// A port of 127.0.0.1 that nothing listens on now.
+		public static int FreePort()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			return port;
+		}
 	}
 
 	/// <summary>

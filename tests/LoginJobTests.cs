@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using System.Threading.Tasks;
 using Facebook.Unity;
@@ -10,6 +8,7 @@ using Host;
 using ServerStandIn;
 using UnityEngine;
 using Xunit;
+using static Tests.Players;
 
 namespace Tests
 {
@@ -18,29 +17,12 @@ namespace Tests
 	/// </summary>
 	public class LoginJobTests
 	{
-		static readonly string[] guestToSelect = { "wait 7", "UIInitialize.loginMethod 0", "wait 3", "UIInitialize.loginStartGame", "wait 2" };
-
-		// A name the server has not seen in this run (its rule: 6 to 32 of a-z, A-Z, 0-9, _).
-		static string NewName(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		static string[] Then(string[] first, params string[] more)
-		{
-			return first.Concat(more).ToArray();
-		}
-
 		// Job 1: a server that accepts another client version stops the start at the notice, whose
 		// OK opens the store page.
 		[Fact]
 		public void OutdatedClientShowsTheMismatchNoticeAndOpensTheStore()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			using (GameServer newer = new GameServer(port, 7))
+			using (GameServer newer = new GameServer(Server.FreePort(), 7))
 			{
 				newer.Start();
 				string output = new Device { ServerUrl = newer.Url.TrimEnd('/') }.Run("wait 5", "texts", "UINotice.buttonEvent 0", "wait 1");
@@ -59,9 +41,9 @@ namespace Tests
 			string[] commands = new string[] { "wait 3" };
 			for (int i = 0; i < 60; i++)
 			{
-				commands = Then(commands, "wait 0.1", "texts");
+				commands = Steps(commands, "wait 0.1", "texts");
 			}
-			string output = new Device().Run(Then(commands, "wait 1", "texts"));
+			string output = new Device().Run(Steps(commands, "wait 1", "texts"));
 
 			Assert.Contains("Request [Check Client Version] Success", output);
 			Assert.Matches(@"loginText_Status: Download Game Content (5[1-9]|[6-9]\d)\.\d\d%", output);
@@ -75,9 +57,8 @@ namespace Tests
 		public void GuestLoginGoesThroughDownloadToCharacterSelectAndComesBack()
 		{
 			Device device = new Device();
-			string first = device.Run(Then(guestToSelect, "UICharacterManager.selectCharacter 0", "UICharacterManager.selectCreateCharacter", "wait 1",
-				"UICharacterManager.createSetName", "type Guest_Keeper", "wait 0.2", "UICharacterManager.createCharacter", "wait 1"));
-			string output = device.Run(Then(guestToSelect, "texts"));
+			string first = device.Run(Steps(GuestToSelect, Create(0, null, "Guest_Keeper")));
+			string output = device.Run(Steps(GuestToSelect, "texts"));
 
 			Assert.Contains("Request [Check Client Version] Success", first);
 			Assert.Contains("Choose Login As Guest", output);
@@ -93,11 +74,10 @@ namespace Tests
 		{
 			string token = NewName("token_");
 			string name = NewName("Fb_");
-			Device first = new Device { Environment = { { "FB_ACCESS_TOKEN", token } } };
-			string registered = first.Run("wait 7", "UIInitialize.loginMethod 1", "wait 2", "UIInitialize.nickNameSet", "type " + name, "wait 0.1",
-				"UIInitialize.nickNameSetOK", "wait 1");
+			Device first = Verified(token);
+			string registered = first.Run(Register(name, false, false));
 			string[] both = await Task.WhenAll(Task.Run(() => first.Run("wait 7", "UIInitialize.loginMethod 1", "wait 3", "texts")),
-				Task.Run(() => new Device { Environment = { { "FB_ACCESS_TOKEN", token } } }.Run("wait 7", "UIInitialize.loginMethod 1", "wait 3", "texts")));
+				Task.Run(() => Verified(token).Run("wait 7", "UIInitialize.loginMethod 1", "wait 3", "texts")));
 
 			Assert.Contains("{\"status\":0}", registered);
 			// The transfer reply's account, a JSON string inside the reply.
@@ -120,10 +100,8 @@ namespace Tests
 		public void RegisteringFromTheLobbyTransfersTheGuestSave()
 		{
 			string name = NewName("Reg_");
-			string output = new Device { Environment = { { "FB_ACCESS_TOKEN", NewName("token_") } } }.Run(Then(guestToSelect,
-				"UICharacterManager.selectCharacter 0", "UICharacterManager.selectCreateCharacter", "wait 1",
-				"UICharacterManager.createSetName", "type Guest_Mover", "wait 0.2", "UICharacterManager.createCharacter", "wait 1",
-				"UICharacterManager.selectEnterLobby", "wait 8", "UILobby.modeSelect 90", "wait 1", "UICustomize.optionRegister", "wait 3",
+			string output = Verified().Run(Steps(GuestToSelect, Create(0, null, "Guest_Mover"), EnterLobby(),
+				"UILobby.modeSelect 90", "wait 1", "UICustomize.optionRegister", "wait 3",
 				"UIInitialize.nickNameSet", "type short", "wait 0.1", "UIInitialize.nickNameSetOK", "wait 0.5", "texts", "UINotice.buttonEvent 0", "wait 0.5",
 				"UIInitialize.nickNameSet", "type " + name, "wait 0.1", "UIInitialize.nickNameSetOK", "wait 1", "texts",
 				"UINotice.buttonEvent 2", "wait 4", "UIInitialize.loginStartGame", "wait 2", "texts"));
@@ -144,14 +122,10 @@ namespace Tests
 		public void OptionShowsTheAccountKeepsTheSoundSettingsAndExits()
 		{
 			string token = NewName("token_");
-			Device device = new Device { Environment = { { "FB_ACCESS_TOKEN", token } } };
-			string output = device.Run("wait 7", "UIInitialize.loginMethod 1", "wait 2", "UIInitialize.nickNameSet", "type " + NewName("Opt_"), "wait 0.1",
-				"UIInitialize.nickNameSetOK", "wait 4", "UIInitialize.loginStartGame", "wait 2",
-				"UICharacterManager.selectCharacter 0", "UICharacterManager.selectCreateCharacter", "wait 1",
-				"UICharacterManager.createSetName", "type " + NewName("Hero_"), "wait 0.2", "UICharacterManager.createCharacter", "wait 1",
-				"UICharacterManager.selectEnterLobby", "wait 8", "UILobby.modeSelect 90", "wait 1", "texts",
+			Device device = Verified(token);
+			string output = device.Run(Steps(ToLobby(NewName("Opt_"), NewName("Hero_")), "UILobby.modeSelect 90", "wait 1", "texts",
 				"UILobby.tabSelect 1", "wait 0.5", "UICustomize.optionBGMChange 0.25", "UICustomize.optionSFXEnable false", "wait 3.5",
-				"UICustomize.optionExitGame", "wait 1");
+				"UICustomize.optionExitGame", "wait 1"));
 
 			Assert.Contains("optionTexts[2]: Facebook Account\\n" + token, output);
 			Assert.Contains("Application.Quit", output);

@@ -3,7 +3,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading.Tasks;
 using Host;
@@ -165,7 +164,7 @@ namespace Tests
 		public Loopback(Func<ReceivedRequest, Answer> answer)
 		{
 			this.answer = answer;
-			this.Url = "http://127.0.0.1:" + FreePort();
+			this.Url = "http://127.0.0.1:" + Server.FreePort();
 			this.listener.Prefixes.Add(this.Url + "/");
 			this.listener.Start();
 			Task.Run(this.Serve);
@@ -176,16 +175,7 @@ namespace Tests
 		/// </summary>
 		public static string Refusing()
 		{
-			return "http://127.0.0.1:" + FreePort();
-		}
-
-		static int FreePort()
-		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
+			return "http://127.0.0.1:" + Server.FreePort();
 		}
 
 		async Task Serve()

@@ -1,12 +1,11 @@
 using System;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using Facebook.Unity;
 using ServerStandIn;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
+using static Tests.Players;
 
 namespace Tests
 {
@@ -16,52 +15,14 @@ namespace Tests
 	/// </summary>
 	public class ShopJobTests
 	{
-		// A name the server has not seen in this run (its rule: 6 to 32 of a-z, A-Z, 0-9, _).
-		static string NewName(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		// A device signed in with a new Facebook user: nickname, register, then select screen.
-		static Device Verified()
-		{
-			Device device = new Device();
-			device.Environment["FB_ACCESS_TOKEN"] = NewName("token");
-			return device;
-		}
-
-		static string[] Register(string nickname)
-		{
-			return new string[] { "wait 7", "UIInitialize.loginMethod 1", "wait 3", "UIInitialize.nickNameSet", "type " + nickname, "wait 0.2",
-				"UIInitialize.nickNameSetOK", "wait 3", "UIInitialize.loginStartGame", "wait 2" };
-		}
-
-		// From the select screen: a character in slot 0.
-		static string[] Create()
-		{
-			return new string[] { "UICharacterManager.selectCharacter 0", "UICharacterManager.selectCreateCharacter", "wait 1",
-				"UICharacterManager.createSetName", "type " + NewName("Hero"), "wait 0.2", "UICharacterManager.createCharacter", "wait 2" };
-		}
-
-		// A new player in the lobby with the character just made.
-		static string[] ToLobby()
-		{
-			return Then(Register(NewName("Buyer")), Create(), new string[] { "UICharacterManager.selectEnterLobby", "wait 4" });
-		}
-
 		// From the lobby into a battle, with the other player's character as the mercenary.
 		static readonly string[] battle = { "UILobby.modeSelect 1", "wait 1", "UILobby.mercenarySelect 0", "wait 1",
 			"UILobby.missionMercenarySelect 0", "UILobby.mercenarySelectConfirm", "wait 6" };
 
-		static string[] Then(params string[][] parts)
-		{
-			return parts.SelectMany(p => p).ToArray();
-		}
-
 		// A battle takes another player's character along as the mercenary: one made once for the run.
 		static readonly Lazy<string> otherPlayer = new Lazy<string>(delegate()
 		{
-			return Verified().Run(Then(Register(NewName("Other")), Create()));
+			return Verified().Run(Steps(Register(NewName("Other")), Create(0, null, NewName("Hero"))));
 		});
 
 		// Job 20: a potion pack bought with beru in the lobby shop (to the mailbox), an inventory
@@ -71,14 +32,14 @@ namespace Tests
 		public void BuyWithInGameCurrencyUpdatesBalancesAndRefusesWhenShort()
 		{
 			Assert.Contains("Request [Create New Character] Success", otherPlayer.Value);
-			string output = Verified().Run(Then(ToLobby(),
-				new string[] { "UILobby.modeSelect 14", "wait 2", "UILobby.tabSelect 2", "wait 1", "tap Stamina Potion x5", "wait 0.5",
-					"UIShop.shopBuy", "wait 1", "texts", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
-					"UILobby.modeSelect 11", "wait 2", "UICustomize.invenExpandSlot 10", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
-					"UICustomize.invenExpandSlot 10", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts" },
+			string output = Verified().Run(Steps(ToLobby(NewName("Buyer"), NewName("Hero"), 4),
+				"UILobby.modeSelect 14", "wait 2", "UILobby.tabSelect 2", "wait 1", "tap Stamina Potion x5", "wait 0.5",
+				"UIShop.shopBuy", "wait 1", "texts", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
+				"UILobby.modeSelect 11", "wait 2", "UICustomize.invenExpandSlot 10", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
+				"UICustomize.invenExpandSlot 10", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts",
 				battle,
-				new string[] { "UIPlay.pauseTrigger true", "UIPlay.pauseShopOpen", "wait 1", "UIPlay.shopTab 1", "wait 1", "tap EXP Booster x1", "wait 0.5",
-					"UIShop.shopBuy", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts", "UIShop.shopBuy", "wait 1", "texts" }));
+				"UIPlay.pauseTrigger true", "UIPlay.pauseShopOpen", "wait 1", "UIPlay.shopTab 1", "wait 1", "tap EXP Booster x1", "wait 0.5",
+				"UIShop.shopBuy", "wait 1", "UIShop.shopCheckoutConfirm", "wait 2", "texts", "UIShop.shopBuy", "wait 1", "texts"));
 
 			Assert.Contains("shopCheckoutText[2]: 500", output);
 			Assert.Contains("textContent: Item purchase complete, the item has been sent into your mailbox.", output);
@@ -96,8 +57,8 @@ namespace Tests
 		[Fact]
 		public void BuyWithRealMoneyIsDeclinedByTheStore()
 		{
-			string output = Verified().Run(Then(ToLobby(),
-				new string[] { "UILobby.modeSelect 14", "wait 2", "tap Token Package (100)", "wait 0.5", "UIShop.shopBuy", "wait 2", "texts" }));
+			string output = Verified().Run(Steps(ToLobby(NewName("Buyer"), NewName("Hero"), 4),
+				"UILobby.modeSelect 14", "wait 2", "tap Token Package (100)", "wait 0.5", "UIShop.shopBuy", "wait 2", "texts"));
 
 			Assert.Contains("Billing failed to initialize!", output);
 			Assert.Contains("shopContentTexts[3]: 0.99", output);
@@ -110,9 +71,9 @@ namespace Tests
 		[Fact]
 		public void DailyQuestsShowAndUnlockingSpendsTokens()
 		{
-			string output = Verified().Run(Then(ToLobby(),
-				new string[] { "UILobby.modeSelect 30", "wait 2", "texts", "UICustomize.questUnlock 1", "wait 1", "texts",
-					"UICustomize.questUnlockConfirm true", "wait 2", "texts" }));
+			string output = Verified().Run(Steps(ToLobby(NewName("Buyer"), NewName("Hero"), 4),
+				"UILobby.modeSelect 30", "wait 2", "texts", "UICustomize.questUnlock 1", "wait 1", "texts",
+				"UICustomize.questUnlockConfirm true", "wait 2", "texts"));
 
 			Assert.Matches(@"profileTabContentGroup\[0\]/questUI\[2\]/uiText\[2\]: \d+/0", output);
 			Assert.Contains("questUnlockGroup/questTexts[1]: 10", output);
@@ -125,23 +86,19 @@ namespace Tests
 		[Fact]
 		public void RankingsShowTheBoardsCountdownAndRewards()
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			using (GameServer server = new GameServer(port))
+			using (GameServer server = new GameServer(Server.FreePort()))
 			{
 				server.Start();
 				Device other = Verified();
 				other.ServerUrl = server.Url.TrimEnd('/');
-				Assert.Contains("Request [Create New Character] Success", other.Run(Then(Register(NewName("Other")), Create())));
+				Assert.Contains("Request [Create New Character] Success", other.Run(Steps(Register(NewName("Other")), Create(0, null, NewName("Hero")))));
 				string nickname = NewName("Ranked");
 				Device device = Verified();
 				device.ServerUrl = other.ServerUrl;
-				string output = device.Run(Then(Register(nickname), Create(), new string[] { "UICharacterManager.selectEnterLobby", "wait 4" }, battle,
-					new string[] { "UIPlay.waveReportOpenProcess true", "wait 4", "UIPlay.waveReportAction 0", "wait 0.5", "UIPlay.rewardAction 0",
-						"wait 3", "UIPlay.rewardEnd", "wait 6", "UILobby.modeSelect 40", "wait 2", "texts", "UICustomize.rankModeToggle 1",
-						"UICustomize.rankModeJump 4", "wait 1", "UICustomize.rankRewardOpen", "wait 1", "texts" }));
+				string output = device.Run(Steps(ToLobby(nickname, NewName("Hero"), 4), battle,
+					"UIPlay.waveReportOpenProcess true", "wait 4", "UIPlay.waveReportAction 0", "wait 0.5", "UIPlay.rewardAction 0",
+					"wait 3", "UIPlay.rewardEnd", "wait 6", "UILobby.modeSelect 40", "wait 2", "texts", "UICustomize.rankModeToggle 1",
+					"UICustomize.rankModeJump 4", "wait 1", "UICustomize.rankRewardOpen", "wait 1", "texts"));
 
 				Assert.Contains("Request [Battle Reward] Success", output);
 				Assert.Contains("rankScrollArea/contentRect/RankPool/uiText[0]: " + nickname, output);

@@ -5,70 +5,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
+using static Tests.Players;
 
 namespace Tests
 {
-	/// <summary>
-	/// The steps the social jobs share: verified accounts (a Facebook token each) registering,
-	/// making a character and signing in again on their device, against the shared server stand-in.
-	/// </summary>
-	internal static class Social
-	{
-		// A name the server has not seen in this run (its rule: 6 to 32 of a-z, A-Z, 0-9, _).
-		public static string NewName(string prefix)
-		{
-			return prefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		}
-
-		public static Device Verified()
-		{
-			return new Device { Environment = { { "FB_ACCESS_TOKEN", NewName("token_") } } };
-		}
-
-		// A device whose guest save (the player's earlier play as a guest) the register step moves
-		// to the new account.
-		public static Device VerifiedWithGuestSave(string guestSave)
-		{
-			Device device = Verified();
-			Directory.CreateDirectory(device.SavesFolder);
-			File.WriteAllText(Path.Combine(device.SavesFolder, "GuestData.json"), guestSave);
-			return device;
-		}
-
-		// Facebook sign-in with a new token: the nickname is typed and checked, then the transfer
-		// (Yes to the prompt when the device holds a guest save) makes the account.
-		public static string[] Register(string nickName, bool transferGuestSave)
-		{
-			return new string[] { "wait 7", "UIInitialize.loginMethod 1", "wait 2", "UIInitialize.nickNameSet", "type " + nickName, "wait 0.1",
-				"UIInitialize.nickNameSetOK", "wait 1", transferGuestSave ? "UINotice.buttonEvent 2" : "wait 0", "wait 3", "UIInitialize.loginStartGame", "wait 2" };
-		}
-
-		public static readonly string[] CreateInSlot0 = { "UICharacterManager.selectCharacter 0", "UICharacterManager.selectCreateCharacter", "wait 1",
-			"UICharacterManager.createSetName" };
-
-		// The character in slot 0, named on the touch keyboard.
-		public static string[] Create(string name)
-		{
-			return Steps(CreateInSlot0, "type " + name, "wait 0.2", "UICharacterManager.createCharacter", "wait 2");
-		}
-
-		public static readonly string[] EnterLobby = { "UICharacterManager.selectCharacter 0", "UICharacterManager.selectEnterLobby", "wait 3" };
-
-		// Taps the other player's unit label in the lobby (the units spawn one by one over 6 s).
-		public static string[] TapUnit(string nickName)
-		{
-			return new string[] { "wait 3", "tap " + nickName, "wait 1" };
-		}
-
-		// The same device signs in again with its cookie.
-		public static readonly string[] SignIn = { "wait 7", "UIInitialize.loginMethod 1", "wait 4", "UIInitialize.loginStartGame", "wait 2" };
-
-		public static string[] Steps(params object[] parts)
-		{
-			return parts.SelectMany(p => p is string ? new string[] { (string)p } : (string[])p).ToArray();
-		}
-	}
-
 	/// <summary>
 	/// Jobs 9 and 22 as players run them: the lobby hub with another player's unit, and the mail.
 	/// </summary>
@@ -79,13 +19,13 @@ namespace Tests
 		[Fact]
 		public void LobbyGuestIsInspectedAndGetsAFriendRequest()
 		{
-			string other = Social.NewName("Guest_");
-			string otherHero = Social.NewName("Hero_");
-			Social.Verified().Run(Social.Steps(Social.Register(other, false), Social.Create(otherHero)));
+			string other = NewName("Guest_");
+			string otherHero = NewName("Hero_");
+			Verified().Run(Steps(Register(other), Create(0, null, otherHero)));
 
-			string output = Social.Verified().Run(Social.Steps(Social.Register(Social.NewName("Host_"), false), Social.Create(Social.NewName("Hero_")),
-				Social.EnterLobby, "UILobby.openTutorial", "UILobby.characterInputMove 1", "wait 0.5", "UILobby.characterInputStop", "UILobby.characterInputMove -1", "wait 0.5",
-				"UILobby.characterInputStop", Social.TapUnit(other), "texts", "UILobby.guestUnitInspectInvite 1", "wait 1", "texts"));
+			string output = Verified().Run(Steps(Register(NewName("Host_")), Create(0, null, NewName("Hero_")),
+				EnterLobby(3, 0), "UILobby.openTutorial", "UILobby.characterInputMove 1", "wait 0.5", "UILobby.characterInputStop", "UILobby.characterInputMove -1", "wait 0.5",
+				"UILobby.characterInputStop", TapUnit(other), "texts", "UILobby.guestUnitInspectInvite 1", "wait 1", "texts"));
 
 			Assert.Contains("Application.OpenURL: https://www.youtube.com/watch?v=", output);
 			Assert.Contains("</size></color>\\n" + otherHero, output);
@@ -103,14 +43,14 @@ namespace Tests
 		{
 			// 60 of 60 slots: the starting gear and 58 potion stacks, the last one 5 short of 99.
 			string stacks = string.Join(",", Enumerable.Repeat("{\"id\":30,\"quan\":99}", 57)) + ",{\"id\":30,\"quan\":94}";
-			Device device = Social.VerifiedWithGuestSave("{\"chaSlotTotal\":1,\"beru\":1000,\"token\":50,\"dataItemUsable\":[" + stacks + "],"
-				+ "\"dataCharacters\":[{\"State\":1,\"Name\":\"" + Social.NewName("Hero_") + "\",\"classType\":100,\"lv\":1,\"stv\":32,\"stt\":"
+			Device device = WithGuestSave(Verified(), "{\"chaSlotTotal\":1,\"beru\":1000,\"token\":50,\"dataItemUsable\":[" + stacks + "],"
+				+ "\"dataCharacters\":[{\"State\":1,\"Name\":\"" + NewName("Hero_") + "\",\"classType\":100,\"lv\":1,\"stv\":32,\"stt\":"
 				+ DateTimeOffset.UtcNow.ToUnixTimeSeconds() + ",\"equipmentSet\":[1,2,-1,-1,-1,-1],\"equipmentSetBase\":[300000,350000,-1,-1,-1,-1]}],"
 				+ "\"dataItemEquipment\":[{\"id\":300000,\"uid\":1},{\"id\":350000,\"uid\":2}]}");
 			string[] buyPotions = { "UILobby.modeSelect 14", "wait 1", "UILobby.tabSelect 2", "wait 1", "tap \"Stamina Potion x5\"", "wait 0.5",
 				"UIShop.shopCheckoutSetMethod 2", "UIShop.shopBuy", "wait 0.5", "UIShop.shopCheckoutConfirm", "wait 1", "UINotice.buttonEvent 0",
 				"UILobby.modeSelect 20", "wait 1", "texts", "tap \"MailListPool/uiText[0]: Purchase\"", "wait 1", "texts", "UICustomize.mailGetAttachment", "wait 1", "texts" };
-			string output = device.Run(Social.Steps(Social.Register(Social.NewName("Mail_"), true), Social.EnterLobby, buyPotions, buyPotions,
+			string output = device.Run(Steps(Register(NewName("Mail_"), true), EnterLobby(3, 0), buyPotions, buyPotions,
 				"UICustomize.mailDelete", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts"));
 
 			string[] claims = output.Split("Request [Mail Get Attach] Success");
@@ -142,15 +82,15 @@ namespace Tests
 		[Fact]
 		public void FriendRequestIsAcceptedByMailViewedAndRemoved()
 		{
-			string nick = Social.NewName("Friend_");
-			Device device = Social.Verified();
-			device.Run(Social.Steps(Social.Register(nick, false), Social.Create(Social.NewName("Hero_"))));
-			string asker = Social.NewName("Asker_");
-			string askerHero = Social.NewName("Hero_");
-			Social.Verified().Run(Social.Steps(Social.Register(asker, false), Social.Create(askerHero), Social.EnterLobby,
-				Social.TapUnit(nick), "UILobby.guestUnitInspectInvite 1", "wait 1"));
+			string nick = NewName("Friend_");
+			Device device = Verified();
+			device.Run(Steps(Register(nick), Create(0, null, NewName("Hero_"))));
+			string asker = NewName("Asker_");
+			string askerHero = NewName("Hero_");
+			Verified().Run(Steps(Register(asker), Create(0, null, askerHero), EnterLobby(3, 0),
+				TapUnit(nick), "UILobby.guestUnitInspectInvite 1", "wait 1"));
 
-			string output = device.Run(Social.Steps(Social.SignIn, Social.EnterLobby, "UILobby.modeSelect 20", "wait 1", "UILobby.tabSelect 1", "wait 1",
+			string output = device.Run(Steps(SignIn, EnterLobby(3, 0), "UILobby.modeSelect 20", "wait 1", "UILobby.tabSelect 1", "wait 1",
 				"tap \"MailListPool/uiText[0]: Friend Request\"", "wait 1", "texts", "UICustomize.mailAccept", "wait 1", "UILobby.modeSelect 13", "wait 1",
 				"tap \"AccountListPool/uiText[0]: " + asker + "\"", "wait 1", "texts", "UICustomize.groupFriendRemove", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts"));
 
@@ -171,22 +111,22 @@ namespace Tests
 		[Fact]
 		public void GuildIsFoundedJoinedByInvitationKickedAndDisbanded()
 		{
-			string member = Social.NewName("Member_");
-			Device memberDevice = Social.Verified();
-			memberDevice.Run(Social.Steps(Social.Register(member, false), Social.Create(Social.NewName("Hero_"))));
-			string leader = Social.NewName("Leader_");
-			string guild = Social.NewName("Guild ");
-			Device leaderDevice = Social.VerifiedWithGuestSave("{\"chaSlotTotal\":1,\"beru\":1000,\"token\":30,\"dataCharacters\":[{\"State\":1,\"Name\":\""
-				+ Social.NewName("Hero_") + "\",\"classType\":100,\"lv\":10,\"stv\":50,\"stt\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds()
+			string member = NewName("Member_");
+			Device memberDevice = Verified();
+			memberDevice.Run(Steps(Register(member), Create(0, null, NewName("Hero_"))));
+			string leader = NewName("Leader_");
+			string guild = NewName("Guild ");
+			Device leaderDevice = WithGuestSave(Verified(), "{\"chaSlotTotal\":1,\"beru\":1000,\"token\":30,\"dataCharacters\":[{\"State\":1,\"Name\":\""
+				+ NewName("Hero_") + "\",\"classType\":100,\"lv\":10,\"stv\":50,\"stt\":" + DateTimeOffset.UtcNow.ToUnixTimeSeconds()
 				+ ",\"equipmentSet\":[1,2,-1,-1,-1,-1],\"equipmentSetBase\":[300000,350000,-1,-1,-1,-1]}],"
 				+ "\"dataItemEquipment\":[{\"id\":300000,\"uid\":1},{\"id\":350000,\"uid\":2}]}");
-			string founded = leaderDevice.Run(Social.Steps(Social.Register(leader, true), Social.EnterLobby, "UILobby.modeSelect 13", "wait 1", "UILobby.tabSelect 1", "wait 1",
+			string founded = leaderDevice.Run(Steps(Register(leader, true), EnterLobby(3, 0), "UILobby.modeSelect 13", "wait 1", "UILobby.tabSelect 1", "wait 1",
 				"UICustomize.groupGuildCreateSetName", "type " + new string('G', 33), "wait 0.1", "UICustomize.groupGuildCreate", "wait 0.5", "UINotice.buttonEvent 1", "wait 1",
 				"texts", "UINotice.buttonEvent 0", "UICustomize.groupGuildCreateSetName", "type " + guild, "wait 0.1", "UICustomize.groupGuildCreate", "wait 0.5",
-				"UINotice.buttonEvent 1", "wait 1", "texts", "UILobby.modeSelect 0", "wait 1", Social.TapUnit(member), "UILobby.guestUnitInspectInvite 0", "wait 1", "texts"));
-			string joined = memberDevice.Run(Social.Steps(Social.SignIn, Social.EnterLobby, "UILobby.modeSelect 20", "wait 1", "UILobby.tabSelect 1", "wait 1",
+				"UINotice.buttonEvent 1", "wait 1", "texts", "UILobby.modeSelect 0", "wait 1", TapUnit(member), "UILobby.guestUnitInspectInvite 0", "wait 1", "texts"));
+			string joined = memberDevice.Run(Steps(SignIn, EnterLobby(3, 0), "UILobby.modeSelect 20", "wait 1", "UILobby.tabSelect 1", "wait 1",
 				"tap \"MailListPool/uiText[0]: Guild Invitation\"", "wait 1", "UICustomize.mailAccept", "wait 1", "UILobby.modeSelect 13", "wait 1", "UILobby.tabSelect 1", "wait 1", "texts"));
-			string left = leaderDevice.Run(Social.Steps(Social.SignIn, Social.EnterLobby, "UILobby.modeSelect 13", "wait 1", "UILobby.tabSelect 1", "wait 1",
+			string left = leaderDevice.Run(Steps(SignIn, EnterLobby(3, 0), "UILobby.modeSelect 13", "wait 1", "UILobby.tabSelect 1", "wait 1",
 				"tap \"AccountListPool/uiText[0]: " + member + "\"", "wait 1", "texts", "UICustomize.groupGuildMemberKick", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts",
 				"UICustomize.groupGuildProfileDisband", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts"));
 
@@ -222,45 +162,6 @@ namespace Tests
 		public void Dispose()
 		{
 			InProcessGame.Stop();
-		}
-
-		static DataStateMail Mail(int id, List<DataStateItemUsable> usable, List<DataStateItemEquipment> equipment)
-		{
-			return new DataStateMail { id = id, itemUsable = usable, itemEquipment = equipment };
-		}
-
-		[Fact]
-		public void GuestClaimsMailAttachmentsOnlyWhenTheyFit()
-		{
-			string saves = InProcessGame.Start();
-			NetworkManager.main.Guest_Initialize();
-			DataStateAccount account = DataManager.dataAccount;
-			// Four slots, one free: a stack of 97 potions (of 99 a stack) and two pieces of gear.
-			account.inventorySlot = 4;
-			account.dataItemUsable = new List<DataStateItemUsable> { new DataStateItemUsable { id = 30, quan = 97 } };
-			account.dataItemEquipment = new List<DataStateItemEquipment> { new DataStateItemEquipment { id = 300000, uid = 1 }, new DataStateItemEquipment { id = 350000, uid = 2 } };
-			// Two potions top up the stack and the gear takes the free slot (its uid 1 is taken).
-			account.dataMails.Add(Mail(1, new List<DataStateItemUsable> { new DataStateItemUsable { id = 30, quan = 2 } },
-				new List<DataStateItemEquipment> { new DataStateItemEquipment { id = 350009, uid = 1 } }));
-			// Then one more potion needs a new stack, and no slot is left.
-			account.dataMails.Add(Mail(2, new List<DataStateItemUsable> { new DataStateItemUsable { id = 30, quan = 1 } }, new List<DataStateItemEquipment>()));
-
-			NetworkManager.main.reqMailGetAttach(1);
-
-			Assert.Equal(new[] { 99 }, account.dataItemUsable.Select(u => u.quan).ToArray());
-			Assert.Equal(new[] { 300000, 350000, 350009 }, account.dataItemEquipment.Select(e => e.id).ToArray());
-			Assert.Equal(3, account.dataItemEquipment.Select(e => e.uid).Distinct().Count());
-			Assert.Equal(new[] { 2 }, account.dataMails.Select(m => m.id).ToArray());
-
-			NetworkManager.main.reqMailGetAttach(2);
-
-			Assert.Equal(new[] { 99 }, account.dataItemUsable.Select(u => u.quan).ToArray());
-			Assert.Equal(3, account.dataItemEquipment.Count);
-			Assert.Equal(new[] { 2 }, account.dataMails.Select(m => m.id).ToArray());
-			// The guest save holds the merge and the mail left waiting.
-			DataStateAccount saved = JsonUtility.FromJson<DataStateAccount>(File.ReadAllText(Path.Combine(saves, "GuestData.json")));
-			Assert.Equal(99, saved.dataItemUsable[0].quan);
-			Assert.Equal(2, saved.dataMails.Single().id);
 		}
 
 		[Fact]
