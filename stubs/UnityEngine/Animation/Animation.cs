@@ -5,7 +5,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -274,7 +273,7 @@ namespace UnityEngine
 		static void UpdateAll()
 		{
 			List<Animation> live = new List<Animation>();
-			foreach (GameObject go in Engine.gameObjects.ToArray())
+			foreach (GameObject go in Engine.gameObjects)
 			{
 				if (go.destroyed || !go.activeInHierarchy) { continue; }
 				foreach (Component c in go.components)
@@ -349,9 +348,8 @@ namespace UnityEngine
 			object arg = null;
 			foreach (MonoBehaviour mb in this.gameObject.GetComponents<MonoBehaviour>())
 			{
-				MethodInfo m = Messages.Find(mb.GetType(), e.functionName, 1);
-				if (m == null) { continue; }
-				Type pt = m.GetParameters()[0].ParameterType;
+				Type pt = Messages.ParameterType(mb.GetType(), e.functionName);
+				if (pt == null) { continue; }
 				if (pt == typeof(float)) { arg = e.floatParameter; }
 				else if (pt == typeof(int)) { arg = e.intParameter; }
 				else if (pt == typeof(string)) { arg = e.stringParameter; }

@@ -264,7 +264,7 @@ namespace UnityEngine
 			}
 			if (type == typeof(Material))
 			{
-				o = new Material((Shader)Activator.CreateInstance(typeof(Shader), true));
+				o = new Material(new Shader());
 			}
 			else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
 			{

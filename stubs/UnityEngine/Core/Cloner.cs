@@ -352,7 +352,9 @@ namespace UnityEngine
 			return copy;
 		}
 
-		static object New(Type t)
+		// Also used by JsonUtility: a value type's default, else the parameterless constructor of any
+		// visibility, else an uninitialized object.
+		internal static object New(Type t)
 		{
 			if (t.IsValueType)
 			{

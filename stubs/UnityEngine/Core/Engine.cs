@@ -43,11 +43,8 @@ namespace UnityEngine
 			get { return inFixedStep ? fixedTime : time; }
 		}
 
-		// For the other parts of the stand-in: physics after each FixedUpdate pass, animation
-		// after Update, and clearing their state on EngineHost.Reset.
-		internal static event Action FixedStepHook;
+		// For the other parts of the stand-in: animation after Update.
 		internal static event Action UpdateHook;
-		internal static event Action ResetHook;
 
 		internal static void RegisterGameObject(GameObject go)
 		{
@@ -491,11 +488,7 @@ namespace UnityEngine
 					{
 						RunStarts();
 						CallAll("FixedUpdate");
-						if (FixedStepHook != null)
-						{
-							FixedStepHook();
-						}
-						Scheduler.ResumeFixedUpdate();
+						Scheduler.Resume(Scheduler.Wait.FixedUpdate);
 					}
 					finally
 					{
@@ -524,7 +517,7 @@ namespace UnityEngine
 				CallAll("LateUpdate");
 
 				phase++;
-				Scheduler.ResumeEndOfFrame();
+				Scheduler.Resume(Scheduler.Wait.EndOfFrame);
 				ProcessDestroys();
 				gameObjects.RemoveAll(delegate(GameObject go) { return go.destroyed; });
 				behaviours.RemoveAll(delegate(MonoBehaviour mb) { return mb.destroyed; });
@@ -596,10 +589,6 @@ namespace UnityEngine
 			timeScale = 1f;
 			frameCount = 0;
 			clock = Stopwatch.StartNew();
-			if (ResetHook != null)
-			{
-				ResetHook();
-			}
 		}
 	}
 }

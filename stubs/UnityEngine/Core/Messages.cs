@@ -10,21 +10,29 @@ namespace UnityEngine
 	{
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		// Per type and name: the most derived method without a parameter and the one with one.
-		static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> cache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
-
-		static MethodInfo[] Lookup(Type type, string name)
+		// Per type and name: the most derived method without a parameter and the one with one (with
+		// its parameter's type).
+		sealed class Receivers
 		{
-			Dictionary<string, MethodInfo[]> byName;
+			internal MethodInfo none;
+			internal MethodInfo one;
+			internal Type oneType;
+		}
+
+		static readonly Dictionary<Type, Dictionary<string, Receivers>> cache = new Dictionary<Type, Dictionary<string, Receivers>>();
+
+		static Receivers Lookup(Type type, string name)
+		{
+			Dictionary<string, Receivers> byName;
 			if (!cache.TryGetValue(type, out byName))
 			{
-				byName = new Dictionary<string, MethodInfo[]>();
+				byName = new Dictionary<string, Receivers>();
 				cache[type] = byName;
 			}
-			MethodInfo[] found;
+			Receivers found;
 			if (!byName.TryGetValue(name, out found))
 			{
-				found = new MethodInfo[2];
+				found = new Receivers();
 				for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(Object); t = t.BaseType)
 				{
 					foreach (MethodInfo m in t.GetMethods(Declared))
@@ -33,10 +41,15 @@ namespace UnityEngine
 						{
 							continue;
 						}
-						int count = m.GetParameters().Length;
-						if (count < 2 && found[count] == null)
+						ParameterInfo[] parameters = m.GetParameters();
+						if (parameters.Length == 0 && found.none == null)
 						{
-							found[count] = m;
+							found.none = m;
+						}
+						else if (parameters.Length == 1 && found.one == null)
+						{
+							found.one = m;
+							found.oneType = parameters[0].ParameterType;
 						}
 					}
 				}
@@ -45,14 +58,20 @@ namespace UnityEngine
 			return found;
 		}
 
-		internal static MethodInfo Find(Type type, string name, int parameterCount)
+		internal static MethodInfo Find(Type type, string name)
 		{
-			return Lookup(type, name)[parameterCount];
+			return Lookup(type, name).none;
+		}
+
+		// The parameter type of the one-parameter method, or null when there is none.
+		internal static Type ParameterType(Type type, string name)
+		{
+			return Lookup(type, name).oneType;
 		}
 
 		internal static void Call(Object target, string name)
 		{
-			MethodInfo m = Lookup(target.GetType(), name)[0];
+			MethodInfo m = Lookup(target.GetType(), name).none;
 			if (m != null)
 			{
 				Invoke(target, m, null);
@@ -82,16 +101,16 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				MethodInfo[] methods = Lookup(mb.GetType(), name);
-				if (hasValue && methods[1] != null && Accepts(methods[1].GetParameters()[0].ParameterType, value))
+				Receivers methods = Lookup(mb.GetType(), name);
+				if (hasValue && methods.one != null && Accepts(methods.oneType, value))
 				{
 					received = true;
-					Invoke(mb, methods[1], new object[] { value });
+					Invoke(mb, methods.one, new object[] { value });
 				}
-				else if (methods[0] != null)
+				else if (methods.none != null)
 				{
 					received = true;
-					Invoke(mb, methods[0], null);
+					Invoke(mb, methods.none, null);
 				}
 			}
 			if (!received && options == SendMessageOptions.RequireReceiver)
@@ -111,14 +130,14 @@ namespace UnityEngine
 
 		internal static void SendLevelLoaded(MonoBehaviour mb, int level)
 		{
-			MethodInfo[] methods = Lookup(mb.GetType(), "OnLevelWasLoaded");
-			if (methods[1] != null && methods[1].GetParameters()[0].ParameterType == typeof(int))
+			Receivers methods = Lookup(mb.GetType(), "OnLevelWasLoaded");
+			if (methods.one != null && methods.oneType == typeof(int))
 			{
-				Invoke(mb, methods[1], new object[] { level });
+				Invoke(mb, methods.one, new object[] { level });
 			}
-			else if (methods[0] != null)
+			else if (methods.none != null)
 			{
-				Invoke(mb, methods[0], null);
+				Invoke(mb, methods.none, null);
 			}
 		}
 	}

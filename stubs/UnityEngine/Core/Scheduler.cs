@@ -173,17 +173,17 @@ namespace UnityEngine
 			{
 				if (!c.finished && c.owner == (object)owner)
 				{
-					c.finished = true;
-					c.wait = Wait.None;
+					Finish(c, false);
 				}
 			}
 		}
 
-		internal static void ResumeFixedUpdate()
+		// Resumes the coroutines waiting for a fixed step or the end of the frame.
+		internal static void Resume(Wait kind)
 		{
 			foreach (Coroutine c in running.ToArray())
 			{
-				if (c.wait == Wait.FixedUpdate && c.waitPhase < Engine.phase)
+				if (c.wait == kind && c.waitPhase < Engine.phase)
 				{
 					Step(c);
 				}
@@ -229,20 +229,9 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void ResumeEndOfFrame()
-		{
-			foreach (Coroutine c in running.ToArray())
-			{
-				if (c.wait == Wait.EndOfFrame && c.waitPhase < Engine.phase)
-				{
-					Step(c);
-				}
-			}
-		}
-
 		internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float repeatRate)
 		{
-			MethodInfo m = Messages.Find(owner.GetType(), methodName, 0);
+			MethodInfo m = Messages.Find(owner.GetType(), methodName);
 			if (m == null)
 			{
 				Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + methodName + " couldn't be called.");

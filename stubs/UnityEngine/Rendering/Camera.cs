@@ -23,9 +23,9 @@ namespace UnityEngine
 		{
 			get
 			{
-				foreach (GameObject go in EngineHost.Objects())
+				foreach (GameObject go in Engine.gameObjects)
 				{
-					if (!go.activeInHierarchy || !go.CompareTag("MainCamera")) { continue; }
+					if (go.destroyed || !go.activeInHierarchy || !go.CompareTag("MainCamera")) { continue; }
 					Camera cam = go.GetComponent<Camera>();
 					if (cam != null && cam.enabled) { return cam; }
 				}

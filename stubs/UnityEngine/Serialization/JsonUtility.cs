@@ -7,7 +7,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Text.Json;
 
@@ -44,7 +43,7 @@ namespace UnityEngine
 			}
 			using (JsonDocument document = JsonUtility.Parse(json))
 			{
-				object target = JsonUtility.CreateInstance(type);
+				object target = Cloner.New(type);
 				JsonUtility.ReadObject(document.RootElement, target, type);
 				return target;
 			}
@@ -195,15 +194,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		static object CreateInstance(Type type)
-		{
-			if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-			{
-				return Activator.CreateInstance(type, true);
-			}
-			return RuntimeHelpers.GetUninitializedObject(type);
-		}
-
 		#endregion
 
 		#region Reading
@@ -277,7 +267,7 @@ namespace UnityEngine
 			{
 				return JsonUtility.NoValue;
 			}
-			object target = current ?? JsonUtility.CreateInstance(type);
+			object target = current ?? Cloner.New(type);
 			JsonUtility.ReadObject(json, target, type);
 			return target;
 		}
@@ -292,7 +282,7 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			return JsonUtility.CreateInstance(type);
+			return Cloner.New(type);
 		}
 
 		// Integers read from whole or fractional numbers; floats also from "NaN"/"Infinity" strings.
@@ -456,7 +446,7 @@ namespace UnityEngine
 					sb.Append("{}");
 					return;
 				}
-				JsonUtility.WriteObject(sb, JsonUtility.CreateInstance(type), type, pretty, level, depth);
+				JsonUtility.WriteObject(sb, Cloner.New(type), type, pretty, level, depth);
 			}
 			else
 			{
