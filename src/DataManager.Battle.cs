@@ -364,6 +364,22 @@ public partial class DataManager : MonoBehaviour
 	}
 
 	/// <summary>
+	/// The six equipment slots of a character, each looked up in the owner's items; empty slots stay null.
+	/// </summary>
+	private static DataStateItemEquipment[] getEquipmentState(DataStateUnit owner, DataStateCharacter cha)
+	{
+		DataStateItemEquipment[] equipmentState = new DataStateItemEquipment[6];
+		for (int i = 0; i < 6; i++)
+		{
+			if (cha.equipmentSet[i] > -1)
+			{
+				equipmentState[i] = owner.getItemEquipment(cha.equipmentSet[i]);
+			}
+		}
+		return equipmentState;
+	}
+
+	/// <summary>
 	/// The player's stats for a battle: ProcessManager's totals over the character, its equipped
 	/// gear, passive skills, the mercenary's passive and the boosters; its two active skills and
 	/// battle item; the hit combo, the damage charge and the overdrive gauge.
@@ -438,14 +454,7 @@ public partial class DataManager : MonoBehaviour
 		{
 			this.characterState = cha;
 			this.characterData = DataBase.AccessData<DataBaseCharacter>((int)cha.classType);
-			this.equipmentState = new DataStateItemEquipment[6];
-			for (int i = 0; i < 6; i++)
-			{
-				if (cha.equipmentSet[i] > -1)
-				{
-					this.equipmentState[i] = DataManager.dataAccount.getItemEquipment(cha.equipmentSet[i]);
-				}
-			}
+			this.equipmentState = DataManager.getEquipmentState(DataManager.dataAccount, cha);
 			if (cha.boostState == 1)
 			{
 				this.boosterList.Add(DataManager.boostLevel[cha.boostIndex]);
@@ -617,14 +626,7 @@ public partial class DataManager : MonoBehaviour
 			{
 				return u.uniqueID == mercenaryState.markID;
 			});
-			DataStateItemEquipment[] equipmentState = new DataStateItemEquipment[6];
-			for (int i = 0; i < 6; i++)
-			{
-				if (mercenaryState.equipmentSet[i] > -1)
-				{
-					equipmentState[i] = owner.getItemEquipment(mercenaryState.equipmentSet[i]);
-				}
-			}
+			DataStateItemEquipment[] equipmentState = DataManager.getEquipmentState(owner, mercenaryState);
 			int[] booster = new int[0];
 			this.Attack = ProcessManager.characterGetParameter_Attack(false, mercenaryData, mercenaryState, equipmentState, booster);
 			this.CriticalRate = ProcessManager.characterGetParameter_CriticalRate(false, mercenaryData, mercenaryState, equipmentState, booster);

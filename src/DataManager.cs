@@ -154,20 +154,7 @@ public partial class DataManager : MonoBehaviour
 	public static void createGuestList()
 	{
 		DataManager.guestList = new DataStateCharacter[DataManager.guestListSize];
-		int index = 0;
-		for (int i = 0; i < DataManager.unitData.Count && index < DataManager.guestListSize; i++)
-		{
-			if (DataManager.unitData[i].uniqueID == DataManager.dataAccount.uniqueID)
-			{
-				continue;
-			}
-			DataStateCharacter character = DataManager.getUnitCharacter(DataManager.unitData[i]);
-			if (character != null)
-			{
-				DataManager.guestList[index] = character;
-				index++;
-			}
-		}
+		DataManager.getOtherUnitCharacters(DataManager.guestListSize).CopyTo(DataManager.guestList, 0);
 	}
 
 	/// <summary>
@@ -175,8 +162,16 @@ public partial class DataManager : MonoBehaviour
 	/// </summary>
 	public static void createMercenaryList()
 	{
+		DataManager.mercenaryList = DataManager.getOtherUnitCharacters(DataManager.mercenaryListSize).ToArray();
+	}
+
+	/// <summary>
+	/// One character of each unit not this account's, in unitData order, at most <paramref name="max"/>.
+	/// </summary>
+	private static List<DataStateCharacter> getOtherUnitCharacters(int max)
+	{
 		List<DataStateCharacter> list = new List<DataStateCharacter>();
-		for (int i = 0; i < DataManager.unitData.Count && list.Count < DataManager.mercenaryListSize; i++)
+		for (int i = 0; i < DataManager.unitData.Count && list.Count < max; i++)
 		{
 			if (DataManager.unitData[i].uniqueID == DataManager.dataAccount.uniqueID)
 			{
@@ -188,7 +183,7 @@ public partial class DataManager : MonoBehaviour
 				list.Add(character);
 			}
 		}
-		DataManager.mercenaryList = list.ToArray();
+		return list;
 	}
 	#endregion
 

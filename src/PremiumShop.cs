@@ -66,20 +66,14 @@ public static class PremiumShop
 		List<PremiumShop.productLabel> labels = JsonUtility.FromJson<PremiumShop.DataList<PremiumShop.productLabel>>(json).data;
 		for (int i = 0; i < labels.Count; i++)
 		{
-			for (int j = 0; j < PremiumShop.allItem.data.Count; j++)
+			PremiumShop.productLabel.labelType label = labels[i].label;
+			PremiumShop.forEachProduct(labels[i].key, delegate(PremiumShop.item it)
 			{
-				if (PremiumShop.allItem.data[j].key == labels[i].key)
-				{
-					PremiumShop.allItem.data[j].label = labels[i].label;
-				}
-			}
-			for (int j = 0; j < PremiumShop.allBundle.data.Count; j++)
+				it.label = label;
+			}, delegate(PremiumShop.bundle b)
 			{
-				if (PremiumShop.allBundle.data[j].key == labels[i].key)
-				{
-					PremiumShop.allBundle.data[j].label = labels[i].label;
-				}
-			}
+				b.label = label;
+			});
 		}
 	}
 
@@ -91,19 +85,34 @@ public static class PremiumShop
 		List<PremiumShop.productSale> sales = JsonUtility.FromJson<PremiumShop.DataList<PremiumShop.productSale>>(json).data;
 		for (int i = 0; i < sales.Count; i++)
 		{
-			for (int j = 0; j < PremiumShop.allItem.data.Count; j++)
+			int[] sale = sales[i].sale;
+			PremiumShop.forEachProduct(sales[i].key, delegate(PremiumShop.item it)
 			{
-				if (PremiumShop.allItem.data[j].key == sales[i].key)
-				{
-					PremiumShop.allItem.data[j].sale = sales[i].sale;
-				}
+				it.sale = sale;
+			}, delegate(PremiumShop.bundle b)
+			{
+				b.sale = sale;
+			});
+		}
+	}
+
+	/// <summary>
+	/// Visits every item, then every bundle, whose key matches.
+	/// </summary>
+	private static void forEachProduct(string key, System.Action<PremiumShop.item> onItem, System.Action<PremiumShop.bundle> onBundle)
+	{
+		for (int j = 0; j < PremiumShop.allItem.data.Count; j++)
+		{
+			if (PremiumShop.allItem.data[j].key == key)
+			{
+				onItem(PremiumShop.allItem.data[j]);
 			}
-			for (int j = 0; j < PremiumShop.allBundle.data.Count; j++)
+		}
+		for (int j = 0; j < PremiumShop.allBundle.data.Count; j++)
+		{
+			if (PremiumShop.allBundle.data[j].key == key)
 			{
-				if (PremiumShop.allBundle.data[j].key == sales[i].key)
-				{
-					PremiumShop.allBundle.data[j].sale = sales[i].sale;
-				}
+				onBundle(PremiumShop.allBundle.data[j]);
 			}
 		}
 	}
