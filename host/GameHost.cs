@@ -24,28 +24,11 @@ namespace Host
 			EngineHost.Reset();
 			Directory.CreateDirectory(persistentDataPath);
 			EngineHost.PersistentDataPath = persistentDataPath;
-			EngineHost.ResourcesPath = FindResources();
+			EngineHost.ResourcesPath = null;
 			EngineHost.IsEditor = false;
 			QuitRequested = false;
 			Scenes.Register();
 			Content.Register();
-		}
-
-		// The folder holding Resources/Config/SystemConfig, up from the current folder, then from the program's.
-		static string FindResources()
-		{
-			foreach (string start in new string[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
-			{
-				for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
-				{
-					string candidate = Path.Combine(d.FullName, "Resources");
-					if (File.Exists(Path.Combine(candidate, "Config", "SystemConfig.json")))
-					{
-						return candidate;
-					}
-				}
-			}
-			return null;
 		}
 
 		// The engine loads the first scene of the build; a server address given here replaces the
@@ -132,18 +115,14 @@ namespace Host
 		// of "texts" ("path: text") contains it.
 		static string Tap(string shown)
 		{
-			List<KeyValuePair<string, Text>> texts = new List<KeyValuePair<string, Text>>();
-			foreach (GameObject go in EngineHost.Objects())
+			foreach (KeyValuePair<string, Text> line in Shown())
 			{
-				if (go.transform.parent == null && go.activeSelf)
+				if (line.Value == null || !Line(line.Key, line.Value).Contains(shown))
 				{
-					ShownTexts(go.transform, go.name, texts);
+					continue;
 				}
-			}
-			foreach (KeyValuePair<string, Text> line in texts)
-			{
 				Transform row = line.Value.transform.parent;
-				if (row == null || row.parent == null || !(line.Key + ": " + line.Value.text.Replace("\n", "\\n")).Contains(shown))
+				if (row == null || row.parent == null)
 				{
 					continue;
 				}
@@ -162,22 +141,6 @@ namespace Host
 				}
 			}
 			return "Nothing to tap shows " + shown + Environment.NewLine;
-		}
-
-		static void ShownTexts(Transform t, string path, List<KeyValuePair<string, Text>> texts)
-		{
-			Text text = t.GetComponent<Text>();
-			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
-			{
-				texts.Add(new KeyValuePair<string, Text>(path, text));
-			}
-			foreach (Transform child in t)
-			{
-				if (child.gameObject.activeSelf)
-				{
-					ShownTexts(child, path + "/" + child.name, texts);
-				}
-			}
 		}
 
 		// Words split at spaces; double quotes keep a string with spaces together.
@@ -299,19 +262,7 @@ namespace Host
 			}
 			else if (type == typeof(object))
 			{
-				if (int.TryParse(word, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
-				{
-					value = i;
-				}
-				else if (float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out f))
-				{
-					value = f;
-				}
-				else if (bool.TryParse(word, out b))
-				{
-					value = b;
-				}
-				else
+				if (!Convert(word, typeof(int), out value) && !Convert(word, typeof(float), out value) && !Convert(word, typeof(bool), out value))
 				{
 					value = word;
 				}
@@ -332,35 +283,52 @@ namespace Host
 		static string Texts()
 		{
 			StringBuilder screen = new StringBuilder();
-			foreach (GameObject go in EngineHost.Objects())
+			foreach (KeyValuePair<string, Text> line in Shown())
 			{
-				if (go.transform.parent == null && go.activeSelf)
-				{
-					Walk(go.transform, go.name, false, screen);
-				}
+				screen.AppendLine(line.Value == null ? "[" + line.Key + "]" : Line(line.Key, line.Value));
 			}
 			return screen.ToString();
 		}
 
-		static void Walk(Transform t, string path, bool inPanel, StringBuilder screen)
+		// What the screen shows, in hierarchy order: (path, null) for a panel, (path, Text) for a text.
+		static List<KeyValuePair<string, Text>> Shown()
+		{
+			List<KeyValuePair<string, Text>> shown = new List<KeyValuePair<string, Text>>();
+			foreach (GameObject go in EngineHost.Objects())
+			{
+				if (go.transform.parent == null && go.activeSelf)
+				{
+					Walk(go.transform, go.name, false, shown);
+				}
+			}
+			return shown;
+		}
+
+		static void Walk(Transform t, string path, bool inPanel, List<KeyValuePair<string, Text>> shown)
 		{
 			if (t.GetComponent<CanvasGroup>() != null && !inPanel)
 			{
-				screen.Append('[').Append(path).Append(']').AppendLine();
+				shown.Add(new KeyValuePair<string, Text>(path, null));
 				inPanel = true;
 			}
 			Text text = t.GetComponent<Text>();
 			if (text != null && text.enabled && !string.IsNullOrEmpty(text.text))
 			{
-				screen.Append(path).Append(": ").Append(text.text.Replace("\n", "\\n")).AppendLine();
+				shown.Add(new KeyValuePair<string, Text>(path, text));
 			}
 			foreach (Transform child in t)
 			{
 				if (child.gameObject.activeSelf)
 				{
-					Walk(child, path + "/" + child.name, inPanel, screen);
+					Walk(child, path + "/" + child.name, inPanel, shown);
 				}
 			}
+		}
+
+		// A text's line of "texts".
+		static string Line(string path, Text text)
+		{
+			return path + ": " + text.text.Replace("\n", "\\n");
 		}
 	}
 }

@@ -116,7 +116,7 @@ namespace Host
 		}
 
 		// A scene object is built inactive, so that no script wakes before the scene is wired.
-		static GameObject Root(string name, bool ui, params Type[] components)
+		public static GameObject Root(string name, bool ui, params Type[] components)
 		{
 			GameObject go = new GameObject(name);
 			go.SetActive(false);
@@ -148,7 +148,7 @@ namespace Host
 			return rig;
 		}
 
-		static void Scene(params GameObject[] roots)
+		public static void Scene(params GameObject[] roots)
 		{
 			Wiring.Wire(roots);
 			foreach (GameObject root in roots)

@@ -287,7 +287,7 @@ namespace Host
 				{
 					return true;
 				}
-				if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Component))
+				if (!IsConcreteComponent(type))
 				{
 					return false;
 				}
@@ -297,6 +297,11 @@ namespace Host
 			static bool IsAsset(Type type)
 			{
 				return !typeof(Component).IsAssignableFrom(type) && type != typeof(GameObject) && !typeof(ScriptableObject).IsAssignableFrom(type);
+			}
+
+			static bool IsConcreteComponent(Type type)
+			{
+				return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(Component);
 			}
 
 			UnityEngine.Object Placeholder(Type type, string name, Transform holder, Transform own, string key)
@@ -325,7 +330,7 @@ namespace Host
 				{
 					return Blank(type, name);
 				}
-				if (!typeof(Component).IsAssignableFrom(type) || type.IsAbstract || type == typeof(Component))
+				if (!IsConcreteComponent(type))
 				{
 					return null;
 				}

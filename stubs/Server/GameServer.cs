@@ -235,9 +235,9 @@ namespace ServerStandIn
 		{
 			string mode = Str(form, "mode");
 			string device = Str(form, "device");
-			if (this.byDevice.TryGetValue(device, out AccountState seen))
+			if (this.byDevice.TryGetValue(device, out AccountState acc))
 			{
-				this.lastSeen[seen] = ++this.requestCount;
+				this.lastSeen[acc] = ++this.requestCount;
 			}
 			switch (path)
 			{
@@ -246,7 +246,7 @@ namespace ServerStandIn
 				case "/Authentication":
 					return this.Authentication(mode, device, form, request, response);
 				case "/Lobby":
-					return this.LobbyUnits(device, Int(form, "level"));
+					return this.LobbyUnits(acc, Int(form, "level"));
 				case "/Rank":
 					return Json("solo", J(this.RankSolo()), "guild", J(this.RankGuild()));
 			}
@@ -258,7 +258,6 @@ namespace ServerStandIn
 			{
 				return Json("cost", Rules.QuestUnlockCost);
 			}
-			this.byDevice.TryGetValue(device, out AccountState acc);
 			if (path == "/Battle" && mode == "reward")
 			{
 				return this.BattleReward(acc, form);
@@ -413,9 +412,8 @@ namespace ServerStandIn
 
 		// Other verified accounts with an active character, nearest in level first, then the ones
 		// seen last (the players on line).
-		private Reply LobbyUnits(string device, int level)
+		private Reply LobbyUnits(AccountState self, int level)
 		{
-			this.byDevice.TryGetValue(device, out AccountState self);
 			List<UnitState> units = this.accounts
 				.Where(a => a != self && a.dataCharacters.Any(c => c.State == 1))
 				.OrderBy(a => Math.Abs(a.dataCharacters.Max(c => c.lv) - level))
@@ -470,7 +468,7 @@ namespace ServerStandIn
 				long score = 0;
 				foreach (GuildMemberState m in g.guildMember)
 				{
-					AccountState a = this.accounts.FirstOrDefault(x => x.uniqueID == m.ID);
+					AccountState a = this.Account(m.ID);
 					foreach (CharacterState c in a.dataCharacters)
 					{
 						if (c.guildRank[0] == g.ID && c.guildRank[2] >= start && c.guildRank[2] <= end)
@@ -576,7 +574,7 @@ namespace ServerStandIn
 				case "getUnit":
 				{
 					long id = Long(form, "unitId");
-					AccountState unit = this.accounts.FirstOrDefault(a => a.uniqueID == id);
+					AccountState unit = this.Account(id);
 					if (unit == null)
 					{
 						return Fail("unknown unit");
