@@ -35,11 +35,6 @@ namespace Tests
 			return output.Contains("Request [Create New Character] Success");
 		});
 
-		static JsonNode GuestSave(Device device)
-		{
-			return JsonNode.Parse(File.ReadAllText(Path.Combine(device.SavesFolder, "GuestData.json")));
-		}
-
 		// A guest device whose swordsman saved a run after clearing three groups (score 600, 60 beru
 		// earned, 3 minutes played): what a run with hits landing leaves.
 		static Device GuestWithSavedRun()

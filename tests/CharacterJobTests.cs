@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Text.Json;
+using System.Text.Json.Nodes;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -84,10 +84,10 @@ namespace Tests
 			Assert.Contains("playerParamText[2]: 70\\n30\\n10", screens[1]);
 			Assert.Contains("playerParamText[3]: <color=#a7ff00ff>90</color>", screens[1]);
 			Assert.Contains("playerParamText[2]: 90\\n30\\n10", screens[2]);
-			JsonElement archer = JsonDocument.Parse(File.ReadAllText(Path.Combine(device.SavesFolder, "GuestData.json"))).RootElement.GetProperty("dataCharacters")[0];
-			Assert.Equal(301000, archer.GetProperty("equipmentSetBase")[0].GetInt32());
-			Assert.NotEqual(-1, archer.GetProperty("equipmentSet")[0].GetInt32());
-			Assert.Equal(200400000, archer.GetProperty("skillActiveSet")[0].GetInt32());
+			JsonNode archer = GuestSave(device)["dataCharacters"][0];
+			Assert.Equal(301000, (int)archer["equipmentSetBase"][0]);
+			Assert.NotEqual(-1, (int)archer["equipmentSet"][0]);
+			Assert.Equal(200400000, (int)archer["skillActiveSet"][0]);
 		}
 
 		// Job 11 (and job 10's requests for a verified account): a passive skill is set, then
@@ -174,15 +174,10 @@ namespace Tests
 		{
 			DataManager.main.StartCoroutine(DataManager.main.assetBundlePreloading(DataManager.assetGetStreamingBundleList_DefaultObject()));
 			Assert.True(EngineHost.RunUntil(() => DataManager.assetBundleLoaded.ContainsKey("asb_icon.unity3d"), 10f));
-			GameObject screen = new GameObject("Canvas");
-			screen.SetActive(false);
-			screen.AddComponent<RectTransform>();
-			screen.AddComponent<Canvas>();
-			UICustomize customize = screen.AddComponent<UICustomize>();
-			Wiring.Wire(screen);
-			screen.SetActive(true);
+			GameObject screen = Scenes.Root("Canvas", true, typeof(Canvas), typeof(UICustomize));
+			Scenes.Scene(screen);
 			EngineHost.Frame();
-			return customize;
+			return screen.GetComponent<UICustomize>();
 		}
 
 		[Fact]

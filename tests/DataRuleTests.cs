@@ -114,12 +114,7 @@ namespace Tests
 			DataStateItemEquipment sword = account.getItemEquipment(knight.equipmentSet[0]);
 			DataStateItemEquipment armor = account.getItemEquipment(knight.equipmentSet[1]);
 			// The upgrade screen is open (the lobby's customize panel shows the result).
-			GameObject screen = new GameObject("Canvas");
-			screen.SetActive(false);
-			screen.AddComponent<RectTransform>();
-			screen.AddComponent<UICustomize>();
-			Host.Wiring.Wire(screen);
-			screen.SetActive(true);
+			Host.Scenes.Scene(Host.Scenes.Root("Canvas", true, typeof(UICustomize)));
 
 			// Swordsman level 1 (dbCharacter0100) with the starter sword (attack +20) and armor
 			// (HP +100, defence +10).

@@ -198,45 +198,37 @@ namespace Tests
 				return null;
 			}))
 			{
-				string token = FB.AccessTokenSetting;
-				try
-				{
-					FB.AccessTokenSetting = "token-new";
-					InProcessGame.StartAtLogin(server.Url, saves);
-					UIInitialize.main.loginMethod(1);
-					Assert.True(EngineHost.RunUntil(() => Screen().Contains("nickNameText: Your Name"), 10f));
+				FB.AccessTokenSetting = "token-new";
+				InProcessGame.StartAtLogin(server.Url, saves);
+				UIInitialize.main.loginMethod(1);
+				Assert.True(EngineHost.RunUntil(() => Screen().Contains("nickNameText: Your Name"), 10f));
 
-					// Under 6 characters, or left blank (the default text comes back), never
-					// reaches the server.
-					foreach (string local in new string[] { "abcde", "   " })
-					{
-						EnterNickName(local);
-						Assert.True(EngineHost.RunUntil(() => Screen().Contains("textContent: Your name is invalid"), 5f));
-						DismissNotice();
-					}
-					EnterNickName("Bad Name!");
+				// Under 6 characters, or left blank (the default text comes back), never
+				// reaches the server.
+				foreach (string local in new string[] { "abcde", "   " })
+				{
+					EnterNickName(local);
 					Assert.True(EngineHost.RunUntil(() => Screen().Contains("textContent: Your name is invalid"), 5f));
 					DismissNotice();
-					EnterNickName("Taken_Name");
-					Assert.True(EngineHost.RunUntil(() => Screen().Contains("textContent: Your name is already exist"), 5f));
-					DismissNotice();
-					EnterNickName("Fresh_Name");
-					Assert.True(EngineHost.RunUntil(() => Screen().Contains("textTitle: Transfer Save Data"), 5f));
-					GameHost.Execute("UINotice.buttonEvent 2");
-					Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.NickName == "Fresh_Name", 5f));
+				}
+				EnterNickName("Bad Name!");
+				Assert.True(EngineHost.RunUntil(() => Screen().Contains("textContent: Your name is invalid"), 5f));
+				DismissNotice();
+				EnterNickName("Taken_Name");
+				Assert.True(EngineHost.RunUntil(() => Screen().Contains("textContent: Your name is already exist"), 5f));
+				DismissNotice();
+				EnterNickName("Fresh_Name");
+				Assert.True(EngineHost.RunUntil(() => Screen().Contains("textTitle: Transfer Save Data"), 5f));
+				GameHost.Execute("UINotice.buttonEvent 2");
+				Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.NickName == "Fresh_Name", 5f));
 
-					Assert.Equal(new string[] { "Bad Name!", "Taken_Name", "Fresh_Name" },
-						server.Requests.Where(r => r.Field("mode") == "checkName").Select(r => r.Field("name")).ToArray());
-					ReceivedRequest transfer = server.Requests.Single(r => r.Field("mode") == "transfer");
-					Assert.Equal("Fresh_Name", transfer.Field("name"));
-					Assert.Equal(guestSave, transfer.Field("data"));
-					Assert.Equal(DataStateAccount.AccountTypes.Verified, DataManager.dataAccount.accountType);
-					Assert.Equal(5150, DataManager.dataAccount.uniqueID);
-				}
-				finally
-				{
-					FB.AccessTokenSetting = token;
-				}
+				Assert.Equal(new string[] { "Bad Name!", "Taken_Name", "Fresh_Name" },
+					server.Requests.Where(r => r.Field("mode") == "checkName").Select(r => r.Field("name")).ToArray());
+				ReceivedRequest transfer = server.Requests.Single(r => r.Field("mode") == "transfer");
+				Assert.Equal("Fresh_Name", transfer.Field("name"));
+				Assert.Equal(guestSave, transfer.Field("data"));
+				Assert.Equal(DataStateAccount.AccountTypes.Verified, DataManager.dataAccount.accountType);
+				Assert.Equal(5150, DataManager.dataAccount.uniqueID);
 			}
 		}
 
@@ -258,37 +250,29 @@ namespace Tests
 				return null;
 			}))
 			{
-				string token = FB.AccessTokenSetting;
-				try
-				{
-					InProcessGame.StartAtLogin(server.Url);
+				InProcessGame.StartAtLogin(server.Url);
 
-					// No sign-in: the Facebook login fails before any request.
-					FB.AccessTokenSetting = string.Empty;
-					UIInitialize.main.loginMethod(1);
-					EngineHost.Run(1.5f);
-					Assert.Contains("[01_UI/loginModeGroup]", Screen());
-					Assert.Empty(server.Requests);
+				// No sign-in: the Facebook login fails before any request.
+				FB.AccessTokenSetting = string.Empty;
+				UIInitialize.main.loginMethod(1);
+				EngineHost.Run(1.5f);
+				Assert.Contains("[01_UI/loginModeGroup]", Screen());
+				Assert.Empty(server.Requests);
 
-					// No guest save on this device, so the transfer goes without asking.
-					FB.AccessTokenSetting = "token-late";
-					UIInitialize.main.loginMethod(1);
-					Assert.True(EngineHost.RunUntil(() => Screen().Contains("nickNameText: Your Name"), 10f));
-					EnterNickName("Late_Name");
-					Assert.True(EngineHost.RunUntil(() => server.Requests.Any(r => r.Field("mode") == "transfer"), 5f));
-					EngineHost.Run(2f);
+				// No guest save on this device, so the transfer goes without asking.
+				FB.AccessTokenSetting = "token-late";
+				UIInitialize.main.loginMethod(1);
+				Assert.True(EngineHost.RunUntil(() => Screen().Contains("nickNameText: Your Name"), 10f));
+				EnterNickName("Late_Name");
+				Assert.True(EngineHost.RunUntil(() => server.Requests.Any(r => r.Field("mode") == "transfer"), 5f));
+				EngineHost.Run(2f);
 
-					Assert.Equal("no", server.Requests.Single(r => r.Field("mode") == "transfer").Field("data"));
-					string screen = Screen();
-					Assert.Contains("[01_UI/loginModeGroup]", screen);
-					Assert.DoesNotContain("Connecting to server", screen);
-					Assert.DoesNotContain(server.Requests, r => r.Path == "/Lobby" || r.Path == "/Rank");
-					Assert.Equal(DataStateAccount.AccountTypes.Guest, DataManager.dataAccount.accountType);
-				}
-				finally
-				{
-					FB.AccessTokenSetting = token;
-				}
+				Assert.Equal("no", server.Requests.Single(r => r.Field("mode") == "transfer").Field("data"));
+				string screen = Screen();
+				Assert.Contains("[01_UI/loginModeGroup]", screen);
+				Assert.DoesNotContain("Connecting to server", screen);
+				Assert.DoesNotContain(server.Requests, r => r.Path == "/Lobby" || r.Path == "/Rank");
+				Assert.Equal(DataStateAccount.AccountTypes.Guest, DataManager.dataAccount.accountType);
 			}
 		}
 	}

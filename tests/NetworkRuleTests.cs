@@ -103,18 +103,10 @@ namespace Tests
 				? new Answer { Body = JsonSerializer.Serialize(new { status = 1, data = account }) }
 				: null))
 			{
-				string token = FB.AccessTokenSetting;
-				try
-				{
-					FB.AccessTokenSetting = "token-rowan";
-					InProcessGame.StartAtLogin(server.Url);
-					UIInitialize.main.loginMethod(1);
-					Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.Verified, 10f));
-				}
-				finally
-				{
-					FB.AccessTokenSetting = token;
-				}
+				FB.AccessTokenSetting = "token-rowan";
+				InProcessGame.StartAtLogin(server.Url);
+				UIInitialize.main.loginMethod(1);
+				Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.Verified, 10f));
 				ReceivedRequest login = server.Requests.First();
 				Assert.Equal("token-rowan", login.Field("token"));
 				Assert.Equal(DataManager.main.getDeviceID(), login.Field("device"));

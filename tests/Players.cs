@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 
 namespace Tests
 {
@@ -35,6 +36,12 @@ namespace Tests
 			Directory.CreateDirectory(device.SavesFolder);
 			File.WriteAllText(Path.Combine(device.SavesFolder, "GuestData.json"), guestSave);
 			return device;
+		}
+
+		// The guest save on the device.
+		public static JsonNode GuestSave(Device device)
+		{
+			return JsonNode.Parse(File.ReadAllText(Path.Combine(device.SavesFolder, "GuestData.json")));
 		}
 
 		// Facebook sign-in with a new token: the nickname (a new one when null) is typed and checked,

@@ -5,6 +5,7 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
+using Facebook.Unity;
 using Host;
 using UnityEngine;
 
@@ -18,6 +19,16 @@ namespace Tests
 	/// </summary>
 	internal static class InProcessGame
 	{
+		// The Facebook token the process started with (FB_ACCESS_TOKEN); tests that sign in set
+		// their own, and Stop puts it back.
+		static string accessToken;
+
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void CaptureAccessToken()
+		{
+			accessToken = FB.AccessTokenSetting;
+		}
+
 		/// <summary>
 		/// Starts the game with its saves in the given folder (a new one when null), as a restart
 		/// on the same device does; returns the folder.
@@ -53,11 +64,12 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Ends the run: every object destroyed and the statics back to a fresh process's, so that
-		/// the next in-process test starts clean.
+		/// Ends the run: the Facebook token, every object destroyed and the statics back to a fresh
+		/// process's, so that the next in-process test starts clean.
 		/// </summary>
 		public static void Stop()
 		{
+			FB.AccessTokenSetting = accessToken;
 			EngineHost.Reset();
 			ResetStatics();
 		}

@@ -130,7 +130,7 @@ namespace Tests
 			InProcessGame.StartAtLogin(Server.Url);
 			UIInitialize.main.loginMethod(1);
 			Assert.True(EngineHost.RunUntil(() => UIInitialize.main.nickNameGroup.gameObject.activeInHierarchy, 15f));
-			UIInitialize.main.nickNameText.text = "Payer" + Guid.NewGuid().ToString("N").Substring(0, 10);
+			UIInitialize.main.nickNameText.text = NewName("Payer");
 			UIInitialize.main.nickNameSetOK();
 			Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.accountType == DataStateAccount.AccountTypes.Verified && PremiumShop.initialized, 15f));
 		}
@@ -138,38 +138,30 @@ namespace Tests
 		[Fact]
 		public void OnlyAPurchaseTheStoreCompletesIsGranted()
 		{
-			string token = FB.AccessTokenSetting;
-			try
-			{
-				FB.AccessTokenSetting = "payer" + Guid.NewGuid().ToString("N");
-				RegisterAtTheServer();
-				const string package = "bbm.i.currency.900001.100";
-				int tokens = DataManager.dataAccount.token;
+			FB.AccessTokenSetting = "payer" + Guid.NewGuid().ToString("N");
+			RegisterAtTheServer();
+			const string package = "bbm.i.currency.900001.100";
+			int tokens = DataManager.dataAccount.token;
 
-				// The billing stand-in never opens the store: the shop's purchase goes nowhere.
-				Assert.Empty(StoreManager.storeMetaData);
-				StoreManager.main.BuyProductID(package);
-				EngineHost.Run(2f);
-				Assert.Equal(tokens, DataManager.dataAccount.token);
+			// The billing stand-in never opens the store: the shop's purchase goes nowhere.
+			Assert.Empty(StoreManager.storeMetaData);
+			StoreManager.main.BuyProductID(package);
+			EngineHost.Run(2f);
+			Assert.Equal(tokens, DataManager.dataAccount.token);
 
-				// Opened by the test, the store lists the package at its price, and still declines a
-				// purchase the game starts.
-				TestStore.Initialize(0.99m, "USD");
-				ProductMetadata metadata = StoreManager.storeMetaData[package];
-				Assert.Equal(0.99m, metadata.localizedPrice);
-				StoreManager.main.BuyProductID(package);
-				EngineHost.Run(2f);
-				Assert.Equal(tokens, DataManager.dataAccount.token);
+			// Opened by the test, the store lists the package at its price, and still declines a
+			// purchase the game starts.
+			TestStore.Initialize(0.99m, "USD");
+			ProductMetadata metadata = StoreManager.storeMetaData[package];
+			Assert.Equal(0.99m, metadata.localizedPrice);
+			StoreManager.main.BuyProductID(package);
+			EngineHost.Run(2f);
+			Assert.Equal(tokens, DataManager.dataAccount.token);
 
-				// Paid through the store (its product id is the listed title): StoreManager validates
-				// the receipt and the server grants the package.
-				Assert.Equal(PurchaseProcessingResult.Complete, TestStore.CompletePurchase(metadata.localizedTitle));
-				Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.token == tokens + 100, 10f));
-			}
-			finally
-			{
-				FB.AccessTokenSetting = token;
-			}
+			// Paid through the store (its product id is the listed title): StoreManager validates
+			// the receipt and the server grants the package.
+			Assert.Equal(PurchaseProcessingResult.Complete, TestStore.CompletePurchase(metadata.localizedTitle));
+			Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.token == tokens + 100, 10f));
 		}
 
 		[Fact]
