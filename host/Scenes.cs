@@ -25,6 +25,9 @@ namespace Host
 			{
 				Prefab(root, typeof(NetworkManager), typeof(ClientManager), typeof(DataManager), typeof(StoreManager),
 					typeof(AdsManager), typeof(BGMControl), typeof(GoogleAnalyticsV4));
+				// The ad network's game IDs the scene holds: placeholders, as no ad network is reached.
+				AdsManager ads = root.GetComponent<AdsManager>();
+				ads.unityAds_Android_GameID = ads.unityAds_iOS_GameID = "0000000";
 			});
 			EngineHost.RegisterPrefab("GUI/Prefabs/objUIPlay", delegate(GameObject root)
 			{

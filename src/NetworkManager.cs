@@ -1676,7 +1676,11 @@ public class NetworkManager : MonoBehaviour {
 			int e = System.Convert.ToInt32 (jsonDecode ["event"]);
 			if (e == 0) {
 				// Not enough currency
-				UINotice.Open (UICustomize.main.canvas, "Notice", "You don't have enough currency to purchse this item.", this);
+				if (UIPlay.main != null) {
+					UINotice.Open (UIPlay.main.mainCanvas, "Notice", "You don't have enough currency to purchse this item.", this);
+				} else if (UICustomize.main != null) {
+					UINotice.Open (UICustomize.main.canvas, "Notice", "You don't have enough currency to purchse this item.", this);
+				}
 			} else if (e == 1) {
 				DataManager.dataAccount.token = System.Convert.ToInt32 (jsonDecode ["token"]);
 				DataManager.dataAccount.beru = System.Convert.ToInt32 (jsonDecode ["beru"]);

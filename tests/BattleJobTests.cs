@@ -54,6 +54,7 @@ namespace Tests
 
 			string[] screens = output.Split("Ads: placement rewardedVideo shown, result Finished");
 			Assert.Equal(2, screens.Length);
+			Assert.DoesNotContain("Failed to initialize Unity Ads", output);
 			Assert.Contains("BattleDataTexts[4]: View ADS to get following boost", screens[0]);
 			Assert.Contains("BattleDataTexts[4]: Active Boost! Level 1", screens[1]);
 			Assert.Contains("BattleDataTexts[5]: 3 Free Continue Credit", screens[1]);

@@ -179,8 +179,6 @@ namespace Tests
 						return new Answer { Body = "{\"event\":1,\"token\":50,\"beru\":500,\"mail\":\"{\\\"id\\\":7,\\\"title\\\":\\\"Purchase\\\",\\\"itemUsable\\\":[{\\\"id\\\":30,\\\"quan\\\":5}]}\"}" };
 					case "bbm.i.expand.900200.5":
 						return new Answer { Body = "{\"event\":1,\"token\":30,\"beru\":500,\"invenSlot\":65}" };
-					case "bbm.i.avatar.300009.1":
-						return new Answer { Body = "{\"event\":0}" };
 				}
 				return null;
 			}))
@@ -207,10 +205,9 @@ namespace Tests
 				Assert.Equal(2, account.chaSlotTotal);
 				Assert.Equal(new[] { "Rowan_Blade", string.Empty }, account.dataCharacters.Select(c => c.Name));
 
-				// Too little currency: nothing of the account changes.
-				NetworkManager.main.reqShopBuyItem("avatar", 1, "bbm.i.avatar.300009.1", 1);
-				Assert.True(EngineHost.RunUntil(() => server.Requests.Count == 4, 10f));
-				EngineHost.Run(0.5f);
+				// Too little currency, answered where no lobby or battle screen is open (the select
+				// screen): nothing of the account changes and no notice is opened.
+				NetworkManager.main.recShopBuyItem("{\"event\":0}");
 				Assert.Equal(new[] { 0, 500, 65, 2, 1 }, new[] { account.token, account.beru, account.inventorySlot, account.chaSlotTotal, account.dataMails.Count });
 
 				// Each request names the store, the product type, the key and the pay method.

@@ -1,4 +1,4 @@
-// Stand-in for the Unity Ads SDK: no ad network. Every placement is ready at once and showing an ad
+// Stand-in for the Unity Ads SDK: no ad network. Every placement is ready once Initialize has run, and showing an ad
 // reports the result set by the environment variable ADS_RESULT (Finished, Skipped or Failed;
 // Finished by default) or by Advertisement.ResultSetting.
 using System;
@@ -23,7 +23,7 @@ namespace UnityEngine.Advertisements
 
 		public static bool IsReady(string placementId)
 		{
-			return true;
+			return Advertisement.isInitialized;
 		}
 
 		public static void Show(string placementId, ShowOptions showOptions)
