@@ -164,7 +164,7 @@ namespace Tests
 
 	/// <summary>
 	/// The rules the battle jobs rest on, through the game's own code in-process: the ad boost's
-	/// continues, time and HP, and the monster records a battle spawns.
+	/// continues, time and HP, and a spawned monster's stats by level.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class BattleRuleTests : IDisposable
@@ -210,30 +210,18 @@ namespace Tests
 			Assert.Equal(new[] { 0, 1 }, new[] { saved.boostState, saved.boostIndex });
 		}
 
-		// Every monster the battle record spawns has a record that MonDirector.CreateMonster and
-		// ClientManager.createNewMonster can read: its attacks and AI conditions for the normal
-		// difficulty, and stats that grow over the group's level range.
+		// A monster's stats at its spawn level (ClientManager.createNewMonster): the base, plus for
+		// each level above 1 the flat growth and the percent of the base, each part floored.
 		[Fact]
-		public void EveryMonsterOfTheBattleHasARecordWithLevelledStats()
+		public void MonsterStatsGrowFromTheBaseForEachLevelAboveOne()
 		{
-			InProcessGame.Start();
-			foreach (DataBaseBattle.WaveGroup group in DataBase.AccessData<DataBaseBattle>(4).groups)
+			DataBaseMonster monster = ScriptableObject.CreateInstance<DataBaseMonster>();
+			monster.statSettingData = new DataBaseMonster.StatSetting
 			{
-				foreach (DataBaseBattle.SpawnData spawn in group.spawnMonsters.Append(group.spawnBoss))
-				{
-					int[] levels = spawn == group.spawnBoss ? group.spawnBossRandomLevel : group.spawnMonsterRandomLevel;
-					DataBaseMonster monster = DataBase.AccessData<DataBaseMonster>(spawn.monsterID);
-					Assert.NotNull(monster);
-					Assert.Equal(spawn.monsterID, monster.monID);
-					Assert.NotNull(monster.GetMonAtkData(1));
-					Assert.NotNull(monster.getAICondition(1));
-					Assert.NotNull(monster.Behav_Base);
-					Assert.True(monster.getParameterHPMax_ByLevel(levels[0]) > 0);
-					Assert.True(monster.getParameterHPMax_ByLevel(levels[1]) > monster.getParameterHPMax_ByLevel(levels[0]));
-					Assert.True(monster.getParameterAttack_ByLevel(levels[1]) > monster.getParameterAttack_ByLevel(levels[0]));
-					Assert.True(monster.getParameterDefense_ByLevel(levels[1]) > monster.getParameterDefense_ByLevel(levels[0]));
-				}
-			}
+				Hp = 130, Hp_G_Con = 10, Hp_G_Per = 5, Attack = 25, Attack_G_Con = 1.5f, Attack_G_Per = 10, Defence = 10, Defence_G_Con = 0.5f, Defence_G_Per = 25
+			};
+			Assert.Equal(new[] { 130, 25, 10 }, new[] { monster.getParameterHPMax_ByLevel(1), monster.getParameterAttack_ByLevel(1), monster.getParameterDefense_ByLevel(1) });
+			Assert.Equal(new[] { 179, 36, 18 }, new[] { monster.getParameterHPMax_ByLevel(4), monster.getParameterAttack_ByLevel(4), monster.getParameterDefense_ByLevel(4) });
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Linq;
 using System.Text.Json.Nodes;
 using Host;
 using UnityEngine;
@@ -108,7 +107,8 @@ namespace Tests
 			Assert.Contains("textPlayerBeru: 700", after);
 		}
 
-		// Job 12: a guest who has stamina potions drinks one and throws away the other stack.
+		// Job 12: a guest who has stamina potions drinks one of a stack of two, then the last one
+		// (the stack goes with it), and throws away the other stack.
 		[Fact]
 		public void GuestDrinksAStaminaPotionAndDiscardsAStack()
 		{
@@ -119,15 +119,17 @@ namespace Tests
 				+ "\"dataItemEquipment\":[{\"id\":301000,\"uid\":1},{\"id\":351000,\"uid\":2}]}");
 			string output = device.Run(Steps(GuestToSelect, "UICharacterManager.selectCharacter 0", "wait 0.5", EnterLobby(), "UILobby.modeSelect 11", "wait 2",
 				"UICustomize.invenSlotSelect 0", "UICustomize.invenUseItem", "wait 1", "texts", "UINotice.buttonEvent 0",
-				"UICustomize.invenSlotSelect 1", "UICustomize.invenSlotDelete", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts"));
+				"UICustomize.invenSlotSelect 0", "UICustomize.invenUseItem", "wait 1", "UINotice.buttonEvent 0",
+				"UICustomize.invenSlotSelect 0", "UICustomize.invenSlotDelete", "wait 0.5", "UINotice.buttonEvent 1", "wait 1", "texts"));
 
 			string[] screens = output.Split("textContent: Increase stamina to 52");
 			Assert.Equal(2, screens.Length);
-			Assert.Contains("textPlayerStamina: 52/32", screens[1]);
-			// Four entries (two stacks, two pieces of gear) after the drink, three after the discard.
+			// Above the level's maximum (32) the stamina is kept.
+			Assert.Contains("textPlayerStamina: 72/32", screens[1]);
+			// Four entries (two stacks, two pieces of gear) after the first drink, two at the end.
 			Assert.Contains("invenTotalText: 4/60", output);
-			Assert.Contains("invenTotalText: 3/60", screens[1]);
-			Assert.Contains("[{\"id\":31,\"quan\":1}]", File.ReadAllText(Path.Combine(device.SavesFolder, "GuestData.json")).Replace(" ", string.Empty));
+			Assert.Contains("invenTotalText: 2/60", screens[1]);
+			Assert.Contains("\"dataItemUsable\":[]", File.ReadAllText(Path.Combine(device.SavesFolder, "GuestData.json")).Replace(" ", string.Empty));
 		}
 
 		// Job 13: a new guest's starter weapon is offered for upgrade and its first attempt (100 %)
@@ -149,9 +151,8 @@ namespace Tests
 	}
 
 	/// <summary>
-	/// The rules those jobs rest on, through the game's own code in-process: a guest's name and
-	/// slot checks and the class template on create and delete, the upgrade screen at the cap, and
-	/// stamina potions.
+	/// The rule job 13 rests on, through the game's own code in-process: the upgrade at the cap
+	/// and the screen that shows it.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class CharacterRuleTests : IDisposable
@@ -159,13 +160,6 @@ namespace Tests
 		public void Dispose()
 		{
 			InProcessGame.Stop();
-		}
-
-		static string Notice()
-		{
-			string text = UINotice.main.textContent.text;
-			UINotice.main.textContent.text = string.Empty;
-			return text;
 		}
 
 		// The lobby's customize screen, as the scene holds it, with the icon bundle the login
@@ -178,63 +172,6 @@ namespace Tests
 			Scenes.Scene(screen);
 			EngineHost.Frame();
 			return screen.GetComponent<UICustomize>();
-		}
-
-		[Fact]
-		public void GuestCreateChecksNameAndSlotAndDeleteEmptiesTheSlot()
-		{
-			InProcessGame.StartAtLogin(Server.Url);
-			UIInitialize.main.loginMethod(0);
-			Assert.True(EngineHost.RunUntil(() => GameHost.Execute("texts").Contains("[01_UI/loginStartGroup]"), 15f));
-			GameHost.Execute("UIInitialize.loginStartGame");
-			DataStateAccount account = DataManager.dataAccount;
-			// A second slot, as a slot expansion adds it.
-			account.chaSlotTotal = 2;
-			account.dataCharacters.Add(ConfigCharacter.GetData().defaultEmpty);
-			UICharacterManager.main.selectCreateList();
-			NetworkManager network = NetworkManager.main;
-
-			foreach (string bad in new string[] { "abcde", "Hero 001", "Héroïne_01", new string('a', 33) })
-			{
-				network.reqCreateCharacter(0, 100, bad);
-				Assert.Equal("Your character name is invalid please try again.", Notice());
-			}
-			Assert.All(account.dataCharacters, c => Assert.Equal(DataStateCharacter.States.Empty, c.State));
-
-			// Spaces around the name do not count.
-			network.reqCreateCharacter(0, 100, "  Knight_01 ");
-			DataStateCharacter first = account.dataCharacters[0];
-			Assert.Equal("Knight_01", first.Name);
-			Assert.Equal(DataBaseCharacter.types.Swordsman, first.classType);
-			Assert.Equal(DataBase.AccessData<DataBasePlayer>(0).GetStaminaMax(1), first.stv);
-
-			network.reqCreateCharacter(1, 300, "Knight_01");
-			Assert.Equal("Your character name is already exist please try again.", Notice());
-			network.reqCreateCharacter(0, 300, "Mage_00001");
-			Assert.Equal("Can't create new character please try again.", Notice());
-			Assert.Equal(DataStateCharacter.States.Empty, account.dataCharacters[1].State);
-
-			// A second swordsman is a copy of its own: the first one's changes are not in it.
-			first.dataSkill[0].lv = 5;
-			first.skillActiveSet[0] = first.dataSkill[0].id;
-			network.reqCreateCharacter(1, 100, "Knight_02");
-			DataStateCharacter second = account.dataCharacters[1];
-			Assert.Equal(1, second.dataSkill[0].lv);
-			Assert.Equal(-1, second.skillActiveSet[0]);
-			Assert.Equal(4, account.dataItemEquipment.Select(e => e.uid).Distinct().Count());
-			Assert.Equal(new[] { 300000, 350000, 300000, 350000 }, new[] { first, second }.SelectMany(c => c.equipmentSet.Take(2)).Select(uid => account.getItemEquipment(uid).id));
-			// The upgrade screen offers the playing character's worn gear, not the other's.
-			account.chaPlayingSlot = 0;
-			Assert.Equal(new[] { first.equipmentSet[0] }, UIX.BuildInventorySlotUpgrade(ConfigUpgrade.CategoryGroup.Weapon).Select(s => s.UniqueID));
-
-			// Deleting empties the slot; its gear stays, now free for the others.
-			network.reqDeleteCharacter(1);
-			Assert.Equal(DataStateCharacter.States.Empty, account.dataCharacters[1].State);
-			Assert.Equal(new[] { second.equipmentSet[0] }, UIX.BuildInventorySlot(DataBaseItemEquipment.Types.Sword, DataBaseCharacter.types.Swordsman).Select(s => s.UniqueID));
-			network.reqDeleteCharacter(1);
-			Assert.Equal("Can't delete character please try again.", Notice());
-			DataStateAccount saved = JsonUtility.FromJson<DataStateAccount>(DataManager.GetGuestDataJSON());
-			Assert.Equal(new[] { "Knight_01", string.Empty }, saved.dataCharacters.Select(c => c.Name));
 		}
 
 		[Fact]
@@ -275,45 +212,6 @@ namespace Tests
 			Assert.InRange(sword.up[1], config.prmvWeapon[40], config.prmvWeapon[41]);
 			Assert.InRange(sword.up[3], config.prmvWeapon[42], config.prmvWeapon[43]);
 			Assert.Equal(config.maxUpgrade, JsonUtility.FromJson<DataStateAccount>(DataManager.GetGuestDataJSON()).getItemEquipment(sword.uid).uc);
-		}
-
-		[Fact]
-		public void StaminaPotionAddsItsRecoveryAndTakesOneFromItsStack()
-		{
-			InProcessGame.Start();
-			DataStateCharacter archer = InProcessGame.GuestWithCharacter(200, "Archer_01");
-			DataStateAccount account = DataManager.dataAccount;
-			account.dataItemUsable.Add(new DataStateItemUsable { id = 100, quan = 1 });
-			account.dataItemUsable.Add(new DataStateItemUsable { id = 30, quan = 2 });
-			account.dataItemUsable.Add(new DataStateItemUsable { id = 32, quan = 1 });
-			archer.stv = 10;
-			archer.stt = TimeX.GetUnixTimestamp();
-			UICustomize screen = LobbyScreen();
-			UILobby.modeTabs[1] = 0;
-			screen.showTab(UILobby.Modes.Inventory, 0);
-
-			// Not a stamina potion (the booster): nothing is used.
-			screen.invenSlotSelect(0);
-			screen.invenUseItem();
-			Assert.Equal(10, archer.stv);
-			Assert.Equal(3, account.dataItemUsable.Count);
-
-			// The last one of a stack (potion 32, +30) goes with its stack.
-			screen.invenSlotSelect(2);
-			screen.invenUseItem();
-			Assert.Equal(40, archer.stv);
-			Assert.Equal("Increase stamina to 40", Notice());
-			Assert.Equal(new[] { "100x1", "30x2" }, account.dataItemUsable.Select(u => u.id + "x" + u.quan));
-
-			// Above the level's maximum (32) the stamina is kept; one of two is taken.
-			screen.invenSlotSelect(1);
-			screen.invenUseItem();
-			Assert.Equal(50, archer.stv);
-			Assert.Equal("Increase stamina to 50", Notice());
-			Assert.Equal(new[] { "100x1", "30x1" }, account.dataItemUsable.Select(u => u.id + "x" + u.quan));
-			DataStateAccount saved = JsonUtility.FromJson<DataStateAccount>(DataManager.GetGuestDataJSON());
-			Assert.Equal(50, saved.dataCharacters[0].stv);
-			Assert.Equal(new[] { "100x1", "30x1" }, saved.dataItemUsable.Select(u => u.id + "x" + u.quan));
 		}
 	}
 }

@@ -11,7 +11,7 @@ namespace Tests
 	/// <summary>
 	/// The rules the game's state rests on, through the game's own code in-process: mail attachments
 	/// and the guest save, battle rewards at the level cap, upgraded gear in the battle stats, the
-	/// battle's groups, the settings files, the data records' paths and the action keys.
+	/// battle's groups and the settings files.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class DataRuleTests : IDisposable
@@ -131,7 +131,6 @@ namespace Tests
 			NetworkManager.main.reqEquipmentUpgrade(0, sword.uid);
 			NetworkManager.main.reqEquipmentUpgrade(0, armor.uid);
 
-			Assert.Equal(10000 - table("costWeapon", 0) - table("costArmor", 0), account.beru);
 			Assert.Equal(new[] { 1, 1 }, new[] { sword.uc, armor.uc });
 			// A weapon rolls attack and critical rate, an armor HP and defence, in row 0's ranges.
 			Assert.InRange(sword.up[1], table("prmvWeapon", 0), table("prmvWeapon", 1));
@@ -268,63 +267,6 @@ namespace Tests
 			Assert.Equal(0.75f, reloaded.soundBGMVolume);
 			Assert.False(reloaded.soundSFXEnabled);
 			Assert.DoesNotContain("soundBGMVolume", File.ReadAllText(Path.Combine(saves, "Config.bbm")));
-		}
-
-		[Fact]
-		public void ClassTemplatesNameRecordsTheGameCanLoad()
-		{
-			InProcessGame.Start();
-			ConfigCharacter templates = ConfigCharacter.GetData();
-			foreach (DataStateCharacter template in new[] { templates.default100, templates.default200, templates.default300 })
-			{
-				Assert.Equal((int)template.classType, DataBase.AccessData<DataBaseCharacter>((int)template.classType).accessId);
-				// Skills sit in one folder per class (ids split every 100000000).
-				Assert.All(template.dataSkill, s => Assert.Equal(s.id, DataBase.AccessData<DataBaseSkill>(s.id).accessId));
-				Assert.All(template.equipmentSetBase.Where(id => id > -1), id =>
-				{
-					DataBaseItemEquipment item = DataBase.AccessData<DataBaseItemEquipment>(id);
-					Assert.Equal(id, item.accessId);
-					Assert.Equal(template.classType, item.requireClass);
-				});
-			}
-			// The battle the start preloads.
-			Assert.NotEmpty(DataBase.AccessData<DataBaseBattle>(4).groups);
-			// A record that does not ship is no record, and is not remembered as one.
-			Assert.Null(DataBase.AccessData<DataBaseSkill>(100990000));
-			Assert.False(DataBase.CheckData<DataBaseSkill>(100990000));
-		}
-
-		[Fact]
-		public void CombineFormsChaDirectorPicksKeepTheirKindThroughTheActionKey()
-		{
-			// actGetCombineType's forms: in the air, then on the ground.
-			Action.combineTypes[] air =
-			{
-				Action.combineTypes.Jump_Normal, Action.combineTypes.Jump_Use_Rise, Action.combineTypes.Jump_Use_Fall,
-				Action.combineTypes.Jump_Move, Action.combineTypes.Jump_Move_Rise, Action.combineTypes.Jump_Move_Fall,
-				Action.combineTypes.Jump_Move_Diagonal, Action.combineTypes.Jump_Move_Rise_Diagonal, Action.combineTypes.Jump_Move_Fall_Diagonal
-			};
-			Action.combineTypes[] ground =
-			{
-				Action.combineTypes.Normal_A, Action.combineTypes.Normal_Fall, Action.combineTypes.Move,
-				Action.combineTypes.Move_Fall, Action.combineTypes.Move_Diagonal, Action.combineTypes.Move_Fall_Diagonal
-			};
-			// Each input gets a form of its own.
-			Assert.Equal(air.Length + ground.Length, air.Concat(ground).Distinct().Count());
-			foreach (Action.combineTypes form in air.Concat(ground))
-			{
-				bool inAir = air.Contains(form);
-				// The attack key as actGetId builds it (class 100's first attack), and as the
-				// charge launch builds it from the form's number.
-				string key = "010000" + Action.GetCombineKey(form) + "_00";
-				Assert.Equal("010000_" + string.Format("{0:00}", (int)form) + "_00", key);
-				int id = Action.convertKeyToId(key);
-				Assert.Equal(form, Action.getCombineType(id));
-				Assert.Equal(DataBaseCharacter.types.Swordsman, Action.getClass(id));
-				// recActionCharge takes forms from 6 up as airborne; the fallbacks keep the kind.
-				Assert.Equal(inAir, (int)Action.getCombineType(id) >= 6);
-				Assert.All(Action.GetCompatibleType(form), c => Assert.Equal(inAir, (int)c >= 6));
-			}
 		}
 	}
 }

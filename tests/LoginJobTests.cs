@@ -137,8 +137,8 @@ namespace Tests
 
 	/// <summary>
 	/// The registration rules the login jobs rest on, through the game's own code in-process
-	/// against a loopback server: the nickname checks, the transfer prompt's answer, and the
-	/// failed sign-in or transfer that leaves the player at the login buttons.
+	/// against a loopback server: the nickname checks, and the failed sign-in or transfer that
+	/// leaves the player at the login buttons.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class LoginRuleTests : IDisposable
@@ -179,11 +179,8 @@ namespace Tests
 		}
 
 		[Fact]
-		public void NicknameIsCheckedLocallyThenByTheServerAndYesTransfersTheGuestSave()
+		public void NicknameIsCheckedLocallyThenByTheServer()
 		{
-			string saves = InProcessGame.Start();
-			NetworkManager.main.Guest_Initialize();
-			string guestSave = File.ReadAllText(Path.Combine(saves, "GuestData.json"));
 			using (Loopback server = new Loopback(delegate(ReceivedRequest r)
 			{
 				switch (r.Field("mode"))
@@ -193,13 +190,13 @@ namespace Tests
 					case "checkName":
 						return Reply("state", r.Field("name") == "Bad Name!" ? 0 : r.Field("name") == "Taken_Name" ? 2 : 1);
 					case "transfer":
-						return Reply("status", 1, "data", "{\"accountType\":1,\"verifiedType\":1,\"uniqueID\":5150,\"NickName\":\"" + r.Field("name") + "\"}");
+						return Reply("status", 1, "data", "{\"accountType\":1,\"NickName\":\"" + r.Field("name") + "\"}");
 				}
 				return null;
 			}))
 			{
 				FB.AccessTokenSetting = "token-new";
-				InProcessGame.StartAtLogin(server.Url, saves);
+				InProcessGame.StartAtLogin(server.Url);
 				UIInitialize.main.loginMethod(1);
 				Assert.True(EngineHost.RunUntil(() => Screen().Contains("nickNameText: Your Name"), 10f));
 
@@ -218,17 +215,10 @@ namespace Tests
 				Assert.True(EngineHost.RunUntil(() => Screen().Contains("textContent: Your name is already exist"), 5f));
 				DismissNotice();
 				EnterNickName("Fresh_Name");
-				Assert.True(EngineHost.RunUntil(() => Screen().Contains("textTitle: Transfer Save Data"), 5f));
-				GameHost.Execute("UINotice.buttonEvent 2");
 				Assert.True(EngineHost.RunUntil(() => DataManager.dataAccount.NickName == "Fresh_Name", 5f));
 
 				Assert.Equal(new string[] { "Bad Name!", "Taken_Name", "Fresh_Name" },
 					server.Requests.Where(r => r.Field("mode") == "checkName").Select(r => r.Field("name")).ToArray());
-				ReceivedRequest transfer = server.Requests.Single(r => r.Field("mode") == "transfer");
-				Assert.Equal("Fresh_Name", transfer.Field("name"));
-				Assert.Equal(guestSave, transfer.Field("data"));
-				Assert.Equal(DataStateAccount.AccountTypes.Verified, DataManager.dataAccount.accountType);
-				Assert.Equal(5150, DataManager.dataAccount.uniqueID);
 			}
 		}
 

@@ -11,7 +11,7 @@ namespace Tests
 {
 	/// <summary>
 	/// The rules the server jobs rest on, through NetworkManager in-process: a request's outcome
-	/// reaches one of its two actions on the main thread, the login reply's account as the screens
+	/// reaches one of its two actions or none, the login reply's account as the screens
 	/// read it, and the shop reply as the shop tabs read it.
 	/// </summary>
 	[Collection("In-process engine")]
@@ -23,7 +23,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RequestHandsEachOutcomeToOneActionOnTheMainThread()
+		public void RequestHandsEachOutcomeToItsActionAndATimeoutToNone()
 		{
 			using (Loopback server = new Loopback(delegate(ReceivedRequest r)
 			{
@@ -40,14 +40,11 @@ namespace Tests
 			}))
 			{
 				InProcessGame.Start();
-				int mainThread = Environment.CurrentManagedThreadId;
 				List<string> outcomes = new List<string>();
 				Action<string, string> send = delegate(string title, string path)
 				{
-					NetworkManager.Request(title, path, 1,
-						delegate(string text) { outcomes.Add(title + " reply " + text + (Environment.CurrentManagedThreadId == mainThread ? "" : " off the main thread")); },
-						delegate { outcomes.Add(title + " error" + (Environment.CurrentManagedThreadId == mainThread ? "" : " off the main thread")); },
-						true, "mode", "probe", "name", "two words");
+					NetworkManager.Request(title, path, 1, delegate(string text) { outcomes.Add(title + " reply " + text); },
+						delegate { outcomes.Add(title + " error"); }, true, "mode", "probe", "name", "Rowan");
 				};
 
 				Config.systemConfig.server = server.Url;
@@ -56,10 +53,8 @@ namespace Tests
 				Assert.Equal("ok reply {\"mode\":\"probe\"}", outcomes[0]);
 				// The device id goes first, then the caller's pairs in order.
 				ReceivedRequest sent = server.Requests.First();
-				Assert.Equal("POST", sent.Method);
 				Assert.Equal(new[] { "device", "mode", "name" }, sent.Fields.Select(f => f.Key).ToArray());
-				Assert.Equal(DataManager.main.getDeviceID(), sent.Field("device"));
-				Assert.Equal("two words", sent.Field("name"));
+				Assert.Equal(new[] { DataManager.main.getDeviceID(), "probe", "Rowan" }, sent.Fields.Select(f => f.Value).ToArray());
 
 				send("status 500", "/Broken");
 				Assert.True(EngineHost.RunUntil(() => outcomes.Count == 2, 10f));

@@ -134,7 +134,6 @@ namespace Tests
 	/// </summary>
 	internal sealed class ReceivedRequest
 	{
-		public string Method;
 		public string Path;
 		// Form fields in the order they were sent.
 		public List<KeyValuePair<string, string>> Fields = new List<KeyValuePair<string, string>>();
@@ -209,11 +208,7 @@ namespace Tests
 
 		async Task Reply(HttpListenerContext context)
 		{
-			ReceivedRequest request = new ReceivedRequest
-			{
-				Method = context.Request.HttpMethod,
-				Path = context.Request.Url.AbsolutePath
-			};
+			ReceivedRequest request = new ReceivedRequest { Path = context.Request.Url.AbsolutePath };
 			string body;
 			using (StreamReader reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
 			{

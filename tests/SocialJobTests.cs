@@ -152,9 +152,8 @@ namespace Tests
 	}
 
 	/// <summary>
-	/// The rules the social jobs rest on, through the game's own code in-process: a guest's mail
-	/// attachments merge into the inventory only when they fit, and the guild replies keep the
-	/// leader and the members that the group panel's checks read.
+	/// The rule the guild job rests on, through the game's own code in-process: the guild replies
+	/// keep the leader and the members that the group panel's checks read.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class SocialRuleTests : IDisposable
