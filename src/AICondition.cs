@@ -411,13 +411,13 @@ public class AICondition
 			case Conditions.Target_Sp_LessThan:
 				if (nTarget != null)
 				{
-					result = (float)nTarget.chaStatus.HP < (float)Parameter[1] * 0.01f * (float)nTarget.chaStatus.GPMax;
+					result = (float)nTarget.chaStatus.GP < (float)Parameter[1] * 0.01f * (float)nTarget.chaStatus.GPMax;
 				}
 				break;
 			case Conditions.Target_Sp_MoreThan:
 				if (nTarget != null)
 				{
-					result = (float)nTarget.chaStatus.HP > (float)Parameter[1] * 0.01f * (float)nTarget.chaStatus.GPMax;
+					result = (float)nTarget.chaStatus.GP > (float)Parameter[1] * 0.01f * (float)nTarget.chaStatus.GPMax;
 				}
 				break;
 			case Conditions.Target_Stamina_LessThan:
