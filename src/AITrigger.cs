@@ -144,7 +144,7 @@ public class AITrigger : MonoBehaviour{
 	/// </summary>
 	void OnTriggerEnter (Collider monster){
 		if (RandomMove) {
-			SetRandomMoveData(RandomMoveList[RandomMoveList.Count > 0 ? Random.Range (0, RandomMoveList.Count) : 1]);
+			SetRandomMoveData(RandomMoveList.Count > 0 ? RandomMoveList[Random.Range (0, RandomMoveList.Count)] : RandomMoveTypes.MoveNone);
 			}
 			
 		// Refilled after the random pick so that the sent data includes it.
