@@ -17,10 +17,13 @@ public class AssetBundleLoader {
 		{
 		} else {
 			string path = Application.dataPath+"/"+url;
-			// Caches by full path so each bundle file is opened once; a failed load caches null
-			// too.
+			// Caches by full path so each bundle file is opened once; a failed load is not
+			// cached and returns null.
 			if(!assetBundleLoaded.ContainsKey(path)){
 				AssetBundle ab = AssetBundle.LoadFromFile(path);
+				if(ab == null){
+					return null;
+				}
 				assetBundleLoaded.Add(path, ab);
 			}
 
