@@ -99,7 +99,7 @@ public class BGMControl : MonoBehaviour {
 				activeSourceControl					= 0;
 				sourceControl[0].loop				= (BGMTrack != Tracks.Track40);
 			}
-			// Cancels any running fade and silences the source that is not becoming active.
+			// Cancels any running fade and silences any source that is not fading in or out.
 			ClearProcess();
 			StartCoroutine(crossfadeBGM(crossFadeLength));
 		}
@@ -149,12 +149,11 @@ public class BGMControl : MonoBehaviour {
 	private void ClearProcess(){
 		// Stops every coroutine on this component, not only the fade.
 		StopAllCoroutines();
-		if(activeSourceControl == 0){
-			sourceControlVolume[1] = 0;
-			sourceControl[1].Stop();
-		}else{
-			sourceControlVolume[0] = 0;
-			sourceControl[0].Stop();
+		for(int c=0;c<2;c++){
+			if(sourceControlProcess[c] == -1){
+				sourceControlVolume[c] = 0;
+				sourceControl[c].Stop();
+			}
 		}
 	}
 }
