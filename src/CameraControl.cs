@@ -148,6 +148,7 @@ public class CameraControl : MonoBehaviour
 	private static LayerMask xceedLayerMask;
 	public MeshRenderer xceedBG_Renderer;
 	private bool xceedBG_Enabled;
+	private Coroutine xceedBG_ClearRoutine;
 
 	private void Awake()
 	{
@@ -621,6 +622,7 @@ public class CameraControl : MonoBehaviour
 					transform.localPosition = cameraLocalPosition;
 
 					//EndCase
+					OnDamageCameraView_StartTime = Time.time;
 					mode = modes.ComboCutscene;
 
 					//Timer
@@ -676,7 +678,7 @@ public class CameraControl : MonoBehaviour
 		if (currentOnDamageCameraView == OnDamageCameraViews.Xceed)
 		{
 			//ExceedBG
-			StartCoroutine(exceedBG_ClearProcess());
+			xceedBG_ClearRoutine = StartCoroutine(exceedBG_ClearProcess());
 		}
 
 		currentOnDamageCameraView = OnDamageCameraViews.None;
@@ -860,6 +862,11 @@ public class CameraControl : MonoBehaviour
 
 		// Stopping by name only affects coroutines started with the string form.
 		StopCoroutine("exceedBG_ClearProcess");
+		if (xceedBG_ClearRoutine != null)
+		{
+			StopCoroutine(xceedBG_ClearRoutine);
+			xceedBG_ClearRoutine = null;
+		}
 
 		xceedBG_Enabled = false;
 	}
