@@ -1295,7 +1295,7 @@ public class ChaAnimation : MonoBehaviour
     public void hairProceduralStart()
     {
         this.StopCoroutine("hairProcedural");
-        this.StartCoroutine(this.hairProcedural());
+        this.StartCoroutine("hairProcedural");
     }
 
     // Method: hairProcedural

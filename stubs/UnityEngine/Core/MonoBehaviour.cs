@@ -17,9 +17,21 @@ namespace UnityEngine
 			return Scheduler.Start(this, routine);
 		}
 
-		// Nothing is started by name, so stopping by name finds nothing, as in the engine.
+		// A coroutine started by its method's name can be stopped by that name.
+		public Coroutine StartCoroutine(string methodName)
+		{
+			Coroutine c = Scheduler.Start(this, (IEnumerator)Messages.Find(this.GetType(), methodName).Invoke(this, null));
+			if (c != null)
+			{
+				c.methodName = methodName;
+			}
+			return c;
+		}
+
+		// Only coroutines started by name are stopped by name, as in the engine.
 		public void StopCoroutine(string methodName)
 		{
+			Scheduler.Stop(this, methodName);
 		}
 
 		public void StopCoroutine(IEnumerator routine)
@@ -56,6 +68,7 @@ namespace UnityEngine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
+		internal string methodName;
 		internal bool finished;
 		internal Scheduler.Wait wait;
 		internal int waitPhase;

@@ -159,6 +159,17 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void Stop(MonoBehaviour owner, string methodName)
+		{
+			foreach (Coroutine c in running.ToArray())
+			{
+				if (!c.finished && c.owner == (object)owner && c.methodName == methodName)
+				{
+					Finish(c, false);
+				}
+			}
+		}
+
 		internal static void Stop(Coroutine c)
 		{
 			if (c != null && !c.finished)
