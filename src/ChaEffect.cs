@@ -175,17 +175,26 @@ public class ChaEffect:MonoBehaviour{
 			// per-side material is left for the later restore.
 			Material newMaterial=new Material(oldMaterial);
 			if(wprTrailAvailable){
+				if(wprTrail.trailMaterial!=null&&wprTrail.trailMaterial!=wprTrailMaterial){Destroy(wprTrail.trailMaterial);}
 				wprTrail.trailMaterial=new Material(newMaterial);
 			}
 			if(wplTrailAvailable){
+				if(wplTrail.trailMaterial!=null&&wplTrail.trailMaterial!=wplTrailMaterial){Destroy(wplTrail.trailMaterial);}
 				wplTrail.trailMaterial=new Material(newMaterial);
 			}
+			Destroy(newMaterial);
 		}
 	}
 	//-----------------------------------------
 	public void efxWeaponTrailClearOverride(){
-		if(wprTrailAvailable){wprTrail.trailMaterial=wprTrailMaterial;}
-		if(wplTrailAvailable){wplTrail.trailMaterial=wplTrailMaterial;}
+		if(wprTrailAvailable){
+			if(wprTrail.trailMaterial!=null&&wprTrail.trailMaterial!=wprTrailMaterial){Destroy(wprTrail.trailMaterial);}
+			wprTrail.trailMaterial=wprTrailMaterial;
+		}
+		if(wplTrailAvailable){
+			if(wplTrail.trailMaterial!=null&&wplTrail.trailMaterial!=wplTrailMaterial){Destroy(wplTrail.trailMaterial);}
+			wplTrail.trailMaterial=wplTrailMaterial;
+		}
 	}
 	//-----------------------------------------
 	public void efxWeaponTrail(){
