@@ -37,9 +37,12 @@ public class ConditionManagement : ScriptableObject
 					return data.conVal==c;
 				} 
 			); 
+		if(curData == null)
+			return desc;
 		desc = curData.conVal+" ";
-		// Starts at 1, so the first label and cP[0] are skipped; cP needs at least 4 values.
-		for(int i=1; i<4; i++)
+		// Starts at 1, past the condition type in cP[0], and walks the remaining label slots; cP
+		// needs at least as many values as there are labels.
+		for(int i=1; i<curData.pLabel.Length; i++)
 		{
 				desc += curData.pLabel[i]+" "+cP[i]+" ";
 		}
