@@ -16,6 +16,8 @@ public class DamageRenderer : MonoBehaviour
 	private Vector3[] posBlend=new Vector3[]{Vector3.zero,Vector3.zero};
 	private void Start()
 	{
+		if(initialized)
+			return;
 		initialize();
 		// Starts hidden; Show activates it, and Hide deactivates it and returns it to the pool
 		// after 0.5 seconds.
