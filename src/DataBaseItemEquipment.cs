@@ -168,9 +168,9 @@ public class DataBaseItemEquipment : DataBaseItem
         public StringBuilder getAttribteString()
         {
             StringBuilder stringContext = new StringBuilder(50);
-            // Only the unit sign is shown, not the operation sign, so a decrease reads the same as
-            // an increase.
-            stringContext.Append(getParameterDefineShort()).Append(" ").Append(value).Append(getValueDefine());
+            // The operation sign precedes the value and the unit sign follows it, so a decrease
+            // reads differently from an increase.
+            stringContext.Append(getParameterDefineShort()).Append(" ").Append(getOperationDefine()).Append(value).Append(getValueDefine());
             return stringContext;
         }
     }
