@@ -60,7 +60,7 @@ public class DataBaseItemUsable: DataBaseItem{
 				sb.Append ("Immune damage ").Append (duration).Append ("s");
 				return sb;
 			} else if (effectType == Types.BoostStatus) {
-				sb.Append ("Boost ").Append (getBoostString (boosterDefine)).Append (getValueDefineAtb ());
+				sb.Append ("Boost ").Append (getBoostString (boosterDefine)).Append (" ").Append (value).Append (getValueDefineAtb ());
 				return sb;
 			}
 			// Effect types without a branch above, such as StaminaRecovery, give empty text.
