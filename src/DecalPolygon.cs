@@ -61,9 +61,9 @@ public class DecalPolygon {
 					// l solves dot(n, Vstart + dir*l) + w = 0. Plane (0,1,0,-1), Vstart (0,0,0),
 					// Vend (0,3,0) gives l = 1 and the point (0,1,0).
 					float l = -(Vector3.Dot (planeNormal, Vstart) + (float)plane.w) / Vector3.Dot (planeNormal, dir);
-					newPolygon.tangent [newPolygon.verticeCount] = polygon.tangent[i] + (polygon.tangent[iPrev] - polygon.tangent[i]).normalized * l;
+					newPolygon.tangent [newPolygon.verticeCount] = polygon.tangent[i] + (polygon.tangent[iPrev] - polygon.tangent[i]) * (l / (Vend - Vstart).magnitude);
 					newPolygon.vertice [newPolygon.verticeCount] = Vstart + (Vend - Vstart).normalized * l;
-					newPolygon.normal [newPolygon.verticeCount] = polygon.normal[i] + (polygon.normal[iPrev] - polygon.normal[i]).normalized * l;
+					newPolygon.normal [newPolygon.verticeCount] = polygon.normal[i] + (polygon.normal[iPrev] - polygon.normal[i]) * (l / (Vend - Vstart).magnitude);
 					newPolygon.verticeCount++;
 				}
 			} else {
@@ -74,9 +74,9 @@ public class DecalPolygon {
 					Vector3 Vend = polygon.vertice[i];
 					Vector3 dir = (Vend - Vstart).normalized;
 					float l = -(Vector3.Dot (planeNormal, Vstart) + (float)plane.w) / Vector3.Dot (planeNormal, dir);
-					newPolygon.tangent [newPolygon.verticeCount] = polygon.tangent[iPrev] + (polygon.tangent[i] - polygon.tangent[iPrev]).normalized * l;
+					newPolygon.tangent [newPolygon.verticeCount] = polygon.tangent[iPrev] + (polygon.tangent[i] - polygon.tangent[iPrev]) * (l / (Vend - Vstart).magnitude);
 					newPolygon.vertice [newPolygon.verticeCount] = Vstart + (Vend - Vstart).normalized * l;
-					newPolygon.normal [newPolygon.verticeCount] = polygon.normal[iPrev] + (polygon.normal[i] - polygon.normal[iPrev]).normalized * l;
+					newPolygon.normal [newPolygon.verticeCount] = polygon.normal[iPrev] + (polygon.normal[i] - polygon.normal[iPrev]) * (l / (Vend - Vstart).magnitude);
 					newPolygon.verticeCount++;
 				}
 				// Add the vertex
