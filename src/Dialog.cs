@@ -341,10 +341,10 @@ public class Dialog {
 			//end発生中
 			current++;
 			// current is clamped to the last page. With a single page this leaves current at 0,
-			// and then current - 1 is -1.
+			// and then there is no previous page.
 			current = Mathf.Min(subDialog.Length - 1, current);
 			ActiveDialog = subDialog[current];
-			PrevDialog = subDialog[current - 1];
+			PrevDialog = (current > 0) ? subDialog[current - 1] : null;
 			endFlag = true;
 			choiceFlag = haveChoice;
 			eventFlag = eventDialog[current];
