@@ -67,7 +67,8 @@ public class EffectCubemapRender : MonoBehaviour
 
     void OnDisable()
     {
-        DestroyImmediate(customCamera);
+        if (customCamera)
+            DestroyImmediate(customCamera.gameObject);
         DestroyImmediate(renderTex);
     }
 }
