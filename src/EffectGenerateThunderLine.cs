@@ -18,6 +18,7 @@ public class EffectGenerateThunderLine : MonoBehaviour {
 	public Transform EndTran;
 	private float EndTime = 10000;
 	public GameObject refObj;
+	private bool ownsRefObj;
 	private Vector3 randomVector;
 	private Vector3 tempPos;
     
@@ -31,6 +32,7 @@ public class EffectGenerateThunderLine : MonoBehaviour {
 		if(refObj==null)
 		{
 			refObj = new GameObject("ThunderRefStart");
+			ownsRefObj = true;
 		}
 		refObj.transform.position=StartTran.position;
 		// refObj's axes turn the sideways offsets into world directions along the line from start
@@ -59,6 +61,11 @@ public class EffectGenerateThunderLine : MonoBehaviour {
 	{
 		line.enabled=true;
 		line.material.SetFloat(GameManager.shaPropId_Alpha,1f);
+	}
+	void OnDestroy()
+	{
+		if(ownsRefObj && refObj!=null)
+			Destroy(refObj);
 	}
 	void OnDisable()
 	{
