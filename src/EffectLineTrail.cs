@@ -99,8 +99,8 @@ public class EffectLineTrail : MonoBehaviour {
             }
             if (CameraControl.main != null && CameraControl.main.referenceNode != null) {
                 // The trail is drawn only within about 5.66 units of the camera's reference node
-                // (32 squared distance) and while the line is already enabled.
-                if ((thisTransform.position - CameraControl.main.referenceNode.position).sqrMagnitude <= 32f && line.enabled) {
+                // (32 squared distance).
+                if ((thisTransform.position - CameraControl.main.referenceNode.position).sqrMagnitude <= 32f) {
                     genTrail();
                 } else {
                     clearTrail();
@@ -180,8 +180,8 @@ public class EffectLineTrail : MonoBehaviour {
             line.SetPosition(i, trailPos[i]);
         }
         if (!line.enabled) {
-            // genTrail re-enables the line itself, so it shows from Start; later frames draw only
-            // while the line stays enabled.
+            // genTrail re-enables the line itself, so it shows from Start and again whenever the
+            // object comes back into range.
             line.enabled = true;
         }
     }
