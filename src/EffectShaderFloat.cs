@@ -33,6 +33,7 @@ public class EffectShaderFloat : MonoBehaviour {
 	}
 
 	void OnDisable(){
+		CancelInvoke("runEffect");
 		start = false;
 	}
 
@@ -41,6 +42,7 @@ public class EffectShaderFloat : MonoBehaviour {
 		// The ID is read again on each enable, so a changed propertyName takes effect on
 		// reactivation.
 		propertyID = Shader.PropertyToID(propertyName);
+		CancelInvoke("runEffect");
 		if(mode == Modes.Numeric){
 			thisRenderer.material.SetFloat(propertyID, startValue);
 			valueBlend.x = 0f;

@@ -58,6 +58,11 @@ namespace UnityEngine
 		{
 			Scheduler.AddInvoke(this, methodName, time, repeatRate);
 		}
+
+		public void CancelInvoke(string methodName)
+		{
+			Scheduler.CancelInvoke(this, methodName);
+		}
 	}
 
 	public class YieldInstruction

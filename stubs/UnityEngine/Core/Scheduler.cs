@@ -256,11 +256,22 @@ namespace UnityEngine
 			invocations.Add(inv);
 		}
 
+		internal static void CancelInvoke(MonoBehaviour owner, string methodName)
+		{
+			foreach (Invocation inv in invocations)
+			{
+				if (inv.owner == (object)owner && inv.method.Name == methodName)
+				{
+					inv.done = true;
+				}
+			}
+		}
+
 		internal static void RunInvokes()
 		{
 			foreach (Invocation inv in invocations.ToArray())
 			{
-				if (inv.owner.destroyed)
+				if (inv.done || inv.owner.destroyed)
 				{
 					inv.done = true;
 					continue;
