@@ -32,6 +32,7 @@ public class EffectSpline : MonoBehaviour
 
     GameObject[] SplineObj;
     LineRenderer[] SplineRenderer;
+	Material[] SplineMats;
 	float[] val;
 
 	float[] Speed;
@@ -134,8 +135,6 @@ public class EffectSpline : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-		// Update runs SplineSet.loopGenSpline even when StartEffect is false, so SplineSet must
-		// never be null.
 		if (StartEffect) {
 			for (int i = 0; i < SplineRenderer.Length; i++) {
 				val [i] += Time.deltaTime * Speed [i];
@@ -154,7 +153,7 @@ public class EffectSpline : MonoBehaviour
 			}
 		}
 
-		if (SplineSet.loopGenSpline) {
+		if (StartEffect && SplineSet.loopGenSpline) {
 			// A new random threshold is drawn every frame, so the actual interval leans toward the
 			// lower end of RandomNextGen.
 			if (Time.time - lastCreateSpi > Random.Range (SplineSet.RandomNextGen.x, SplineSet.RandomNextGen.y)) {
@@ -174,6 +173,7 @@ public class EffectSpline : MonoBehaviour
 
 		SplineObj = new GameObject[SplineSet.Amount];
 		SplineRenderer 		= new LineRenderer[SplineSet.Amount];
+		SplineMats = new Material[SplineSet.Amount];
 
 		Speed  = new float[SplineSet.Amount];
 		val   = new float[SplineSet.Amount];
@@ -209,7 +209,8 @@ public class EffectSpline : MonoBehaviour
 			}
 
 			// A per-strand material copy keeps the Move and Scale values independent.
-			SplineRenderer [i].material = new Material (SplineMaterial);
+			SplineMats [i] = new Material (SplineMaterial);
+			SplineRenderer [i].material = SplineMats [i];
 			SplineRenderer [i].SetWidth (SplineSet.LineWidthStart, SplineSet.LineWidthEnd);
 
 			SplineRenderer [i].material.SetFloat (Client.shaPropId_Scale, SplineSet.Scale);
@@ -270,6 +271,12 @@ public class EffectSpline : MonoBehaviour
 	public void ClearEffect(){
 		for (int i = 0; i < SplineObj.Length; i++) {
 			Destroy (SplineObj [i]);
+		}
+		if (SplineMats != null) {
+			for (int i = 0; i < SplineMats.Length; i++) {
+				Destroy (SplineMats [i]);
+			}
+			SplineMats = null;
 		}
 	}
 
