@@ -253,9 +253,9 @@ public static class ExMethode {
 		// Check array type
 		else if (type.IsArray)
 		{
-			// Type.GetType with a bare name only finds types in the calling assembly or mscorlib,
-			// hence the second lookup below.
-			Type elementType = Type.GetType(type.FullName.Replace("[]", string.Empty));
+			// The element type is read from the array type itself, so inner array types of jagged
+			// arrays are kept; the second lookup below is only a fallback.
+			Type elementType = type.GetElementType();
 			var array = obj as Array;
 			if (elementType == null) {
 				elementType = Types.GetType(obj.ToString().Replace("[]", string.Empty),"UnityEngine");
