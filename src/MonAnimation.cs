@@ -795,14 +795,14 @@ public class MonAnimation : MonoBehaviour
         float W1 = 0;
         float W2 = 0;
 
-        // Subtracts the skipped pre-attack part so waits are measured from the jump-in point.
-        // Indexes the dictionary directly, so skipPreAtk needs the clip to have an entry.
-        AnimTime = (skipPreAtk) ? AnimTime - atkAnimationPreAtkTriggerTime[currentClip] : AnimTime;
+        // Subtracts the skipped pre-attack part so waits are measured from the jump-in point. A
+        // clip without an entry has nothing to skip.
+        AnimTime = (skipPreAtk && atkAnimationPreAtkTriggerTime.ContainsKey(currentClip)) ? AnimTime - atkAnimationPreAtkTriggerTime[currentClip] : AnimTime;
 
         if (atkAnimationChainTriggerTime.ContainsKey(currentClip))
         {
             W1 = atkAnimationChainTriggerTime[currentClip];
-            W1 = (skipPreAtk) ? W1 - atkAnimationPreAtkTriggerTime[currentClip] : W1;
+            W1 = (skipPreAtk && atkAnimationPreAtkTriggerTime.ContainsKey(currentClip)) ? W1 - atkAnimationPreAtkTriggerTime[currentClip] : W1;
             // Split the wait at the chain point: W1 until a chain can be tried, W2 for the rest.
             // E.g. length 2.0, chain 1.2, pre-attack 0.4 with skip: AnimTime 1.6, W1 0.8, W2 0.8.
             W2 = AnimTime - W1;
@@ -887,6 +887,7 @@ public class MonAnimation : MonoBehaviour
     IEnumerator treadDisHitbox = null;
     bool _oldCastDamage;
     bool[] _oldCastDamageAry = new bool[0];
+    bool _extendDisabled = false;
 
     void DisMainHitbox(float time)
     {
@@ -896,8 +897,9 @@ public class MonAnimation : MonoBehaviour
             // Restores the saved value before the new coroutine re-saves it; otherwise the new
             // coroutine would save the disabled state as "original" and never re-enable the main
             // hitbox.
-            resetHitBox(false);
+            resetHitBox(_extendDisabled);
         }
+        _extendDisabled = false;
         // Stores the coroutine so a later call can stop it; stopping it mid-wait skips its own
         // restore, which is why the caller restores first.
         treadDisHitbox = waitEnableMainCollider(time);
@@ -909,10 +911,11 @@ public class MonAnimation : MonoBehaviour
         if (treadDisHitbox != null)
         {
             StopCoroutine(treadDisHitbox);
-            // Same as DisMainHitbox, but also restores the extended nodes so their saved flags are
-            // real originals when waitEnableAllCollider captures them again.
-            resetHitBox(true);
+            // Same as DisMainHitbox, but also restores the extended nodes (when the pending coroutine
+            // disabled them) so their saved flags are real originals when waitEnableAllCollider captures them again.
+            resetHitBox(_extendDisabled);
         }
+        _extendDisabled = true;
         treadDisHitbox = waitEnableAllCollider(time);
         StartCoroutine(treadDisHitbox);
     }
