@@ -103,6 +103,7 @@ public class MonAnimtionCtrlEfx : MonoBehaviour {
         public AnimationCurve blendCurve;
         private float t=0;
         private float tempVal=0;
+        private int runId = 0;
 
         public void getMat(MonAnimation monAnim)
         {
@@ -143,10 +144,11 @@ public class MonAnimtionCtrlEfx : MonoBehaviour {
             }
 
 
-            currentBlending = true;
+            int run = ++runId;
+            bool currentBlending = true;
             // If StartTime has already passed, the curve starts at the overdue amount, e.g. start
             // 0.5 and clip at 0.8 gives t = 0.3.
-            t = (ct < 0) ? -ct : 0;
+            float t = (ct < 0) ? -ct : 0;
 
 
             Dictionary<Material, Color> startColor = new Dictionary<Material, Color>();
@@ -155,7 +157,7 @@ public class MonAnimtionCtrlEfx : MonoBehaviour {
             mat.ForEach(m => { if (useColorField) { startColor.Add(m, m.GetColor(ParameterName)); } });
 
 
-            while (currentBlending)
+            while (currentBlending && run == runId)
             {
                 tempVal = blendCurve.Evaluate(t);
 
@@ -166,6 +168,8 @@ public class MonAnimtionCtrlEfx : MonoBehaviour {
                 // t counts fixed steps, so endTime is in seconds of FixedUpdate time.
                 currentBlending = (t < endTime);
             }
+
+            if (run != runId) yield break;
 
             // The last curve key is applied so the effect always ends on the curve's final value
             // even when the loop stops between keys.
