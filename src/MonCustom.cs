@@ -228,12 +228,13 @@ public class MonCustom : MonoBehaviour {
             monDirector.monsterWeapon[i] = preSetup.WeaponNode[i];
             // Each WeaponItem must carry a MeshRenderer, or the next line dereferences null.
             monDirector.monsterWeapon[i].MeshRender = monDirector.monsterWeapon[i].WeaponItem.GetComponent<MeshRenderer>();
-            monDirector.monsterWeapon[i].MeshRender.enabled = monDirector.monsterWeapon[i].defultHide;
+            monDirector.monsterWeapon[i].MeshRender.enabled = !monDirector.monsterWeapon[i].defultHide;
         }
 
         // Only the first instance of a MonId adds these events to the shared clips. Later
         // instances skip this step so events are not doubled.
-        if (!CsAnimEventList.Contains(monDirector.MonId)) {
+        bool firstOfMonId = !CsAnimEventList.Contains(monDirector.MonId);
+        if (firstOfMonId) {
             foreach (PreSetupMonster.AnimetionEventCustom wto in preSetup.customEvent) {
                 AnimationEvent animEv = new AnimationEvent();
                 animEv.functionName = wto.function;
@@ -258,9 +259,9 @@ public class MonCustom : MonoBehaviour {
             }
             CsAnimEventList.Add(monDirector.MonId);            
         }
-        // Fires actFallLoop at the last frame of each fall clip. Unlike the custom events, this
-        // runs for every instance, so each spawn of the same MonId adds another copy.
-        if (monDirector.haveFallLoop) {
+        // Fires actFallLoop at the last frame of each fall clip. Like the custom events, this
+        // runs only for the first instance of a MonId, since the clips are shared.
+        if (monDirector.haveFallLoop && firstOfMonId) {
             AnimationEvent animEv = new AnimationEvent();
             animEv.functionName = "actFallLoop";
             animEv.messageOptions = SendMessageOptions.DontRequireReceiver;
