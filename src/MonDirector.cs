@@ -2741,10 +2741,8 @@ public class MonDirector : UnitDirector
 
         if (PullNode.Count > 0)
         {
-            // Expired sources are removed inside ForEach over the same list. List<T>.ForEach
-            // throws once the list changes, so two or more sources with one expiring can stop the
-            // step here.
-            PullNode.ForEach((node) => {
+            // Expired sources are removed while iterating over a copy of the list.
+            new List<MathX.PullPoint>(PullNode).ForEach((node) => {
                 if (Time.time < node.EndTime)
                 {
                     pullForce += node.calPullForce(inFramePosition);
@@ -2759,11 +2757,11 @@ public class MonDirector : UnitDirector
 
             // The force changes at most 1 unit per step toward the new sum.
             pullForce = Vector3.MoveTowards(pullForcePrev, pullForce, 1f);
-            if (turnDirect_ >= 0.1f || turnDirect_ <= 0.1f)
+            if (turnDirect_ >= 0.1f || turnDirect_ <= -0.1f)
             {
                 if (pullForce.sqrMagnitude>5)
                 {
-                    recTurn(-(int)turnDirect_);
+                    recTurn(-(int)Mathf.Sign(turnDirect_));
                 }
 
             }
@@ -3139,15 +3137,14 @@ public class MonDirector : UnitDirector
                 }
             case 4:
                 {
-                    // The format string has no placeholder, so every call uses the literal key
-                    // "0:00" whatever param1 is.
-                    monStats.MonAtk[string.Format("0:00", param1)].Delay = param2;
-                    monStats.MonAtk[string.Format("0:00", param1)].CoolDown = param3;
+                    // param1 is the attack id, converted to this monster's attack key.
+                    monStats.MonAtk[Action.convertMonsterIdToKey(MonId, param1)].Delay = param2;
+                    monStats.MonAtk[Action.convertMonsterIdToKey(MonId, param1)].CoolDown = param3;
                     break;
                 }
             case 5:
                 {
-                    monStats.MonAtk[string.Format("0:00", param1)].combo[param2].chance = param3;
+                    monStats.MonAtk[Action.convertMonsterIdToKey(MonId, param1)].combo[param2].chance = param3;
                     break;
                 }
             case 6:

@@ -26,6 +26,12 @@ namespace UnityEngine
 			return Math.Abs(f);
 		}
 
+		// 1 for zero and above, -1 below.
+		public static float Sign(float f)
+		{
+			return f >= 0f ? 1f : -1f;
+		}
+
 		public static float Min(float a, float b)
 		{
 			return a < b ? a : b;
