@@ -376,6 +376,7 @@ public class MonEffect : MonoBehaviour
 		{
 			yield return new WaitForFixedUpdate();
 			coreAlpha += Time.fixedDeltaTime * 0.65f;
+			monDirector.AttachCoreNode.GetComponent<Renderer>().material.SetFloat( GameManager.shaPropId_Alpha , Mathf.Clamp01( coreAlpha ) );
 		}
 
 		coreAlpha = 1f;
