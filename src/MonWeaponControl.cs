@@ -91,7 +91,7 @@ public class MonWeaponControl : MonoBehaviour
 			monDirector.monStats.DoAHit = true;
 			
 			// Hits within one second of the last build a combo count; a longer gap starts over at
-			// 1 without updating the time, so after a gap the next hit also resets.
+			// 1.
 			if( ( Time.time - monDirector.monStats.DoHitLastTime ) <= 1f )
 			{
 				monDirector.monStats.DoHitCount ++ ;
@@ -100,6 +100,7 @@ public class MonWeaponControl : MonoBehaviour
 			else
 			{
 				monDirector.monStats.DoHitCount = 1;
+				monDirector.monStats.DoHitLastTime = Time.time;
 			}
 
 			// The same one-second count kept per attack; actCurrent_Key must be a key in MonAtk or
@@ -112,6 +113,7 @@ public class MonWeaponControl : MonoBehaviour
 			else
 			{
 				monDirector.monStats.MonAtk[monDirector.actCurrent_Key].DoHitCount = 1;
+				monDirector.monStats.MonAtk[monDirector.actCurrent_Key].DoHitLastime = Time.time;
 			}
 
 
@@ -147,6 +149,7 @@ public class MonWeaponControl : MonoBehaviour
 			else
 			{
 				monDirector.monStats.DoHitCount = 1;
+				monDirector.monStats.DoHitLastTime = Time.time;
 			}
 
 			if( ( Time.time - monDirector.monStats.MonAtk[monDirector.actCurrent_Key].DoHitLastime ) <= 1f )
@@ -157,6 +160,7 @@ public class MonWeaponControl : MonoBehaviour
 			else
 			{
 				monDirector.monStats.MonAtk[monDirector.actCurrent_Key].DoHitCount = 1;
+				monDirector.monStats.MonAtk[monDirector.actCurrent_Key].DoHitLastime = Time.time;
 			}
 
 
