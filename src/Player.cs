@@ -337,7 +337,7 @@ public class Player
 
 	public static void updateGPPercent()
 	{
-		GPPercent = ((float)GP / (float)GPMax) * 100f;
+		GPPercent = (float)GP / (float)GPMax;
 	}
 
 	public static void recXP(int value)
