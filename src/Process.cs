@@ -100,7 +100,7 @@ public class Process : MonoBehaviour
 
 		// The editor writes inside Assets; builds use a path relative to the working directory.
 		capturePath = Application.isEditor ? "Assets/Screenshots/BB_Screenshot_" : "Screenshots/BB_Screenshot_";
-		captureFilePath = Application.dataPath + "/Screenshots/BB_Screenshot_";
+		captureFilePath = capturePath;
 
 		Shader.SetGlobalTexture("gloNoiseA", Resources.Load("Efx/Shared/Textures/texEfxShared_NoiseA") as Texture2D);
 		MathX.sinCurve = new AnimationCurve();
@@ -213,9 +213,9 @@ public class Process : MonoBehaviour
 		captureFlagTime = true;
 		// Waits for the end of the frame so the finished frame is captured.
 		yield return new WaitForEndOfFrame();
-		if (!Directory.Exists(Application.dataPath + "/Screenshots/"))
+		if (!Directory.Exists(Path.GetDirectoryName(capturePath)))
 		{
-			Directory.CreateDirectory(Application.dataPath + "/Screenshots/");
+			Directory.CreateDirectory(Path.GetDirectoryName(capturePath));
 		}
 		captureFileId = 0;
 		// Picks the first unused number from 000 to 999. If all are taken, captureFileId stays 0
@@ -250,7 +250,7 @@ public class Process : MonoBehaviour
 	public void timeScaleStart(AnimationCurve newTimeScaleCurve)
     {
         timeScaleStartTime = Time.realtimeSinceStartup;
-        timeScaleEndTime = timeScaleStartTime + newTimeScaleCurve.length;
+        timeScaleEndTime = timeScaleStartTime + (newTimeScaleCurve.length > 0 ? newTimeScaleCurve[newTimeScaleCurve.length - 1].time : 0f);
         timeScaleCurve = newTimeScaleCurve;
         Time.timeScale = timeScaleCurve.Evaluate(0);
         timeScaleOnProgress = true;

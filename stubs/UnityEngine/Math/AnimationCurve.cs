@@ -42,6 +42,11 @@ namespace UnityEngine
 			get { return this.m_Curve.Length; }
 		}
 
+		public Keyframe this[int index]
+		{
+			get { return this.m_Curve[index]; }
+		}
+
 		public WrapMode preWrapMode
 		{
 			get { return this.m_PreInfinity; }
