@@ -9,6 +9,7 @@ public class SkillAOE : SkillBullet
 	public Vector3 Interval = Vector3.one;  ///傷害間隔  ::x最小  ::y最大  ::z實際(隨充能量取得)
 	public Vector2 AoeTime = new Vector2(0f,1f); //生效時間
 	public float StartTime=0f;  //生效開始時間
+	private Vector2? baseAoeTime;
 	public IntervalX AoeInterval = new IntervalX(); //傷害間隔刻度
 	
 	public List<Collider> DetectUnit = new List<Collider>();  //暫時取得的碰撞Unit
@@ -237,11 +238,13 @@ public class SkillAOE : SkillBullet
 		AoeSize.z = MathX.Lerp(AoeSize.x,AoeSize.y,info.ChargeRate);//考慮極值後,算出AoeSize的實質大小
 		Interval.z = MathX.Lerp(Interval.x,Interval.y,info.ChargeRate);//考慮極值後,算出Interval的實質大小
 		
+		if(baseAoeTime==null)
+			baseAoeTime = AoeTime;
+		AoeTime = baseAoeTime.Value;
 		if(newInfo.DelayTime>0)
 		{
 			// The delay moves the window earlier relative to StartTime. This edits the serialized
-			// field itself, so it is subtracted again on every StartSkill call on the same
-			// instance.
+			// field itself, starting each call from the values it held before the first cast.
 			AoeTime.x -= newInfo.DelayTime;
 			AoeTime.y -= newInfo.DelayTime;
 		}
