@@ -165,10 +165,10 @@ public class SkillBulletCurve : SkillBullet {
 		
 		StartPos = transform.localPosition;
 		
-		// The locked target is converted with this transform's inverse rather than the parent's,
-		// while P is used in local space.
+		// The locked target is converted with the parent's inverse, since P is used in the
+		// parent's local space.
 		if(info.LockTarget!=null){
-			 targetPos = transform.InverseTransformPoint( info.LockTarget.position); 
+			 targetPos = transform.parent.InverseTransformPoint( info.LockTarget.position); 
 		}else{
 			targetPos = DefaultTargetPos;
 		}
