@@ -316,10 +316,10 @@ public class SkillBulletProjectile : SkillBullet {
             newPrc.Events.Add(anyAct);
             
         }
-        // Effects sharing a start time are grouped into one OnTime event; the lookup compares
-        // startTime while new events set time.
+        // Effects sharing a start time are grouped into one OnTime event; the lookup and new
+        // events both use time.
         EfxData.ForEach(efx => {
-            SkillSystem.skillEvent OnTimeEvent = newPrc.Events.Find(ev => ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.startTime == efx.StartTime);
+            SkillSystem.skillEvent OnTimeEvent = newPrc.Events.Find(ev => ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.time == efx.StartTime);
             SkillSystem.skillAction Act = new SkillSystem.skillAction();
             Act.ActionType = SkillSystem.skillAction.aType.callObj;
             Act.callObj = efx.Obj;
