@@ -539,6 +539,7 @@ public class SkillControl : MonoBehaviour
         skillInfo.LockTarget = ChildData[index].target;
         skillInfo.UniqueSubId = nUniqueSub;
         skillInfo.ChainBullet = ChildData[index].ChainBullet;
+        skillInfo.ChainBulletOption = ChildData[index].ChainBulletOption;
         skillInfo.reqTimeStampInSec = skillInfo.reqTimeStampRoot;
         obj.SendMessage("SetBulletInfo", skillInfo, SendMessageOptions.DontRequireReceiver);
     }
