@@ -13,6 +13,7 @@ public class SkillObjFade : MonoBehaviour
     public bool csFade;
     public Vector2 csFadeIn = new Vector2(-1, -1);
     public Vector2 csFadeOut = new Vector2(-1, -1);
+    private readonly HashSet<Material> instancedMaterials = new HashSet<Material>();
 
     void Awake()
     {
@@ -34,6 +35,12 @@ public class SkillObjFade : MonoBehaviour
 
     void OnDestroy()
     {
+        foreach (Material m in instancedMaterials)
+        {
+            if (m != null)
+                Destroy(m);
+        }
+        instancedMaterials.Clear();
     }
 
     [ContextMenu("Get All Renderer")]
@@ -116,7 +123,12 @@ public class SkillObjFade : MonoBehaviour
         {
             // Renderer.material gives each renderer its own material instance, so the alpha change
             // affects only this object.
-            FadeRenderer.ForEach_(r => r.material.SetFloat(GameManager.shaPropId_SkillAlpha, Alpha));
+            FadeRenderer.ForEach_(r =>
+            {
+                Material m = r.material;
+                instancedMaterials.Add(m);
+                m.SetFloat(GameManager.shaPropId_SkillAlpha, Alpha);
+            });
         }
     }
 
