@@ -303,10 +303,11 @@ public class SkillObject : MonoBehaviour
             if (ProcessData.ResetHitCountEachInterval) {
                 ProcessData.Hitcount = 0;
             }
+            RefPos = ProcessData.info.OwnerNode != null ? ProcessData.info.OwnerNode.position : g.transform.position;
             switch (ProcessData.SearchOrder) { //to select target
 				case SkillSystem.skillProcess.sOrderType.near:
-                    // RefPos is set only for the distance orders. The front check below reuses
-                    // whatever RefPos holds for the random and none orders.
+                    // RefPos is set before the switch for every order, so the front check below
+                    // uses the current position.
                     RefPos = ProcessData.info.OwnerNode != null ? ProcessData.info.OwnerNode.position : g.transform.position;
 					ProcessData.info.hitUnit = ProcessData.info.hitUnit.OrderByDescending(c => ExMethode.DirectionWithVal(RefPos, c.transform.position).sqrMagnitude).Reverse().ToList();
 
