@@ -1062,7 +1062,7 @@ if (!mc_OutOfTarget) {
         {
             Events.ForEach(ev => {
                 ev.Actions.ForEach(act => {
-                    if (act.ActionType == skillAction.aType.callObj) {
+                    if (act.ActionType == skillAction.aType.callObj && act.objInScn != null) {
                         // The pool-tracking component is removed first, so it no longer tracks the
                         // object being destroyed.
                         if (act.objInScn.GetComponent<ObjectPoolSaveChild>()) {
@@ -1484,7 +1484,7 @@ if (!mc_OutOfTarget) {
                         // Objects under a non-world parent are registered with ObjectPoolSaveChild
                         // on that parent, together with their behaviour enabled states, so the
                         // pool can recover them when the parent goes.
-                        if (refObjPra != ClientManager.EffectRoot) {
+                        if (refObjPra != null && refObjPra != ClientManager.EffectRoot) {
                             ObjectPoolSaveChild ObjSv = refObjPra.gameObject.GetComponent<ObjectPoolSaveChild>();
                             ObjectPoolMember objMem = objCallFromThis.GetComponent<ObjectPoolMember>();
                             if (ObjSv == null)
@@ -2003,8 +2003,9 @@ if (!mc_OutOfTarget) {
             if (!ObjPool.ContainsKey(obj)) {
                 EffectSurfaceLoader Loader = getSurfaceLoader(obj);
                 if (Loader != null) {
-                    // Variants that another skill already added make Dictionary.Add throw. The
-                    // ContainsKey test above checks only the base prefab.
+                    // Each variant is checked on its own, because another skill may already have
+                    // added it. The ContainsKey test above checks only the base prefab.
+                    if (!ObjPool.ContainsKey(getSurfaceLoader(Loader, LandControl.surfaceTypes.Ground)))
                     ObjPool.Add(
                         getSurfaceLoader(
                             Loader, LandControl.surfaceTypes.Ground),
@@ -2012,6 +2013,7 @@ if (!mc_OutOfTarget) {
                             getSurfaceLoader(
                                 Loader, LandControl.surfaceTypes.Ground),
                             10, true, true, false, ClientManager.EffectRoot));
+                    if (!ObjPool.ContainsKey(getSurfaceLoader(Loader, LandControl.surfaceTypes.Snow)))
                     ObjPool.Add(
                         getSurfaceLoader(
                             Loader, LandControl.surfaceTypes.Snow),
@@ -2019,6 +2021,7 @@ if (!mc_OutOfTarget) {
                             getSurfaceLoader(
                                 Loader, LandControl.surfaceTypes.Snow),
                             10, true, true, false, ClientManager.EffectRoot));
+                    if (!ObjPool.ContainsKey(getSurfaceLoader(Loader, LandControl.surfaceTypes.Solid)))
                     ObjPool.Add(
                         getSurfaceLoader(
                             Loader, LandControl.surfaceTypes.Solid),
@@ -2026,6 +2029,7 @@ if (!mc_OutOfTarget) {
                             getSurfaceLoader(
                                 Loader, LandControl.surfaceTypes.Solid),
                             10, true, true, false, ClientManager.EffectRoot));
+                    if (!ObjPool.ContainsKey(getSurfaceLoader(Loader, LandControl.surfaceTypes.Stone)))
                     ObjPool.Add(
                         getSurfaceLoader(
                             Loader, LandControl.surfaceTypes.Stone),
@@ -2033,6 +2037,7 @@ if (!mc_OutOfTarget) {
                             getSurfaceLoader(
                                 Loader, LandControl.surfaceTypes.Stone),
                             10, true, true, false, ClientManager.EffectRoot));
+                    if (!ObjPool.ContainsKey(getSurfaceLoader(Loader, LandControl.surfaceTypes.Water)))
                     ObjPool.Add(
                         getSurfaceLoader(
                             Loader, LandControl.surfaceTypes.Water),
