@@ -302,7 +302,7 @@ public partial class UICustomize : MonoBehaviour
             groupProfileCharacterSelected++;
             // Moves wrap around the list: stepping forward from the last character goes to the
             // first, and stepping back from the first goes to the last. With an empty list,
-            // stepping back sets the index to -1.
+            // stepping back keeps the index at 0.
             if (groupProfileCharacterSelected > groupUnitData.dataCharacters.Count - 1)
                 groupProfileCharacterSelected = 0;
         }
@@ -310,7 +310,7 @@ public partial class UICustomize : MonoBehaviour
         {
             groupProfileCharacterSelected--;
             if (groupProfileCharacterSelected < 0)
-                groupProfileCharacterSelected = groupUnitData.dataCharacters.Count - 1;
+                groupProfileCharacterSelected = Mathf.Max(0, groupUnitData.dataCharacters.Count - 1);
         }
         groupProfileCharacterUpdate();
 
