@@ -1140,10 +1140,15 @@ public class UILobby : MonoBehaviour
             {
                 DataStateCharacter character = DataManager.dataAccount.getCurrentCharacter();
                 // A notice is removed only after its banner finishes, so notices play strictly one
-                // at a time in arrival order. Its id must index the current character's quests.
+                // at a time in arrival order. A notice whose id does not index the current
+                // character's quests is dropped without a banner.
                 if(DataManager.questCompleteNotices[0].id < character.dataQuests.Count)
                 {
                     yield return StartCoroutine(questInfoProcess(character.dataQuests[DataManager.questCompleteNotices[0].id]));
+                    DataManager.questCompleteNotices.RemoveAt(0);
+                }
+                else
+                {
                     DataManager.questCompleteNotices.RemoveAt(0);
                 }
             }
