@@ -2243,6 +2243,7 @@ public class UIPlay : MonoBehaviour
     private void rewardClose()
     {
         rewardGroupControl.toggle(false);
+        Time.timeScale = 1.0f;
     }
 
     private void reward_ADSComplete()

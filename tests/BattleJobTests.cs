@@ -142,6 +142,18 @@ namespace Tests
 			Assert.Equal(0, (int)GuestSave(device)["dataCharacters"][0]["saveBattle"]["wave"]);
 		}
 
+		// Job 18: the reward closed unclaimed lets the game run again, so the report's continue
+		// brings the next group's HUD back.
+		[Fact]
+		public void ClosingTheRewardLetsTheNextGroupStart()
+		{
+			Assert.True(mercenary.Value);
+			string output = GuestWithSavedRun().Run(Steps(GuestToSelect, toBattlePanel, StartBattle(1), "UIPlay.waveReportOpenProcess true", "wait 4",
+				"UIPlay.waveReportAction 0", "wait 0.5", "UIPlay.rewardAction 2", "wait 0.5", "UIPlay.waveReportAction 1", "wait 3", "texts"));
+
+			Assert.Contains("[objUIPlay(Clone)/groupController]", output);
+		}
+
 		// Job 19: after the third group the run is saved behind an ad and the lobby offers to go on.
 		[Fact]
 		public void ASavedRunIsOfferedAgainInTheLobby()
