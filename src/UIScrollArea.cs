@@ -133,7 +133,7 @@ public class UIScrollArea : MonoBehaviour
 				{
 					rectPosition.x = contentRect.anchoredPosition.x + (scrollInput_Velocity.x * Time.unscaledDeltaTime);
 					rectPosition.x = Mathf.Clamp(rectPosition.x, -Mathf.Clamp(contentRect.sizeDelta.x - viewRect.sizeDelta.x, 0f, float.PositiveInfinity), 0f);
-					float d = 800f * Time.unscaledDeltaTime;
+					float d = Mathf.Max(1f, 800f * Time.unscaledDeltaTime);
 					// Per-frame decay factor of (d - 1) / d. At 60 fps, d is about 13.3, so
 					// velocity keeps about 92.5% each frame.
 					scrollInput_Velocity.x = scrollInput_Velocity.x * (d - 1f) / d;
@@ -142,7 +142,7 @@ public class UIScrollArea : MonoBehaviour
 				{
 					rectPosition.y = contentRect.anchoredPosition.y + (scrollInput_Velocity.y * Time.unscaledDeltaTime);
 					rectPosition.y = Mathf.Clamp(rectPosition.y, 0f, Mathf.Clamp(contentRect.sizeDelta.y - viewRect.sizeDelta.y, 0f, float.PositiveInfinity));
-					float d = 800f * Time.unscaledDeltaTime;
+					float d = Mathf.Max(1f, 800f * Time.unscaledDeltaTime);
 					scrollInput_Velocity.y = scrollInput_Velocity.y * (d - 1f) / d;
 				}
 				contentRect.anchoredPosition = rectPosition;
