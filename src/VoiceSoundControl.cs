@@ -17,6 +17,8 @@ public class VoiceSoundControl : MonoBehaviour
 		// Runs before OnEnable's own initialize on first enable too, so a delayed voice can be
 		// scheduled twice.
 		this.initialize();
+		if(this.delay == 0)
+			this.startVoice();
 		if(myAudio) {
 			// ボイス管理コルーチン.
 			StartCoroutine(voiceUpdate());
@@ -47,6 +49,8 @@ public class VoiceSoundControl : MonoBehaviour
 		// playback here.
 		if(this.delay == 0)
 			this.startVoice();
+		if(myAudio)
+			StartCoroutine(voiceUpdate());
 	}
 
 	private void initialize ()
