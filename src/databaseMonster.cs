@@ -339,7 +339,7 @@ public class DataBaseMonster : DataBase
             newEditBehave_Base.flyhigh = 0;
             newEditBehave_Base.takeoffspeed = 0;
         }
-        editData(BehaveData_Base, "detectrange", (data, key) => newEditBehave_Base.detectrange = 30);
+        editData(BehaveData_Base, "detectrange", (data, key) => newEditBehave_Base.detectrange = (float)((double)data[key]) * 0.001f);
         editData(BehaveData_Base, "maxatkrange", (data, key) => newEditBehave_Base.maxatkrange = (float)((double)data[key]) * 0.001f);
 
 
@@ -739,10 +739,10 @@ public class DataBaseMonster : DataBase
         {
             var cl = MemberwiseClone() as ActionData;
 
-            // Combo entries are copied one by one, so combo must not be null here.
-            cl.combo = new ComboData[combo.Length];
+            // Combo entries are copied one by one. A null combo stays null in the copy.
+            cl.combo = combo == null ? null : new ComboData[combo.Length];
 
-            for (int i = 0; i < combo.Length; i++)
+            for (int i = 0; combo != null && i < combo.Length; i++)
             {
                 cl.combo[i] = new ComboData();
                 cl.combo[i].ActionID = combo[i].ActionID;
@@ -752,7 +752,7 @@ public class DataBaseMonster : DataBase
             }
 
 
-            return this;
+            return cl;
         }
 
         [System.Serializable]
