@@ -42,6 +42,8 @@ public class skillEffectDestroyBullet : MonoBehaviour
 			DirPrev = DirCurr;
 			DirCurr = PosPrev.Direction( PosCurr );
 			
+			ColliderList.RemoveAll( c => c == null );
+			
 			if( ColliderList.Count > 0 )
 			{
 				ColliderList.ForEach( c=>
