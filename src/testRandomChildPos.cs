@@ -86,7 +86,7 @@ public class testRandomChildPos : MonoBehaviour {
 	public float[] getRandArray(int size,float range){
 		float[] received = new float[size];
 		float count = size/4;
-		float minus = range/count;
+		float minus = count > 0 ? range/count : 0;
 		for(int i=0;i<size;){
 			received[i] = (i/4)*minus;
 			if(i+1 < size){
