@@ -359,7 +359,7 @@ public class SkillAura : SkillBullet
         {
 
             // Effects that share a start time are grouped into one timed event.
-            SkillSystem.skillEvent tmpEvt = temp.Events.Find(ev => { return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.startTime == efx.StartTime; });
+            SkillSystem.skillEvent tmpEvt = temp.Events.Find(ev => { return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.time == efx.StartTime; });
             SkillSystem.skillAction callEfxAction = new SkillSystem.skillAction();
             callEfxAction.ActionType = SkillSystem.skillAction.aType.callObj;
             callEfxAction.callObj = efx.Obj;

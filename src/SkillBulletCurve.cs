@@ -308,7 +308,7 @@ public class SkillBulletCurve : SkillBullet {
 			// Effects sharing a start time are meant to share one OnTime event.
 			SkillSystem.skillEvent OnTimeEvent = tempProcess.Events.Find(delegate(SkillSystem.skillEvent ev) 
 			{
-				return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.startTime == efx.StartTime; 
+				return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.time == efx.StartTime; 
 			});
 			
 			SkillSystem.skillAction tempAction = new SkillSystem.skillAction();

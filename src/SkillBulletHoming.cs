@@ -262,7 +262,7 @@ public class SkillBulletHoming : SkillBullet {
 		{
 			SkillSystem.skillEvent OnTimeEvent = tempProcess.Events.Find(delegate(SkillSystem.skillEvent ev) 
 			{
-				return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.startTime == efx.StartTime; 
+				return ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.time == efx.StartTime; 
 			});
 			
 			SkillSystem.skillAction tempAction = new SkillSystem.skillAction();

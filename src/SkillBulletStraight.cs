@@ -183,7 +183,7 @@ public class SkillBulletStraight : SkillBullet
             
         }
         EfxData.ForEach(efx => {
-            SkillSystem.skillEvent OnTimeEvent = newPrc.Events.Find(ev => ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.startTime == efx.StartTime);
+            SkillSystem.skillEvent OnTimeEvent = newPrc.Events.Find(ev => ev.EventType == SkillSystem.skillEvent.eType.OnTime && ev.time == efx.StartTime);
             SkillSystem.skillAction Act = new SkillSystem.skillAction();
             Act.ActionType = SkillSystem.skillAction.aType.callObj;
             Act.callObj = efx.Obj;
