@@ -220,10 +220,10 @@ public partial class UICustomize : MonoBehaviour
         mailInfoGroup_Control.toggle(true);
         
         // Stopping any earlier hide by name restarts the 2-second timer, so the newest message
-        // gets its full time on screen. This only stops coroutines started by name, so it does not
-        // stop the one started on the next line.
+        // gets its full time on screen. Only coroutines started by name stop by name, so the hide
+        // is started by name too.
         StopCoroutine("mailInfoHide");
-        StartCoroutine(mailInfoHide());
+        StartCoroutine("mailInfoHide");
     }
     private IEnumerator mailInfoHide ()
     {
