@@ -148,7 +148,6 @@ public class CameraControl : MonoBehaviour
 	private static LayerMask xceedLayerMask;
 	public MeshRenderer xceedBG_Renderer;
 	private bool xceedBG_Enabled;
-	private Coroutine xceedBG_ClearRoutine;
 
 	private void Awake()
 	{
@@ -678,7 +677,7 @@ public class CameraControl : MonoBehaviour
 		if (currentOnDamageCameraView == OnDamageCameraViews.Xceed)
 		{
 			//ExceedBG
-			xceedBG_ClearRoutine = StartCoroutine(exceedBG_ClearProcess());
+			StartCoroutine("exceedBG_ClearProcess");
 		}
 
 		currentOnDamageCameraView = OnDamageCameraViews.None;
@@ -860,13 +859,8 @@ public class CameraControl : MonoBehaviour
 	{
 		currentOnDamageCameraView = OnDamageCameraViews.None;
 
-		// Stopping by name only affects coroutines started with the string form.
+		// Stopping by name only affects coroutines started with the string form, as the clear is.
 		StopCoroutine("exceedBG_ClearProcess");
-		if (xceedBG_ClearRoutine != null)
-		{
-			StopCoroutine(xceedBG_ClearRoutine);
-			xceedBG_ClearRoutine = null;
-		}
 
 		xceedBG_Enabled = false;
 	}
