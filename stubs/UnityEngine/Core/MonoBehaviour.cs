@@ -31,12 +31,12 @@ namespace UnityEngine
 		// Only coroutines started by name are stopped by name, as in the engine.
 		public void StopCoroutine(string methodName)
 		{
-			Scheduler.Stop(this, methodName);
+			Scheduler.Stop(this, delegate(Coroutine c) { return c.methodName == methodName; });
 		}
 
 		public void StopCoroutine(IEnumerator routine)
 		{
-			Scheduler.Stop(this, routine);
+			Scheduler.Stop(this, delegate(Coroutine c) { return c.routine == routine; });
 		}
 
 		public void StopCoroutine(Coroutine routine)

@@ -148,22 +148,13 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void Stop(MonoBehaviour owner, IEnumerator routine)
+		// Stops the owner's running coroutines that match: by enumerator, by name, or all.
+		// A stopped coroutine wakes no waiter, so the list is not changed while it is walked.
+		internal static void Stop(MonoBehaviour owner, Predicate<Coroutine> match)
 		{
-			foreach (Coroutine c in running.ToArray())
+			foreach (Coroutine c in running)
 			{
-				if (!c.finished && c.owner == (object)owner && c.routine == routine)
-				{
-					Finish(c, false);
-				}
-			}
-		}
-
-		internal static void Stop(MonoBehaviour owner, string methodName)
-		{
-			foreach (Coroutine c in running.ToArray())
-			{
-				if (!c.finished && c.owner == (object)owner && c.methodName == methodName)
+				if (!c.finished && c.owner == (object)owner && match(c))
 				{
 					Finish(c, false);
 				}
@@ -180,13 +171,7 @@ namespace UnityEngine
 
 		internal static void StopAll(MonoBehaviour owner)
 		{
-			foreach (Coroutine c in running)
-			{
-				if (!c.finished && c.owner == (object)owner)
-				{
-					Finish(c, false);
-				}
-			}
+			Stop(owner, delegate(Coroutine c) { return true; });
 		}
 
 		// Resumes the coroutines waiting for a fixed step or the end of the frame.
