@@ -99,9 +99,7 @@ public class MonAnimtionCtrlEfx : MonoBehaviour {
         public float endTime = 2;
 
         public Color TargetColor;
-        bool currentBlending = false;
         public AnimationCurve blendCurve;
-        private float t=0;
         private float tempVal=0;
         private int runId = 0;
 

@@ -303,17 +303,15 @@ public class SkillObject : MonoBehaviour
             if (ProcessData.ResetHitCountEachInterval) {
                 ProcessData.Hitcount = 0;
             }
+            // RefPos is set before the switch for every order, so the front check below uses the
+            // current position.
             RefPos = ProcessData.info.OwnerNode != null ? ProcessData.info.OwnerNode.position : g.transform.position;
             switch (ProcessData.SearchOrder) { //to select target
 				case SkillSystem.skillProcess.sOrderType.near:
-                    // RefPos is set before the switch for every order, so the front check below
-                    // uses the current position.
-                    RefPos = ProcessData.info.OwnerNode != null ? ProcessData.info.OwnerNode.position : g.transform.position;
 					ProcessData.info.hitUnit = ProcessData.info.hitUnit.OrderByDescending(c => ExMethode.DirectionWithVal(RefPos, c.transform.position).sqrMagnitude).Reverse().ToList();
 
 					break;
 				case SkillSystem.skillProcess.sOrderType.far:		
-                    RefPos = ProcessData.info.OwnerNode != null ? ProcessData.info.OwnerNode.position : g.transform.position;
 					ProcessData.info.hitUnit = ProcessData.info.hitUnit.OrderByDescending(c => ExMethode.DirectionWithVal(RefPos, c.transform.position).sqrMagnitude).ToList();
 					break;
 				case SkillSystem.skillProcess.sOrderType.random:		
