@@ -4,7 +4,7 @@ using System.Collections.Generic;
 [RequireComponent(typeof(LineRenderer))]
 public class CustomLocalTrail : MonoBehaviour {
 	public LineRenderer Line;
-	public Dictionary<float, Vector3> pos = new Dictionary<float, Vector3>();
+	public SortedDictionary<float, Vector3> pos = new SortedDictionary<float, Vector3>();
 	
 	public Transform followTr;
 	private Transform newTr;
@@ -26,9 +26,9 @@ public class CustomLocalTrail : MonoBehaviour {
 	
 	void Update() {
 		newTr.position = this.followTr.position;
-		// Samples are keyed by Time.time, so two updates in the same frame would add a duplicate
-		// key and throw.
-		this.pos.Add(Time.time, newTr.localPosition);
+		// Samples are keyed by Time.time and kept in time order; while time stands still (time scale
+		// 0) each update replaces the sample of that time.
+		this.pos[Time.time] = newTr.localPosition;
 		
 		int i = 0;
 		
