@@ -582,11 +582,11 @@ public class SkillBullet : MonoBehaviour
                 targetType = UnitDirector.types.Character;
                 if(chkHitCondition (info.targetType, info.ownerType, targetType, OwnerTeam, HitTeam))
                 {
-                    if (ReactionInfo.damageApply)
+                    // Damage to a character comes only from a monster: characterDamage reads the
+                    // owner's monster record, and a character owner has none.
+                    if (ReactionInfo.damageApply && info.OwnerDirector is MonDirector)
                     {
                         ChaDirector HitChaDir = ReactionInfo.reactorNode.GetComponent(typeof(ChaDirector)) as ChaDirector;
-                        // This path reads the owner as MonDirector. For any other owner type the
-                        // cast gives null.
                         ProcessManager.characterDamage((info.OwnerDirector as MonDirector).MonId, info.ownerId, info.actionId, getScrollDirection(calDirFromOwner ? info.OwnerDirector.transform : transform, ReactionInfo.reactorNode, HitChaDir.moveWorldDirection));
                     }
                     HitCount++;

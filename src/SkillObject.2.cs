@@ -389,11 +389,11 @@ public class SkillObject : MonoBehaviour
     {
         if (ProcessData.info.OwnerNode.CompareTag("Player") || ProcessData.info.OwnerNode.CompareTag("Character") || ProcessData.info.OwnerNode.CompareTag("Monster")) {
             if (ReactionInfo.damageApply) {
-                if (ReactionInfo.reactorNode.gameObject.CompareTag("Player") || ReactionInfo.reactorNode.gameObject.CompareTag("Character")) {
+                // Damage to a character comes only from a monster: characterDamage reads the
+                // owner's monster record, and a character owner has none.
+                if ((ReactionInfo.reactorNode.gameObject.CompareTag("Player") || ReactionInfo.reactorNode.gameObject.CompareTag("Character")) && ProcessData.info.OwnerDirector is MonDirector) {
                     ChaDirector cha = ReactionInfo.reactorNode.GetComponent(typeof(ChaDirector)) as ChaDirector;
                     if (ReactionInfo.overideActID > 0) {
-                        // Damage to a character assumes the owner is a MonDirector. The cast gives
-                        // null for other owners.
                         ProcessManager.characterDamage((ProcessData.info.OwnerDirector as MonDirector).MonId, 
                             ProcessData.info.ownerId, ReactionInfo.overideActID, getMoveAlternateFromDirection(ReactionInfo.calDamgeFromOwner ? ProcessData.info.OwnerDirector.transform : transform, 
                                 ReactionInfo.reactorNode, cha.moveWorldDirection));
