@@ -33,9 +33,6 @@ public class SkillObjTrig : MonoBehaviour
     {
         if (skillObj != null && skillObj.GetComponent<Rigidbody>().detectCollisions)
         {
-            // Exit reaches recTriggerExit twice: once via SendMessage and once through the direct
-            // call.
-            skillObj.SendMessage("recTriggerExit", exitCollider, SendMessageOptions.DontRequireReceiver);
             skillObj.recTriggerExit(exitCollider);
             currentCollider.Remove(exitCollider);
         }
