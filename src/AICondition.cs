@@ -370,14 +370,14 @@ public class AICondition
 			case Conditions.Self_HP_LessThan:
 				// Parameter[1] is a percent of the maximum. For example, 30 with HpMax 1000 is
 				// true below 300. Parameter[2] 0 means main HP. A value of n reads HpExtend[n-1]
-				// and is left false if the monster has no extended HP.
+				// against HpExtendMax[n-1] and is left false if the monster has no extended HP.
 				if (Parameter[2] == 0)
 				{
 					result = (float)monData.Hp < (float)Parameter[1] * 0.01f * (float)monData.HpMax;
 				}
 				else if (monData.HaveHpExtend)
 				{
-					result = (float)monData.HpExtend[Parameter[2] - 1] < (float)Parameter[1] * 0.01f * (float)monData.HpExtend[Parameter[2] - 1];
+					result = (float)monData.HpExtend[Parameter[2] - 1] < (float)Parameter[1] * 0.01f * (float)monData.HpExtendMax[Parameter[2] - 1];
 				}
 				break;
 			case Conditions.Self_Hp_MoreThan:
@@ -387,7 +387,7 @@ public class AICondition
 				}
 				else if (monData.HaveHpExtend)
 				{
-					result = (float)monData.HpExtend[Parameter[2] - 1] > (float)Parameter[1] * 0.01f * (float)monData.HpExtend[Parameter[2] - 1];
+					result = (float)monData.HpExtend[Parameter[2] - 1] > (float)Parameter[1] * 0.01f * (float)monData.HpExtendMax[Parameter[2] - 1];
 				}
 				break;
 			case Conditions.Self_Stamina_LessThan:
@@ -542,7 +542,7 @@ public class AICondition
 					int num = 0;
 					for (int i = 0; i < monData.DetectPlayer.Count; i++)
 					{
-						num += (VectorX.stayInRange(nTarget.transform.position, monData.transform.position, Parameter[1]) ? 1 : 0);
+						num += (VectorX.stayInRange(monData.DetectPlayer[i].transform.position, monData.transform.position, Parameter[1]) ? 1 : 0);
 					}
 					result = num == 0;
 				}
@@ -552,7 +552,7 @@ public class AICondition
 				int num = 0;
 				for (int i = 0; i < monData.DetectPlayer.Count; i++)
 				{
-					num += (VectorX.stayInRange(nTarget.transform.position, monData.transform.position, Parameter[1]) ? 1 : 0);
+					num += (VectorX.stayInRange(monData.DetectPlayer[i].transform.position, monData.transform.position, Parameter[1]) ? 1 : 0);
 				}
 				result = num < Parameter[2];
 				break;
@@ -562,7 +562,7 @@ public class AICondition
 				int num = 0;
 				for (int i = 0; i < monData.DetectPlayer.Count; i++)
 				{
-					num += (VectorX.stayInRange(nTarget.transform.position, monData.transform.position, Parameter[1]) ? 1 : 0);
+					num += (VectorX.stayInRange(monData.DetectPlayer[i].transform.position, monData.transform.position, Parameter[1]) ? 1 : 0);
 				}
 				result = num > Parameter[2];
 				break;
