@@ -816,8 +816,8 @@ public class ProcessManager
 	}
 	private static DataStateMonster minionEliminateTemp;
 	/// <summary>
-	/// Living non-boss monsters are knocked. HP is still set to 0 for every tracked monster, bosses
-	/// included.
+	/// Living non-boss monsters are knocked and every tracked non-boss monster has its HP set to 0;
+	/// bosses are left as they are.
 	/// </summary>
 	public static void monsterMinionEliminateAll()
 	{
@@ -833,7 +833,10 @@ public class ProcessManager
 
 					_eliminateAmount ++;
 				}
-				minionEliminateTemp.Hp = 0;
+				if(!minionEliminateTemp.isBoss)
+				{
+					minionEliminateTemp.Hp = 0;
+				}
 			}
 		}
 	}

@@ -11,7 +11,7 @@ namespace Tests
 	/// <summary>
 	/// The rules the game's state rests on, through the game's own code in-process: mail attachments
 	/// and the guest save, battle rewards at the level cap, upgraded gear in the battle stats, the
-	/// battle's groups and the settings files.
+	/// battle's groups, the minions cleared without the boss, and the settings files.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class DataRuleTests : IDisposable
@@ -241,6 +241,22 @@ namespace Tests
 			Assert.Equal(save.time, Mathf.FloorToInt(resumed.getTotalUsageTime()));
 			Assert.Equal(DataManager.BattleProgress.timeStockCap, resumed.timeStock);
 			Assert.False(DataManager.battleLoadSaveFlag);
+		}
+
+		// Once spawning stops (the battle's end), ClientManager clears the minions every frame: a
+		// boss still standing keeps its HP.
+		[Fact]
+		public void ClearingTheMinionsLeavesTheBossStanding()
+		{
+			InProcessGame.Start();
+			ClientManager.monsters.Clear();
+			DataManager.monsterState[1] = new DataStateMonster { Hp = 900, isBoss = true };
+			DataManager.monsterState[2] = new DataStateMonster { Hp = 0 };
+			ClientManager.monsters[1] = ClientManager.monsters[2] = null;
+			ProcessManager.monsterMinionEliminateAll();
+			Assert.Equal(900, DataManager.monsterState[1].Hp);
+			Assert.Equal(0, DataManager.monsterState[2].Hp);
+			ClientManager.monsters.Clear();
 		}
 
 		[Fact]
