@@ -46,7 +46,7 @@ public class NetworkManager : MonoBehaviour {
 				}
 				Debug.Log("transferData succeed");
 			}else{
-				Debug.Log("transferData failed" + res.DataAsText);
+				Debug.Log("transferData failed" + (res != null ? res.DataAsText : ""));
 				UIInitialize.main.loginAuthenticationFail();
 			}
 		});
@@ -131,7 +131,7 @@ public class NetworkManager : MonoBehaviour {
 			if (req.State == HTTPRequestStates.Error) {
 				Debug.LogWarning (req.Exception.StackTrace);
 				UIInitialize.main.loginAuthenticationFail();
-			} else if (res.IsSuccess) {
+			} else if (res != null && res.IsSuccess) {
 				if (res.Cookies != null) {
 					foreach (Cookie cookie in res.Cookies) {
 						Debug.Log ("Cookie: " + cookie.Name);
@@ -303,6 +303,9 @@ public class NetworkManager : MonoBehaviour {
 				}
 			} else if (res == null) {
 				Debug.LogWarning("Response Object Null for [" + requestTitle + "]");
+				if (errorAction != null) {
+					errorAction.Invoke ();
+				}
 			} else if (res.IsSuccess) {
 				Debug.Log("Request [" + requestTitle + "] Success");
 				if (responseAction != null) { 
@@ -619,8 +622,9 @@ public class NetworkManager : MonoBehaviour {
 			HTTPRequest requestSetEquipment = new HTTPRequest (new Uri (Config.systemConfig.server + "/AccountManager"), HTTPMethods.Post, (req, res) => {
 				if (req.State == HTTPRequestStates.Error) {
 					Debug.Log ("set equipment error");
+					UILobby.main.connectEnd (31);
 				} else {
-					if (res.IsSuccess) {
+					if (res != null && res.IsSuccess) {
 						recSetEquipment (charSlot, index, uid, baseid);
 						UILobby.main.connectEnd (31);
 						Debug.Log ("set equipment complete");
@@ -651,8 +655,9 @@ public class NetworkManager : MonoBehaviour {
 			HTTPRequest request = new HTTPRequest (new Uri (Config.systemConfig.server + "/AccountManager"), HTTPMethods.Post, (req, res) => {
 				if (req.State == HTTPRequestStates.Error) {
 					Debug.Log ("set item error");
+					UILobby.main.connectEnd (34);
 				} else {
-					if (res.IsSuccess) {
+					if (res != null && res.IsSuccess) {
 						recSetItem (charSlot, itemId);
 						UILobby.main.connectEnd (34);
 						Debug.Log ("set item complete");
@@ -681,8 +686,9 @@ public class NetworkManager : MonoBehaviour {
 			HTTPRequest requestEquipmentSetActiveSkill = new HTTPRequest (new Uri (Config.systemConfig.server + "/AccountManager"), HTTPMethods.Post, (req, res) => {
 				if (req.State == HTTPRequestStates.Error) {
 					Debug.Log ("set active skill error");
+					UILobby.main.connectEnd (32);
 				} else {
-					if (res.IsSuccess) {
+					if (res != null && res.IsSuccess) {
 						recSetActiveSkill (charSlot, index, skillId);
 						UILobby.main.connectEnd (32);
 						Debug.Log ("set active skill complete");
@@ -712,8 +718,9 @@ public class NetworkManager : MonoBehaviour {
 			HTTPRequest requestEquipmentSetPassiveSkill = new HTTPRequest (new Uri (Config.systemConfig.server + "/AccountManager"), HTTPMethods.Post, (req, res) => {
 				if (req.State == HTTPRequestStates.Error) {
 					Debug.Log ("set passive skill error");
+					UILobby.main.connectEnd (33);
 				} else {
-					if (res.IsSuccess) {
+					if (res != null && res.IsSuccess) {
 						recSetPassiveSkill (charSlot, index, skillId);
 						UILobby.main.connectEnd (33);
 						Debug.Log ("set passive skill complete");
@@ -743,8 +750,9 @@ public class NetworkManager : MonoBehaviour {
 			HTTPRequest requestEquipmentSetActiveSkill = new HTTPRequest (new Uri (Config.systemConfig.server + "/AccountManager"), HTTPMethods.Post, (req, res) => {
 				if (req.State == HTTPRequestStates.Error) {
 					Debug.Log ("set mercenary active skill error");
+					UILobby.main.connectEnd (41);
 				} else {
-					if (res.IsSuccess) {
+					if (res != null && res.IsSuccess) {
 						recSetMercenaryActiveSkill (charSlot, skillId);
 						UILobby.main.connectEnd (41);
 						Debug.Log ("set mercenary active skill complete");
@@ -773,8 +781,9 @@ public class NetworkManager : MonoBehaviour {
 			HTTPRequest requestEquipmentSetPassiveSkill = new HTTPRequest (new Uri (Config.systemConfig.server + "/AccountManager"), HTTPMethods.Post, (req, res) => {
 				if (req.State == HTTPRequestStates.Error) {
 					Debug.Log ("set mercenary passive skill error");
+					UILobby.main.connectEnd (42);
 				} else {
-					if (res.IsSuccess) {
+					if (res != null && res.IsSuccess) {
 						recSetMercenaryPassiveSkill (charSlot, skillId);
 						UILobby.main.connectEnd (42);
 						Debug.Log ("set mercenary passive skill complete");
@@ -834,8 +843,9 @@ public class NetworkManager : MonoBehaviour {
 			HTTPRequest request = new HTTPRequest (new Uri (Config.systemConfig.server + "/AccountManager"), HTTPMethods.Post, (req, res) => {
 				if (req.State == HTTPRequestStates.Error) {
 					Debug.Log ("upgrade skill error");
+					UILobby.main.connectEnd (81);
 				} else {
-					if (res.IsSuccess) {
+					if (res != null && res.IsSuccess) {
 						Hashtable jsonDecode = (Hashtable)JSONStream.Decode(res.DataAsText);
 						DataManager.dataAccount.beru = System.Convert.ToInt32(jsonDecode["beru"]);
 						recUpgradeSkill (System.Convert.ToInt32(jsonDecode["id"]), System.Convert.ToInt32(jsonDecode["lv"]));
@@ -1384,7 +1394,8 @@ public class NetworkManager : MonoBehaviour {
 		}
 
 		if (jsonDecode.ContainsKey ("data")) {
-			List<DataStateFriend> friendResult = JsonUtility.FromJson<List<DataStateFriend>> (jsonDecode ["data"] as string);
+			// JsonUtility reads no top-level list, so the list is read as the account's friend field.
+			List<DataStateFriend> friendResult = JsonUtility.FromJson<DataStateAccount> ("{\"dataFriend\":" + jsonDecode ["data"] + "}").dataFriend;
 			DataManager.dataAccount.dataFriend = friendResult;
 		}
 		if (UICustomize.main != null) {

@@ -11,8 +11,8 @@ namespace Tests
 {
 	/// <summary>
 	/// The rules the server jobs rest on, through NetworkManager in-process: a request's outcome
-	/// reaches one of its two actions or none, the login reply's account as the screens
-	/// read it, and the shop reply as the shop tabs read it.
+	/// reaches one of its two actions, a failed loadout request frees the lobby, the login reply's
+	/// account as the screens read it, and the shop reply as the shop tabs read it.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class NetworkRuleTests : IDisposable
@@ -23,7 +23,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RequestHandsEachOutcomeToItsActionAndATimeoutToNone()
+		public void RequestHandsEachOutcomeToItsActionAndATimeoutToTheError()
 		{
 			using (Loopback server = new Loopback(delegate(ReceivedRequest r)
 			{
@@ -65,7 +65,7 @@ namespace Tests
 				Assert.True(EngineHost.RunUntil(() => outcomes.Count == 3, 10f));
 				Assert.Equal("refused error", outcomes[2]);
 
-				// A request that outlives its time limit has no reply: neither action runs.
+				// A request that outlives its time limit has no reply: it fails too.
 				TimeSpan limit = HTTPManager.RequestTimeout;
 				HTTPManager.RequestTimeout = TimeSpan.FromSeconds(1);
 				try
@@ -78,7 +78,44 @@ namespace Tests
 				{
 					HTTPManager.RequestTimeout = limit;
 				}
-				Assert.Equal(3, outcomes.Count);
+				Assert.Equal(new[] { "slow error" }, outcomes.Skip(3));
+			}
+		}
+
+		// The lobby's loadout requests of a verified account: a failed one or one that times out
+		// closes the lobby's connecting block at once.
+		[Fact]
+		public void FailedOrTimedOutLoadoutRequestFreesTheLobby()
+		{
+			using (Loopback server = new Loopback(r => new Answer { Body = "{}", DelayMilliseconds = r.Field("mode") == "setItem" ? 3000 : 0 }))
+			{
+				InProcessGame.Start();
+				Config.systemConfig.server = server.Url;
+				InProcessGame.GuestWithCharacter(100, "Rowan_Blade");
+				EngineHost.LoadScene("scn003_Lobby");
+				Assert.True(EngineHost.RunUntil(() => UILobby.main != null, 5f));
+				EngineHost.Run(1f);
+				DataManager.dataAccount.accountType = DataStateAccount.AccountTypes.Verified;
+				GameObject block = UILobby.main.hudConnectingBlock;
+
+				Config.systemConfig.server = Loopback.Refusing();
+				NetworkManager.main.reqSetEquipment(0, 0, 1, 300001);
+				Assert.True(block.activeSelf);
+				Assert.True(EngineHost.RunUntil(() => !block.activeSelf, 3f));
+
+				TimeSpan limit = HTTPManager.RequestTimeout;
+				HTTPManager.RequestTimeout = TimeSpan.FromSeconds(1);
+				try
+				{
+					Config.systemConfig.server = server.Url;
+					NetworkManager.main.reqSetItem(0, 30);
+					Assert.True(block.activeSelf);
+					Assert.True(EngineHost.RunUntil(() => !block.activeSelf, 3f));
+				}
+				finally
+				{
+					HTTPManager.RequestTimeout = limit;
+				}
 			}
 		}
 

@@ -152,8 +152,9 @@ namespace Tests
 	}
 
 	/// <summary>
-	/// The rule the guild job rests on, through the game's own code in-process: the guild replies
-	/// keep the leader and the members that the group panel's checks read.
+	/// The rules the friend and guild jobs rest on, through the game's own code in-process: a friend
+	/// request's reply with the list, and the guild replies that keep the leader and the members
+	/// that the group panel's checks read.
 	/// </summary>
 	[Collection("In-process engine")]
 	public class SocialRuleTests : IDisposable
@@ -202,6 +203,17 @@ namespace Tests
 			Assert.Equal(-1, account.dataGuild.ID);
 			Assert.Empty(account.dataGuild.guildMember);
 			Assert.False(account.isGuildLeader());
+		}
+
+		// A friend request's reply may carry the friend list (a JSON string of the list): it
+		// becomes the account's friends.
+		[Fact]
+		public void FriendRequestReplyWithTheListReplacesTheFriends()
+		{
+			InProcessGame.Start();
+			DataManager.dataAccount.dataFriend.Add(new DataStateFriend { ID = 3, nickName = "Gone_Friend" });
+			NetworkManager.main.recFriendRequest("{\"success\":1,\"msg\":\"sent\",\"data\":\"[{\\\"ID\\\":8,\\\"nickName\\\":\\\"Oak_Friend\\\"}]\"}");
+			Assert.Equal(new[] { "8 Oak_Friend" }, DataManager.dataAccount.dataFriend.Select(f => f.ID + " " + f.nickName));
 		}
 
 		// A character of the guild event: level, wave reached, guild id, score, and its time.
