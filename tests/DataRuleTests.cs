@@ -249,14 +249,12 @@ namespace Tests
 		public void ClearingTheMinionsLeavesTheBossStanding()
 		{
 			InProcessGame.Start();
-			ClientManager.monsters.Clear();
 			DataManager.monsterState[1] = new DataStateMonster { Hp = 900, isBoss = true };
 			DataManager.monsterState[2] = new DataStateMonster { Hp = 0 };
 			ClientManager.monsters[1] = ClientManager.monsters[2] = null;
 			ProcessManager.monsterMinionEliminateAll();
 			Assert.Equal(900, DataManager.monsterState[1].Hp);
 			Assert.Equal(0, DataManager.monsterState[2].Hp);
-			ClientManager.monsters.Clear();
 		}
 
 		[Fact]

@@ -104,6 +104,7 @@ namespace Tests
 			DataManager.characterBattleParameter = new DataManager.CharacterBattleParameter();
 			DataManager.mercenaryBattleParameter = new DataManager.MercenaryBattleParameter();
 			DataManager.monsterState = new Dictionary<int, DataStateMonster>();
+			ClientManager.monsters.Clear();
 			DataManager.monsterDamageScore = new Dictionary<int, int>();
 			DataManager.battleLoadSaveFlag = false;
 
